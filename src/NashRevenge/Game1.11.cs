@@ -193,7 +193,7 @@ public partial class Game1 : Game
                 break;
 
             case PlayerShip.Weapon.machineGun:
-                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref Game1.addVector);
+                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref addVector);
                 AddBulletShell(Play.TurretWorld2.Translation, Play.CannonDirection, true, false);
                 CannonFX.Play(WeaponVolume, GlobalPitch, 0);
                 ModelsToDraw.Add(new DrawModels(ref Play.TurretWorld2, ref CannonFire));
@@ -216,7 +216,7 @@ public partial class Game1 : Game
 
                 //Draw
                 GunShotSmokes.Add(Play.TurretWorld2.Translation + Play.TurretWorld2.Forward * 100);
-                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref Game1.addVector);
+                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref addVector);
                 ModelsToDraw.Add(new DrawModels(ref Play.TurretWorld2, ref ShotFire));
 
                 Vector3 shotPos1 = Play.Position;
@@ -239,7 +239,7 @@ public partial class Game1 : Game
             case PlayerShip.Weapon.bigCannon:
 
                 //Draw
-                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref Game1.addVector);
+                AddBulletCasing(Play.TurretWorld2.Translation, ref Play.CannonDirection, ref addVector);
                 AddBulletShell(Play.TurretWorld2.Translation, Play.CannonDirection, true, false);
                 GunShotSmokes.Add(Play.TurretWorld2.Translation + Play.TurretWorld2.Forward * 100);
                 BFCFX.Play(WeaponVolume + 0.2f, GlobalPitch, 0);
@@ -739,20 +739,20 @@ public partial class Game1 : Game
 
         // Every target matches the back buffer size and format. Targets created here need to be
         // recreated if the back buffer changes.
-        cloudsRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1,
-                GraphicsDevice.DisplayMode.Format, GraphicsDevice.DepthStencilBuffer.MultiSampleType, GraphicsDevice.PresentationParameters.MultiSampleQuality);
+        cloudsRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
+                GraphicsDevice.DisplayMode.Format, DepthFormat.None);
 
-        refractionRenderTraget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1,
-                GraphicsDevice.DisplayMode.Format, GraphicsDevice.DepthStencilBuffer.MultiSampleType, GraphicsDevice.PresentationParameters.MultiSampleQuality);
+        refractionRenderTraget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
+                GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
 
-        reflectionRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1,
-            GraphicsDevice.DisplayMode.Format, GraphicsDevice.DepthStencilBuffer.MultiSampleType, GraphicsDevice.PresentationParameters.MultiSampleQuality);
+        reflectionRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
+            GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
 
-        reflectionRenderTarget2 = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1,
-            GraphicsDevice.DisplayMode.Format, GraphicsDevice.DepthStencilBuffer.MultiSampleType, GraphicsDevice.PresentationParameters.MultiSampleQuality);
+        reflectionRenderTarget2 = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
+            GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
 
         SeriesEffects = Content.Load<Effect>("Content/Shaders/Series4Effects");
-        fullScreenVertexDeclaration = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+        fullScreenVertexDeclaration = VertexPositionTexture.VertexDeclaration;
     }
 
     /// <summary>
@@ -791,7 +791,7 @@ public partial class Game1 : Game
             }
         }
 
-        Texture2D texture = new(GraphicsDevice, resolution, resolution, 1, TextureUsage.None, SurfaceFormat.Color);
+        Texture2D texture = new(GraphicsDevice, resolution, resolution, false, SurfaceFormat.Color);
         texture.SetData(mapColors);
         return texture;
     }

@@ -17,7 +17,7 @@ namespace NashRevenge
         {
             // The cloud target is bound before Clear, so only the target is wiped and the back
             // buffer is left alone.
-            GraphicsDevice.SetRenderTarget(0, cloudsRenderTarget);
+            GraphicsDevice.SetRenderTarget(cloudsRenderTarget);
             GraphicsDevice.Clear(ClearOptions.DepthBuffer | ClearOptions.Target, Color.White, 1.0f, 0);
             SeriesEffects.CurrentTechnique = SeriesEffects.Techniques["PerlinNoise"];
             SeriesEffects.Parameters["xTexture"].SetValue(cloudStaticMap);
@@ -26,29 +26,25 @@ namespace NashRevenge
             // For example, time 900 gives 0.5. A larger divisor makes the clouds drift more
             // slowly.
             SeriesEffects.Parameters["xTime"].SetValue(time / 1800); // Speed of Weather adjust here
-            SeriesEffects.Begin();
-            GraphicsDevice.VertexDeclaration = fullScreenVertexDeclaration;
             foreach (EffectPass pass in SeriesEffects.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 // Two triangles in a strip cover the full-screen quad held in fullScreenVertices.
                 GraphicsDevice.DrawUserPrimitives<VertexPositionTexture>(PrimitiveType.TriangleStrip, fullScreenVertices, 0, 2);
-                pass.End();
             }
-            SeriesEffects.End();
-            // The back buffer has to be restored before GetTexture is called, because the target's
+            // The back buffer has to be restored before the target is used as a texture, because the
             // texture is read once it is unbound.
-            GraphicsDevice.SetRenderTarget(0, null);
+            GraphicsDevice.SetRenderTarget(null);
             // DrawSkyDome samples cloudMap, so this method has to run before the dome is drawn
             // each frame, or the dome shows the previous clouds.
-            cloudMap = cloudsRenderTarget.GetTexture();
+            cloudMap = cloudsRenderTarget;
         }
 
         private void DrawSkyDome(Camera Cam)
         {
             // Depth writes are turned off so the dome around the camera never hides geometry drawn
             // after it. They are switched back on at the end.
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
+            GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
 
             Matrix[] Transforms = new Matrix[skyDome.Bones.Count];
             skyDome.CopyAbsoluteBoneTransformsTo(Transforms);
@@ -73,7 +69,7 @@ namespace NashRevenge
                 Mesh.Draw();
             }
 
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
         }
 
         /// <summary>
@@ -173,7 +169,7 @@ namespace NashRevenge
             }
             // The song only restarts outside the title screen and when BorderPirateMode is off.
             // Otherwise ActiveSong is just recorded for later playback.
-            if (CurrentGameState != GameState.TitleScreen && !BorderPirateMode)
+            if (CurrentGameState != GameState.Intro && !BorderPirateMode)
             {
                 MediaPlayer.Stop();
                 MediaPlayer.Play(ActiveSong);

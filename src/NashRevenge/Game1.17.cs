@@ -419,7 +419,7 @@ namespace NashRevenge
         {
             if (CutSceneLoaded == true)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
                 spriteBatch.Draw(ActiveScene, Vector2.Zero,
                         new Rectangle((int)CutSceneDrawPosition.X, (int)CutSceneDrawPosition.Y, 1280, 800), Color.White);

@@ -27,51 +27,37 @@ namespace NashRevenge
                     {
                         if (!reflection)
                         {
-                            bbEffect.Begin();
 
-                            GraphicsDevice.Vertices[0].SetSource(treeVertexBuffer[x, y], 0, VertexPositionTexture.SizeInBytes);
-                            GraphicsDevice.VertexDeclaration = treeVertexDeclaration[x, y];
+                            GraphicsDevice.SetVertexBuffer(treeVertexBuffer[x, y]);
 
                             // There are three vertices per triangle in a triangle list. For
                             // example, 10 billboards give 60 vertices and so 20 triangles.
-                            int Len = treeVertexBuffer[x, y].SizeInBytes / VertexPositionTexture.SizeInBytes;
+                            int Len = treeVertexBuffer[x, y].VertexCount;
                             int count = Len / 3;
 
                             // First pass: only texels with alpha of at least 200 are drawn, with
                             // depth writes on. This lets the solid parts of the billboards hide
                             // each other correctly.
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.GreaterEqual;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
                             // Second pass: the soft edges below alpha 200 are blended over what is
                             // already there. Depth writes are off so these see-through fringes do
                             // not block billboards drawn later. This pass must come after the
                             // opaque pass, or the edges would blend against a background that is
                             // not yet drawn.
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
-                            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
+                            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Less;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
                             // The blend, depth and alpha-test states are restored so that later
                             // draws are not clipped or blended by the billboard settings.
-                            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-                            GraphicsDevice.RenderState.AlphaTestEnable = false;
-                            bbEffect.End();
+                            GraphicsDevice.BlendState = BlendState.Opaque;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                         }
                     }
                     break;
@@ -80,62 +66,41 @@ namespace NashRevenge
                     {
                         if (!reflection)
                         {
-                            bbEffect.Begin();
 
-                            GraphicsDevice.Vertices[0].SetSource(grassVertexBuffer[x, y], 0, VertexPositionTexture.SizeInBytes);
-                            GraphicsDevice.VertexDeclaration = grassVertexDeclaration[x, y];
+                            GraphicsDevice.SetVertexBuffer(grassVertexBuffer[x, y]);
 
-                            int Len = grassVertexBuffer[x, y].SizeInBytes / VertexPositionTexture.SizeInBytes;
+                            int Len = grassVertexBuffer[x, y].VertexCount;
                             int count = Len / 3;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.GreaterEqual;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
-                            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
+                            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Less;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
-                            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-                            GraphicsDevice.RenderState.AlphaTestEnable = false;
-                            bbEffect.End();
+                            GraphicsDevice.BlendState = BlendState.Opaque;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                         }
                         else
                         {
                             // Reflections get only the opaque alpha-test pass. Nothing changes
                             // blend or depth state here, so only the alpha test is left on when
                             // this branch ends.
-                            bbEffect.Begin();
 
-                            GraphicsDevice.Vertices[0].SetSource(grassVertexBuffer[x, y], 0, VertexPositionTexture.SizeInBytes);
-                            GraphicsDevice.VertexDeclaration = grassVertexDeclaration[x, y];
+                            GraphicsDevice.SetVertexBuffer(grassVertexBuffer[x, y]);
 
-                            int Len = grassVertexBuffer[x, y].SizeInBytes / VertexPositionTexture.SizeInBytes;
+                            int Len = grassVertexBuffer[x, y].VertexCount;
                             int count = Len / 3;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.GreaterEqual;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
-                            bbEffect.End();
                         }
                     }
                     break;
@@ -144,39 +109,25 @@ namespace NashRevenge
                     {
                         if (!reflection)
                         {
-                            bbEffect.Begin();
 
-                            GraphicsDevice.Vertices[0].SetSource(rockVertexBuffer[x, y], 0, VertexPositionTexture.SizeInBytes);
-                            GraphicsDevice.VertexDeclaration = rockVertexDeclaration[x, y];
+                            GraphicsDevice.SetVertexBuffer(rockVertexBuffer[x, y]);
 
-                            int Len = rockVertexBuffer[x, y].SizeInBytes / VertexPositionTexture.SizeInBytes;
+                            int Len = rockVertexBuffer[x, y].VertexCount;
                             int count = Len / 3;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.GreaterEqual;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
-                            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
+                            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-                            GraphicsDevice.RenderState.AlphaTestEnable = true;
-                            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Less;
-                            GraphicsDevice.RenderState.ReferenceAlpha = 200;
 
-                            bbEffect.CurrentTechnique.Passes[0].Begin();
+                            bbEffect.CurrentTechnique.Passes[0].Apply();
                             GraphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, count);
-                            bbEffect.CurrentTechnique.Passes[0].End();
 
-                            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-                            GraphicsDevice.RenderState.AlphaTestEnable = false;
-                            bbEffect.End();
+                            GraphicsDevice.BlendState = BlendState.Opaque;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                         }
                     }
                     break;
@@ -216,19 +167,19 @@ namespace NashRevenge
                         // The buffer is sized in bytes. DrawActuallBillboards divides by the
                         // vertex size again to recover the count, so the two must use the same
                         // vertex type.
-                        treeVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, tempVerts.Length * VertexPositionTexture.SizeInBytes, BufferUsage.WriteOnly);
+                        treeVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, typeof(VertexPositionTexture), tempVerts.Length, BufferUsage.WriteOnly);
                         treeVertexBuffer[x, y].SetData<VertexPositionTexture>(tempVerts);
-                        treeVertexDeclaration[x, y] = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+                        treeVertexDeclaration[x, y] = VertexPositionTexture.VertexDeclaration;
                         break;
                     case 1:
-                        grassVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, tempVerts.Length * VertexPositionTexture.SizeInBytes, BufferUsage.WriteOnly);
+                        grassVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, typeof(VertexPositionTexture), tempVerts.Length, BufferUsage.WriteOnly);
                         grassVertexBuffer[x, y].SetData<VertexPositionTexture>(tempVerts);
-                        grassVertexDeclaration[x, y] = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+                        grassVertexDeclaration[x, y] = VertexPositionTexture.VertexDeclaration;
                         break;
                     case 2:
-                        rockVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, tempVerts.Length * VertexPositionTexture.SizeInBytes, BufferUsage.WriteOnly);
+                        rockVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, typeof(VertexPositionTexture), tempVerts.Length, BufferUsage.WriteOnly);
                         rockVertexBuffer[x, y].SetData<VertexPositionTexture>(tempVerts);
-                        rockVertexDeclaration[x, y] = new VertexDeclaration(GraphicsDevice, VertexPositionTexture.VertexElements);
+                        rockVertexDeclaration[x, y] = VertexPositionTexture.VertexDeclaration;
                         break;
                 }
             }
@@ -563,7 +514,7 @@ namespace NashRevenge
         /// </summary>
         private void DrawTransitionWSpriteCall()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             DrawTransition();
             spriteBatch.End();
         }

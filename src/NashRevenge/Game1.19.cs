@@ -190,8 +190,8 @@ namespace NashRevenge
         {
             // Opaque, depth-tested drawing. The sprite passes before this leave blending on and
             // depth off.
-            graphics.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            graphics.GraphicsDevice.BlendState = BlendState.Opaque;
+            graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             
             DrawPlayerModel(ref BSH, ref ZoomShipWorld, ref ZoomCamera, true);
             DrawEngineModel(ref Engine[1], ref ZoomShipWorld, ref ZoomCamera, true);
@@ -453,15 +453,15 @@ namespace NashRevenge
         }
 
         /// <summary>
-        /// Render targets match the back buffer's size, format and multisampling, so their textures
+        /// Render targets match the back buffer's size and format, so their textures
         /// can be drawn full screen without scaling.
         /// </summary>
         void SetUpMainMenuTransition()
         {
             PresentationParameters pp = graphics.GraphicsDevice.PresentationParameters;
-            MainMenuTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, graphics.GraphicsDevice.DisplayMode.Format, graphics.GraphicsDevice.DepthStencilBuffer.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality);
-            MenuToBorderTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, graphics.GraphicsDevice.DisplayMode.Format, graphics.GraphicsDevice.DepthStencilBuffer.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality);
-            ZoomIntroTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, graphics.GraphicsDevice.DisplayMode.Format, graphics.GraphicsDevice.DepthStencilBuffer.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality);
+            MainMenuTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, graphics.GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
+            MenuToBorderTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, graphics.GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
+            ZoomIntroTarget = new RenderTarget2D(graphics.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, graphics.GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
         }
 
         /// <summary>
@@ -498,7 +498,7 @@ namespace NashRevenge
             {
                 case IntroState.CALVOVIKIntro:
                     graphics.GraphicsDevice.Clear(new Color(Color.White, whiteAlpha));
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                     spriteBatch.Draw(CALVOVIKLogoScreen, Vector2.Zero, null, WhiteColor, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
                     spriteBatch.Draw(CALVOVIKLogoScreenOverlay, Vector2.Zero, IntroColor);
                     spriteBatch.Draw(BlackTransition, Vector2.Zero, IntroColor3);
@@ -506,13 +506,13 @@ namespace NashRevenge
                     break;
                 case IntroState.BenderIntro:
                     graphics.GraphicsDevice.Clear(Color.Black);
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                     spriteBatch.End();
                     break;
                 case IntroState.Zoom:
                     DrawIntroZoomSprites();
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    spriteBatch.Draw(ZoomIntroTarget.GetTexture(), Vector2.Zero, Color.White);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+                    spriteBatch.Draw(ZoomIntroTarget, Vector2.Zero, Color.White);
                     spriteBatch.End();
                     bloom.Draw(gameTime);
                     break;
@@ -548,9 +548,9 @@ namespace NashRevenge
         {
             // Renders the zoom scene off screen, so DrawIntro can draw it as one texture before
             // the bloom pass. The target must be reset to null before presenting.
-            graphics.GraphicsDevice.SetRenderTarget(0, ZoomIntroTarget);
+            graphics.GraphicsDevice.SetRenderTarget(ZoomIntroTarget);
             graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer | ClearOptions.Target, Color.White, 1f, 0);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             spriteBatch.Draw(ZoomBackgroundMap, ZoomIntroMapPos, Color.White);
             spriteBatch.Draw(ZoomBackground, Vector2.Zero, Color.White);
@@ -566,7 +566,7 @@ namespace NashRevenge
             spriteBatch.End();
             // The 3D boat is drawn after End, on top of the sprites, into the same target.
             DrawSpinningZoomThing();
-            graphics.GraphicsDevice.SetRenderTarget(0, null);
+            graphics.GraphicsDevice.SetRenderTarget(null);
         }
 
         void LoadTitleScreen()

@@ -6,30 +6,12 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
-using JigLibX.Collision;
-using JigLibX.Geometry;
-using JigLibX.Math;
-using JigLibX.Physics;
-using JigLibX.Utils;
-using Dynamic_Sky;
-using Trigger;
-using bcdWater;
-using Faramon;
-using SpriteSystem;
 using BloomPostprocess;
-using TrailSystem;
-using TricksSystem;
-using ShakeNBake;
 using LensFlare;
-using ReflectionComputer;
-using Lotus;
 using Lotus.Threading;
 using TerrainLOD;
-using TerrainLOD.Tools;
-using SkinnedModel;
 
 #endregion
 
@@ -370,20 +352,17 @@ namespace NashRevenge
 		#region Unloaded Content
 
 		/// <summary>
-		/// UnloadGraphicsContent will be called once per game and is the place to unload
+		/// UnloadContent will be called once per game and is the place to unload
 		/// all content loaded at load time.
 		/// </summary>
-		protected override void UnloadGraphicsContent(bool unloadAllContent)
+		protected override void UnloadContent()
 		{
-			if (unloadAllContent == true)
-			{
 				// Three content managers are unloaded: content, levelContent and Content.
 				content.Unload();
 
 				levelContent.Unload();
 
 				Content.Unload();
-			}
 
 		}
 		
@@ -749,7 +728,7 @@ namespace NashRevenge
 								bloom.Draw(gameTime);
 								DrawWeather(gameTime, SinglePlayerCamera);
 								DrawAllSprites();
-								spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+								spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 								DrawTimbersWeaponSelect();
 								spriteBatch.End();
 								break;
@@ -760,13 +739,13 @@ namespace NashRevenge
 								{
 								
 									DrawBorderTarget(gameTime);
-									spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+									spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 									// The border menu scene is drawn to MainMenuTarget first and
 									// then drawn to the screen as a sprite, before bloom runs.
-									spriteBatch.Draw(MainMenuTarget.GetTexture(), Vector2.Zero, Color.White);
+									spriteBatch.Draw(MainMenuTarget, Vector2.Zero, Color.White);
 									spriteBatch.End();
 									bloom.Draw(gameTime);
-									spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+									spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 									if (TransitionActive)
 									{
 										DrawTransition();
@@ -779,7 +758,7 @@ namespace NashRevenge
 									DrawMenuToBorderTransition(gameTime);
 									if (ThreadLoadingInProgress == true)
 									{
-										spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+										spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 										DrawLoadingAnimation();
 										spriteBatch.End();
 									}
@@ -835,24 +814,14 @@ namespace NashRevenge
 				}
 			}
 			#region Standard Stuff
-			base.GraphicsDevice.RenderState.PointSpriteEnable = true;
-			base.GraphicsDevice.RenderState.DepthBufferEnable = true;
-			base.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
+			base.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
-			graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-			graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+			graphics.GraphicsDevice.BlendState = BlendState.Additive;
 			// The viewport is set per camera, so each split-screen half draws only into its own
 			// region.
 			graphics.GraphicsDevice.Viewport = Cam.myViewport;
 
 
-			base.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-			base.GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-			base.GraphicsDevice.RenderState.AlphaTestEnable = true;
-			base.GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-			// With the Greater test against a reference of 0, only pixels whose alpha is 0 are
-			// discarded.
-			base.GraphicsDevice.RenderState.ReferenceAlpha = 0;
 			#endregion
 			#region Skybox Stuffs
 			skyBox.Cam = Cam;
@@ -865,7 +834,7 @@ namespace NashRevenge
 
 			// Culling is set after the skybox is drawn, so the skybox drawing comes before this
 			// cull mode is set.
-			base.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+			base.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
 
 			if (GridUpdated)
 			{

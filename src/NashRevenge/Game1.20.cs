@@ -2,16 +2,6 @@ using System.Resources;
 using System.Threading;
 using System.Xml.Serialization;
 using BloomPostprocess;
-using HelperAssets;
-using IntroScreen;
-using Lotus;
-using Lotus.AudioSystem;
-using Lotus.FileSystem;
-using Lotus.GameServices;
-using Lotus.GameSettings;
-using Lotus.GraphicsSystem;
-using Lotus.InputSystem;
-using Lotus.MessageSystem;
 using Lotus.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -20,8 +10,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Nash_Revenge_Win8;
-using WormholeLibrary;
 namespace NashRevenge
 {
     public partial class Game1 : Game

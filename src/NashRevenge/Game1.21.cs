@@ -26,24 +26,16 @@ namespace NashRevenge
             #region MenuToBorderTarget
             // The whole scene and menu are drawn into MenuToBorderTarget so that the transition
             // code can reuse the finished frame as a texture.
-            GraphicsDevice.SetRenderTarget(0, MenuToBorderTarget);
-            GraphicsDevice.RenderState.PointSpriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+            GraphicsDevice.SetRenderTarget(MenuToBorderTarget);
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            graphics.GraphicsDevice.BlendState = BlendState.Additive;
             graphics.GraphicsDevice.Viewport = TitleScreenCamera.myViewport;
 
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
-            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-            GraphicsDevice.RenderState.ReferenceAlpha = 0;
 
             skyBox.Cam = TitleScreenCamera;
             skyBox.Draw(gameTime);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             switch (CurrentMainMenuState)
             {
                 case MainMenuState.HelpOptions:
@@ -64,6 +56,8 @@ namespace NashRevenge
                     break;
             }
             spriteBatch.End();
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            GraphicsDevice.BlendState = BlendState.Opaque;
 
             //Lensflare changes a bunch of graphics device renderstates. doing it after this.
 
@@ -87,7 +81,7 @@ namespace NashRevenge
 
             #region FinalMenuDrawing
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             float MenuX = 250;
             float MenuY = 360;
@@ -100,7 +94,7 @@ namespace NashRevenge
             // stays at the same screen height while the list scrolls.
             Vector2 StickyOffset = new Vector2(0, 42);
             Color ProperColor = new Color(R, G, B, MainMenuAlpha);
-            Color ShadowColor = new Color(3, 52, 72, MainMenuAlpha);
+            Color ShadowColor = new Color(3, 52, 72, (int)MainMenuAlpha);
             switch (CurrentMainMenuState)
             {
                 #region Intro Main & Main
@@ -113,7 +107,7 @@ namespace NashRevenge
                             //Selecting, do a better drawing
                             spriteBatch.Draw(SelectorOverlay,
                                 MainMenuOptions[i].Offset + DepthOffset - MenuSelectedIndex * StickyOffset,
-                                new Color(255, 255, 255, MainMenuAlpha));
+                                new Color(255, 255, 255, (int)MainMenuAlpha));
 
                             spriteBatch.DrawString(spriteFont, MainMenuOptions[i].Text,
                                 MainMenuOptions[i].Offset + Vector2.One - MenuSelectedIndex * StickyOffset,
@@ -122,7 +116,7 @@ namespace NashRevenge
 
                             spriteBatch.DrawString(spriteFont, MainMenuOptions[i].Text,
                                 MainMenuOptions[i].Offset - MenuSelectedIndex * StickyOffset,
-                                new Color(255, 255, 255, MainMenuAlpha), 0, Vector2.Zero, MainMenuOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
+                                new Color(255, 255, 255, (int)MainMenuAlpha), 0, Vector2.Zero, MainMenuOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
 
                         }
                         else
@@ -177,7 +171,7 @@ namespace NashRevenge
                             //Selecting, do a better drawing
                             spriteBatch.Draw(SelectorOverlay,
                                 CampaignOptions[i].Offset + DepthOffset - MenuSelectedIndex * StickyOffset,
-                                new Color(255, 255, 255, MainMenuAlpha));
+                                new Color(255, 255, 255, (int)MainMenuAlpha));
 
                             spriteBatch.DrawString(spriteFont, CampaignOptions[i].Text,
                                 CampaignOptions[i].Offset + Vector2.One - MenuSelectedIndex * StickyOffset,
@@ -186,7 +180,7 @@ namespace NashRevenge
 
                             spriteBatch.DrawString(spriteFont, CampaignOptions[i].Text,
                                 CampaignOptions[i].Offset - MenuSelectedIndex * StickyOffset,
-                                new Color(255, 255, 255, MainMenuAlpha), 0, Vector2.Zero, CampaignOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
+                                new Color(255, 255, 255, (int)MainMenuAlpha), 0, Vector2.Zero, CampaignOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
                             if (i == 2)
                             {
                                 spriteBatch.DrawString(spriteFont, DifficutyText,
@@ -247,7 +241,7 @@ namespace NashRevenge
                                     //Selecting, do a better drawing
                                     spriteBatch.Draw(SelectorOverlay,
                                         HelpOptions[i].Offset + DepthOffset - MenuSelectedIndex * StickyOffset,
-                                        new Color(255, 255, 255, MainMenuAlpha));
+                                        new Color(255, 255, 255, (int)MainMenuAlpha));
 
                                     spriteBatch.DrawString(spriteFont, HelpOptions[i].Text,
                                         HelpOptions[i].Offset + Vector2.One - MenuSelectedIndex * StickyOffset,
@@ -256,7 +250,7 @@ namespace NashRevenge
 
                                     spriteBatch.DrawString(spriteFont, HelpOptions[i].Text,
                                         HelpOptions[i].Offset - MenuSelectedIndex * StickyOffset,
-                                        new Color(255, 255, 255, MainMenuAlpha), 0, Vector2.Zero, HelpOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
+                                        new Color(255, 255, 255, (int)MainMenuAlpha), 0, Vector2.Zero, HelpOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
 
                                 }
                                 else
@@ -294,14 +288,14 @@ namespace NashRevenge
                 case MainMenuState.Load:
                     for (int i = 0; i < Names.Count; i++)
                     {
-                        spriteBatch.DrawString(spriteFont, Names[i].DisplayName, Vector2.One + new Vector2(MenuX, MenuY + 50 + 40 * i), new Color(0, 0, 0, MainMenuAlpha));
+                        spriteBatch.DrawString(spriteFont, Names[i].DisplayName, Vector2.One + new Vector2(MenuX, MenuY + 50 + 40 * i), new Color(0, 0, 0, (int)MainMenuAlpha));
                         if (i == MenuSelectedIndex)
                         {
                             spriteBatch.DrawString(spriteFont, Names[i].DisplayName,
                                 new Vector2(MenuX, MenuY + 50 + 40 * i),
-                                new Color(255, 255, 255, MainMenuAlpha));
+                                new Color(255, 255, 255, (int)MainMenuAlpha));
                             spriteBatch.Draw(SelectorOverlay, new Vector2(MenuX - 35, MenuY + 50 + 40 * i),
-                                new Color(255, 255, 255, MainMenuAlpha));
+                                new Color(255, 255, 255, (int)MainMenuAlpha));
                         }
                         else
                             spriteBatch.DrawString(spriteFont, Names[i].DisplayName, new Vector2(MenuX, MenuY + 50 + 40 * i), ProperColor);
@@ -326,10 +320,10 @@ namespace NashRevenge
             #endregion
 
             #region PostMenu Drawing
-            // The render target must be unbound before GetTexture, because the texture cannot be
+            // The render target must be unbound before it is drawn as a texture, because the texture cannot be
             // read while it is still set as the target.
-            GraphicsDevice.SetRenderTarget(0, null);
-            MenuToBorderTargetTexture = MenuToBorderTarget.GetTexture();
+            GraphicsDevice.SetRenderTarget(null);
+            MenuToBorderTargetTexture = MenuToBorderTarget;
             if (TitleToMainMenuTransitionActive)
             {
                 DrawTitleToMainMenuTransition(gameTime);
@@ -340,7 +334,7 @@ namespace NashRevenge
                 // here.
                 if (!MenuToBattleTransition)
                 {
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                     spriteBatch.Draw(MenuToBorderTargetTexture, Vector2.Zero, Color.White);
                     spriteBatch.End();
                 }
@@ -353,20 +347,20 @@ namespace NashRevenge
                 // MenuIntro fades in by 5 alpha per frame, reaching full after 51 frames, and
                 // clamps at 255.
                 MenuIntroAlpha = (byte)MathHelper.Clamp(MenuIntroAlpha + 5, 0, 255);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 spriteBatch.Draw(MenuIntro, Vector2.Zero, new Color(Color.White, MenuIntroAlpha));
                 spriteBatch.End();
             }
 
             if (CurrentMainMenuState == MainMenuState.LeaderBoard)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 DrawGlobalScores();
                 spriteBatch.End();
             }
             if (CurrentMainMenuState == MainMenuState.AreYouSure)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 if (Guide.IsTrialMode)
                 {
                     spriteBatch.Draw(AreYouSureImage, Vector2.Zero, Color.White);

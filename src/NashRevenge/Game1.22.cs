@@ -8,13 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Lotus.Components;
-using Lotus;
 using Highscores;
-using Lotus.Curves;
-using Lotus.Collision;
-using Lotus.Drawables;
-using NashRevenge.Dialogs;
 using Lotus.Threading;
 
 namespace NashRevenge
@@ -946,15 +940,14 @@ namespace NashRevenge
         private void DrawBorderMenu(GameTime gameTime)
         {
             spriteBatch.Begin(
-                SpriteBlendMode.AlphaBlend, 
                 SpriteSortMode.Deferred,
-                SaveStateMode.SaveState
+                BlendState.AlphaBlend
                 );
             spriteBatch.Draw(BorderBanner, Vector2.Zero, Color.White);
 
             Vector2 offSet = new Vector2(-40, 0);
             Color menuCol = new Color(R, G, B, MainMenuAlpha);
-            Color menuColor = new Color(0, 0, 0, MainMenuAlpha);
+            Color menuColor = new Color(0, 0, 0, (int)MainMenuAlpha);
             float scaler = 1.5f;
 
             for (int i = 0; i < BattleMenuOptions.Count; i++)

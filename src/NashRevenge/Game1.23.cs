@@ -15,25 +15,15 @@ namespace NashRevenge
             // because DrawWater samples them.
             DrawRefractionMap(gameTime, ref SinglePlayerCamera, false);
             DrawReflectionMap(gameTime, ref reflectionCam, false);
-            GraphicsDevice.SetRenderTarget(0, MainMenuTarget);
-            GraphicsDevice.RenderState.PointSpriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+            GraphicsDevice.SetRenderTarget(MainMenuTarget);
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            graphics.GraphicsDevice.BlendState = BlendState.Additive;
             graphics.GraphicsDevice.Viewport = SinglePlayerCamera.myViewport;
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            // Alpha test with reference 0 discards fully transparent pixels so they do not write
-            // depth.
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
-            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-            GraphicsDevice.RenderState.ReferenceAlpha = 0;
             skyBox.Cam = SinglePlayerCamera;
             skyBox.Draw(gameTime);
             // Skybox draws before the cull mode is set; everything after uses counter-clockwise
             // culling.
-            GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
             lensFlare.View = SinglePlayerCamera.myView;
             lensFlare.Projection = SinglePlayerCamera.myProjection;
             lensFlare.Draw(gameTime, ref SinglePlayerCamera);
@@ -50,7 +40,7 @@ namespace NashRevenge
             DrawWeather(gameTime, SinglePlayerCamera);
             DrawBorderMenu(gameTime);
             // Restores the back buffer so later drawing goes to the screen, not MainMenuTarget.
-            GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+            GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
         }
 
 		private void DrawMenuToBorderTransition(GameTime gameTime)
@@ -66,13 +56,12 @@ namespace NashRevenge
                     DrawMainMenu(gameTime);
                 }
             }
-            GraphicsDevice.RenderState.StencilEnable = false;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             // While a level loads and the transition is towards the menu, the last menu frame is
             // shown as is; otherwise the border/transition texture is the backdrop.
             if (!MenuToBattleTransition && ThreadLoadingInProgress)
             {
-                spriteBatch.Draw(MainMenuTarget.GetTexture(), Vector2.Zero, Color.White);
+                spriteBatch.Draw(MainMenuTarget, Vector2.Zero, Color.White);
             }
             else
             {
@@ -85,29 +74,21 @@ namespace NashRevenge
             {
                 // First pass writes 1 into the stencil buffer wherever the scaled title mask is
                 // drawn.
-                GraphicsDevice.RenderState.StencilEnable = true;
-                GraphicsDevice.RenderState.StencilFunction = CompareFunction.Always;
-                GraphicsDevice.RenderState.StencilPass = StencilOperation.Replace;
-                GraphicsDevice.RenderState.ReferenceStencil = 1;
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, StencilMaskWrite, null);
                 // The mask is centred on its own middle at (640, 600) and scaled by
                 // TitleTransitionZoom, so the revealed area grows or shrinks with the zoom.
                 spriteBatch.Draw(TitleScreenMask, new Vector2(640.0f, 600.0f), null, Color.White, 0f, new Vector2((float)(TitleScreenMask.Width / 2), (float)(TitleScreenMask.Height / 2)), TitleTransitionZoom, SpriteEffects.None, 0f);
                 spriteBatch.End();
-                GraphicsDevice.RenderState.StencilEnable = true;
                 // Second pass draws the menu target only where the stencil equals 1, i.e. inside
                 // the mask shape.
-                GraphicsDevice.RenderState.StencilFunction = CompareFunction.Equal;
-                GraphicsDevice.RenderState.ReferenceStencil = 1;
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                spriteBatch.Draw(MainMenuTarget.GetTexture(), Vector2.Zero, Color.White);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, StencilMaskTest, null);
+                spriteBatch.Draw(MainMenuTarget, Vector2.Zero, Color.White);
                 spriteBatch.End();
-                GraphicsDevice.RenderState.StencilEnable = false;
             }
             bloom.Draw(gameTime);
             if (ThreadLoadingInProgress)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 DrawLoadingAnimation();
                 spriteBatch.End();
             }
@@ -375,7 +356,7 @@ namespace NashRevenge
         void DrawAllSprites()
         {
             graphics.GraphicsDevice.Viewport= SinglePlayerCamera.myViewport;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             // Crosshair and arrow are drawn in dev mode as well as when the map is shown.
             if (ShowMap || devMode)
@@ -441,7 +422,7 @@ namespace NashRevenge
                 // opaque.
                 for (int i = 0; i < Sprites.Count; i++)
                 {
-                    spriteBatch.Draw(Sprites[i].Texture, Sprites[i].Position, null, new Color(255, 255, 255, SpriteAlpha), 0f, Vector2.Zero, Sprites[i].Scale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(Sprites[i].Texture, Sprites[i].Position, null, new Color(255, 255, 255, (int)SpriteAlpha), 0f, Vector2.Zero, Sprites[i].Scale, SpriteEffects.None, 0);
                 }
                 for (int i = 0; i < NonStaticSprites.Count; i++)
                 {
@@ -475,8 +456,8 @@ namespace NashRevenge
                 {
                     // Black copies offset by one pixel are drawn first so the orange text sits on
                     // a drop shadow.
-                    spriteBatch.DrawString(spriteFont, BigText, Vector2.One + new Vector2(200, 312), new Color(0, 0, 0, (byte)255), 0.0f, Vector2.Zero, 1.7f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(spriteFont, BigSubText, Vector2.One + new Vector2(300, 375), new Color(0, 0, 0, (byte)255), 0.0f, Vector2.Zero, 0.85f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(spriteFont, BigText, Vector2.One + new Vector2(200, 312), new Color(0, 0, 0, 255), 0.0f, Vector2.Zero, 1.7f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(spriteFont, BigSubText, Vector2.One + new Vector2(300, 375), new Color(0, 0, 0, 255), 0.0f, Vector2.Zero, 0.85f, SpriteEffects.None, 1);
                     spriteBatch.DrawString(spriteFont, BigText, new Vector2(200, 312), Color.Orange, 0.0f, Vector2.Zero, 1.7f, SpriteEffects.None, 1);
                     spriteBatch.DrawString(spriteFont, BigSubText, new Vector2(300, 375), Color.Orange, 0.0f, Vector2.Zero, 0.85f, SpriteEffects.None, 1);
                 }

@@ -474,11 +474,10 @@ namespace NashRevenge
             /// </summary>
             public static readonly VertexElement[] VertexElements = new VertexElement[]
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3,
-                VertexElementMethod.Default,
+                new VertexElement(0, VertexElementFormat.Vector3,
                 VertexElementUsage.Position, 0),
-                new VertexElement(0,sizeof(float) * 3,
-                VertexElementFormat.Single, VertexElementMethod.Default,
+                new VertexElement(sizeof(float) * 3,
+                VertexElementFormat.Single,
                 VertexElementUsage.PointSize, 0)
             };
             public static int SizeInBytes = sizeof(float) * 4;

@@ -758,8 +758,8 @@ namespace NashRevenge
         }
         void DrawDead()
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,
+                BlendState.AlphaBlend);
             DrawMovieInstances();
             if(BorderPirateMode)
             {

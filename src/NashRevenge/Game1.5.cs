@@ -57,9 +57,6 @@ namespace NashRevenge
                     mesh.Draw();
                 }
             }
-            // Particle systems may turn point sprites on, so they are switched off after each
-            // model draw.
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         private void DrawModelFBXRed(ref Model model, ref Matrix world, ref Camera Cam)
         {
@@ -85,7 +82,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         private void DrawModelFBXWhite(ref Model model, ref Matrix world, ref Camera Cam)
         {
@@ -110,7 +106,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         private void DrawWeaponOnShip(ref Model model, ref Matrix world, ref Camera Cam)
         {
@@ -128,7 +123,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         private void DrawQuestSpheres(ref Model model, ref Matrix world, ref Camera Cam, bool Lighted)
         {
@@ -171,7 +165,6 @@ namespace NashRevenge
                 }
             }
 
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         private void DrawModelFBXColored(ref Model model, ref Matrix world, ref Camera Cam, Color color)
         {
@@ -190,7 +183,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         /// <summary>
         /// model MUST BE an FBX (otherwise the Enables dont work)
@@ -220,7 +212,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         /// <summary>
         /// model MUST BE an FBX (otherwise the Enables dont work)
@@ -244,7 +235,6 @@ namespace NashRevenge
                 }
                 mesh.Draw();
             }
-            GraphicsDevice.RenderState.PointSpriteEnable = false;
         }
         #endregion
         #region Update Barrel/Back Roll

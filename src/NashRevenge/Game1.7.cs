@@ -112,7 +112,7 @@ namespace NashRevenge
             GraphicsDevice.Viewport = MiniMapPort;
             // SaveState restores the device state after End, which keeps the 3D render settings
             // intact.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,SpriteSortMode.Deferred,SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,BlendState.AlphaBlend);
             // The radar is drawn in every case except when BorderPirateMode is off and
             // ChangeMiniMap is on. The & operator evaluates both flags.
             if (!BorderPirateMode & ChangeMiniMap)

@@ -399,7 +399,7 @@ namespace NashRevenge
         {
             // Instanced geometry is drawn opaque. Alpha blending is switched off here regardless
             // of what was set before.
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            GraphicsDevice.BlendState = BlendState.Opaque;
 
 
             // Dev mode draws every placed instance from the global list. Normal play draws only
@@ -764,7 +764,7 @@ namespace NashRevenge
         {
 
             // Each save overwrites the file under the title location with the full current layout.
-            string pathString = StorageContainer.TitleLocation + "\\" + FilePath;
+            string pathString = Path.Combine(StorageContainer.TitleLocation, FilePath);
 
             StreamWriter sr = new StreamWriter(pathString);
 

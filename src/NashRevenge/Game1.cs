@@ -473,6 +473,8 @@ namespace NashRevenge
         
         RenderTarget2D MenuToBorderTarget;
         Texture2D MenuToBorderTargetTexture;
+        DepthStencilState StencilMaskWrite = new DepthStencilState { DepthBufferEnable = false, StencilEnable = true, StencilFunction = CompareFunction.Always, StencilPass = StencilOperation.Replace, ReferenceStencil = 1 };
+        DepthStencilState StencilMaskTest = new DepthStencilState { DepthBufferEnable = false, StencilEnable = true, StencilFunction = CompareFunction.Equal, ReferenceStencil = 1 };
 
         #endregion
     }

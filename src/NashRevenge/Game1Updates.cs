@@ -180,7 +180,6 @@ namespace NashRevenge
             // second.
             float currentTime = (float)gameTime.TotalGameTime.TotalMilliseconds / 100f;
 
-            GraphicsDevice.RenderState.StencilEnable = false;
 
             // Grab everything we need in terms of the Render Targets
             DrawReflectionMap(gameTime, ref reflectionCam, true);
@@ -189,19 +188,11 @@ namespace NashRevenge
             // The whole title frame goes into MainMenuTarget rather than the back buffer.
             // DrawTitleToMainMenuTransition reuses that texture as the backdrop under the growing
             // mask.
-            GraphicsDevice.SetRenderTarget(0, MainMenuTarget);
+            GraphicsDevice.SetRenderTarget(MainMenuTarget);
             GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1f, 0);
-            GraphicsDevice.RenderState.PointSpriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            graphics.GraphicsDevice.BlendState = BlendState.Additive;
             graphics.GraphicsDevice.Viewport = TitleScreenCamera.myViewport;
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.AlphaBlendOperation = BlendFunction.Add;
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
-            GraphicsDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-            GraphicsDevice.RenderState.ReferenceAlpha = 0;
 
             skyBox.Cam = TitleScreenCamera;
             skyBox.Draw(gameTime);
@@ -220,27 +211,27 @@ namespace NashRevenge
             // overlay fades out as the camera reaches the water.
             if (ZoomToTitleTransitionAlpha > 1)
             {
-                ZoomSpaceColor = new Color(255, 255, 255, ZoomToTitleTransitionAlpha);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                ZoomSpaceColor = new Color(255, 255, 255, (int)ZoomToTitleTransitionAlpha);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 spriteBatch.Draw(ZoomBackgroundMap, ZoomIntroMapPos, ZoomSpaceColor);
                 spriteBatch.Draw(ZoomBackground, Vector2.Zero, ZoomSpaceColor);
                 // The radar is rotated about its own centre and placed at screen point (640, 400).
                 spriteBatch.Draw(ZoomRadarOverlay, new Vector2(640, 400), null, ZoomSpaceColor, ZoomRadarRotation, new Vector2((float)(ZoomRadarOverlay.Width / 2), (float)(ZoomRadarOverlay.Height / 2)), 1f, SpriteEffects.None, 0f);
          
-                foreach (MovieInstance instance in LoadingInstances)
+                foreach (GameTraining360.MovieInstance instance in LoadingInstances)
                 {
                     spriteBatch.Draw(instance.Sprite, instance.destinationRect, instance.sourceRect, ZoomSpaceColor);
                 }
 
                 ZoomOceanColor = Color.Black;
-                ZoomOceanColor = new Color(140, 197, 247, ZoomToTitleTransitionAlpha);
+                ZoomOceanColor = new Color(140, 197, 247, (int)ZoomToTitleTransitionAlpha);
                 spriteBatch.End();
             }
 
 
             
                 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             if (!SplashCoverInstance.done)
             {
@@ -269,6 +260,8 @@ namespace NashRevenge
 
 
             spriteBatch.End();
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            GraphicsDevice.BlendState = BlendState.Opaque;
 
 
             
@@ -288,10 +281,10 @@ namespace NashRevenge
             }
 
             // Reset the Render Target
-            GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+            GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            spriteBatch.Draw(MainMenuTarget.GetTexture(), Vector2.Zero, Color.White);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+            spriteBatch.Draw(MainMenuTarget, Vector2.Zero, Color.White);
             spriteBatch.End();
 
             bloom.Draw(gameTime);
@@ -320,20 +313,16 @@ namespace NashRevenge
         private void DrawTitleToMainMenuTransition(GameTime gameTime)
         {
             // Draw the rendered title screen over the whole screen
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            spriteBatch.Draw(MainMenuTarget.GetTexture(), Vector2.Zero, Color.White);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+            spriteBatch.Draw(MainMenuTarget, Vector2.Zero, Color.White);
             spriteBatch.End();
 
             // Enable Stencil
             // Write the reference value into the stencil buffer wherever the mask is drawn
-            GraphicsDevice.RenderState.StencilEnable = true;
-            GraphicsDevice.RenderState.StencilFunction = CompareFunction.Always;
-            GraphicsDevice.RenderState.StencilPass = StencilOperation.Replace;
-            GraphicsDevice.RenderState.ReferenceStencil = 1;
 
 
             // Draw the growing mask
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, StencilMaskWrite, null);
             // The mask is scaled by TitleTransitionZoom around its centre at (640, 600), so the
             // visible window grows outward from that point.
             spriteBatch.Draw(TitleScreenMask, new Vector2(640f, 600f), null, Color.White, 0f, new Vector2(TitleScreenMask.Width / 2, TitleScreenMask.Height / 2), TitleTransitionZoom, SpriteEffects.None, 1f);
@@ -341,17 +330,12 @@ namespace NashRevenge
 
             // Enable Stencil again
             // Only draw where stencil == 1
-            GraphicsDevice.RenderState.StencilEnable = true;
-            GraphicsDevice.RenderState.StencilFunction = CompareFunction.Equal;
-            GraphicsDevice.RenderState.ReferenceStencil = 1;
 
             // Draw the menu border inside the mask
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, StencilMaskTest, null);
             spriteBatch.Draw(MenuToBorderTargetTexture, Vector2.Zero, Color.White);
             spriteBatch.End();
 
-            // Disable stencil again when we're done
-            GraphicsDevice.RenderState.StencilEnable = false;
 
         }
 
@@ -643,7 +627,7 @@ namespace NashRevenge
 
             if (Xbox == true)
             {
-                spriteBatch.DrawString(spriteFont, "Player 1: Active", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(spriteFont, "Player 1: Active", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, (int)MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
                 spriteBatch.DrawString(spriteFont, "Player 1: Active", Player1BasePosition + new Vector2(50,10), new Color(R, G, B, MainMenuAlpha), 0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
             }
 
@@ -653,14 +637,14 @@ namespace NashRevenge
             if (Player2Found == true)
             {
                 spriteBatch.Draw(SelectorOverlayB, Player1BasePosition, Color.White);
-                spriteBatch.DrawString(spriteFont, "Player 2: Active", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(spriteFont, "Player 2: Active", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, (int)MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
                 spriteBatch.DrawString(spriteFont, "Player 2: Active", Player1BasePosition + new Vector2(50,10), new Color(R, G, B, MainMenuAlpha), 0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
             }
             else
             {
                 spriteBatch.Draw(SelectorOverlay, Player1BasePosition, Color.White);
-                spriteBatch.DrawString(spriteFont, "Player 2: Join Co Op", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
-                spriteBatch.DrawString(spriteFont, "Player 2: Join Co Op", Player1BasePosition + new Vector2(50,10), new Color(255, 255, 255, MainMenuAlpha), 0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(spriteFont, "Player 2: Join Co Op", Player1BasePosition + new Vector2(50,10) + Vector2.One, new Color(0, 0, 0, (int)MainMenuAlpha), 0.0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(spriteFont, "Player 2: Join Co Op", Player1BasePosition + new Vector2(50,10), new Color(255, 255, 255, (int)MainMenuAlpha), 0f, Vector2.Zero,0.7f, SpriteEffects.None, 0f);
             }
         }
         #endregion

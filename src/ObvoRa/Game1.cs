@@ -12,7 +12,7 @@ using Highscores;
 using Lotus.Threading;
 using Particle3DSample;
 
-namespace ObvoRa
+namespace NashRevenge
 {
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
@@ -713,15 +713,12 @@ namespace ObvoRa
             HighscoreComponent c = new HighscoreComponent(this, null, "ObvoRa Save Data");
             Components.Add(c);
 
-            // Adapters below pixel shader 2.0 are rejected when the device is created, so on such
-            // hardware startup fails instead of running with missing effects.
-            graphics.MinimumPixelShaderProfile = ShaderProfile.PS_2_0;
             // The 1280×800 size below is only the starting size. Once resizing is allowed, the
             // client area can take any size, and the Resize handler has to deal with that.
             Window.AllowUserResizing = true;
-            Window.ClientSizeChanged += new EventHandler(Resize);
+            Window.ClientSizeChanged += new EventHandler<EventArgs>(Resize);
             // Raised when the window moves to a different display adapter or monitor.
-            Window.ScreenDeviceNameChanged += new EventHandler(DeviceChanged);
+            Window.ScreenDeviceNameChanged += new EventHandler<EventArgs>(DeviceChanged);
             graphics.PreferredBackBufferHeight = 800;
             graphics.PreferredBackBufferWidth = 1280;
             // With a fixed step, counts taken per Update call map to real time. At the default 60
