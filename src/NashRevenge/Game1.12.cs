@@ -265,7 +265,7 @@ namespace NashRevenge
                         }
                     }
                 }
-                else if (Distance > 15)
+                else if (Distance > 15 && Distance <= 75)
                 {
                     // The HUD is only torn down while the press prompt is still up, that is,
                     // before the player pressed A on this approach.
