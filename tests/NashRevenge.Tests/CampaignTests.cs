@@ -1,0 +1,174 @@
+using System;
+using System.Collections;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace NashRevenge.Tests
+{
+    public class CampaignTests
+    {
+        [Fact]
+        public void NewGamePlaysItsCutsceneThenLevelOneAndItsTutorial()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, false);
+                game.Until(() => Sub(game) == "Playing", 3000, "the cutscene to end and level 1 to start");
+                Assert.Equal(1, game.Get<int>("level"));
+                Assert.Equal("Content/Textures/Levels/Level1World", game.Get<Texture2D>("displacementTexture").Name);
+                Assert.NotEmpty(game.Get<IList>("ModelPositions"));
+                // After Jenna's opening line the first lesson shows.
+                game.Until(() => game.Get<IList>("Sprites").Count > 0, 3000, "the first lesson");
+                Assert.Equal(1, game.Get<int>("subLevel"));
+                Assert.Equal("Content/Textures/Tutorial/Throttle", Field<Texture2D>(game.Get<IList>("Sprites")[0], "Texture").Name);
+            });
+        }
+
+        [Fact]
+        public void BackSkipsTheTutorialAndThePiratesCatchLeadsToLevelTwo()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, false);
+                SkipCutscene(game);
+                game.Until(() => game.Get<IList>("Sprites").Count > 0, 3000, "the first lesson");
+                game.Press(Buttons.Back);
+                Assert.Equal(7, game.Get<int>("subLevel"));
+                Assert.Empty(game.Get<IList>("Sprites"));
+                Assert.Equal("W0Chase", Field<object>(game.Get<IList>("Quests")[0], "Name").ToString());
+                game.Until(() => Sub(game) == "Cutscene", 3000, "the pirates to catch Nash");
+                SkipCutscene(game);
+                Assert.Equal(2, game.Get<int>("level"));
+                Assert.Equal("Content/Textures/Levels/Level2Terrain", game.Get<Texture2D>("displacementTexture").Name);
+                Assert.Equal(2, game.Get<IList>("QuestSpheres").Count);
+            });
+        }
+
+        [Fact]
+        public void QuestSphereOffersItsQuestAndFindingTheRumCompletesIt()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, true);
+                SkipCutscene(game);
+                game.Press(Buttons.Back);
+                game.Until(() => Sub(game) == "Cutscene", 3000, "the pirates to catch Nash");
+                SkipCutscene(game);
+
+                // The lost son's mother starts talking, but Nash sails off to the bartender.
+                Vector3 mother = new Vector3(180, 0, 180), bartender = new Vector3(270, 0, 300);
+                Sail(game, () => mother, Near(game, mother), false);
+                game.Press(Buttons.A);
+                Assert.True(game.Get<bool>("HUDCompActive"));
+                Sail(game, () => bartender, Near(game, bartender), false);
+                game.Press(Buttons.A);
+                game.Until(() => game.Get<bool>("OkUpdateQuestOption"), 3000, "the bartender's offer");
+                Assert.StartsWith("This is a disaster", game.Get<string>("QuestLine1"));
+                Assert.Equal(game.Get<string>("QuestLine3"), game.Get<string>("ActiveSubtitleText"));
+                game.Press(Buttons.A);
+                object quest = game.Get<IList>("Quests")[0];
+                Assert.Equal("W1FindRum", Field<object>(quest, "Name").ToString());
+                Assert.Equal(6, game.Get<IList>("RumBottles").Count);
+
+                // The arrow leads from bottle to bottle.
+                Sail(game, () => Field<Vector3>(quest, "ArrowTarget"), () => game.Get<IList>("Quests").Count == 0, true);
+                PlayerShip ship = game.Get<PlayerShip>("Player");
+                Assert.Equal(750, ship.Money);
+                Assert.Equal(750, ship.MoneyCollected);
+                Assert.Equal(1, ship.QuestsCompleted);
+                Assert.StartsWith("Thanks you saved the party", game.Get<string>("QuestLine1"));
+            });
+        }
+
+        [Fact]
+        public void StartSkipsTheCutscenePanelByPanel()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, false);
+                game.Until(() => !game.Get<bool>("TransitionActive"), 600, "the fade into the cutscene");
+                int panels = game.Get<IList>("Cutscenes").Count;
+                for (int panel = 1; panel < panels; panel++)
+                {
+                    game.Press(Buttons.Start);
+                    Assert.Equal(panel, game.Get<int>("cutsceneIndex"));
+                }
+                game.Press(Buttons.Start);
+                Assert.True(game.Get<bool>("TransitionActive"));
+                game.Until(() => Sub(game) == "Playing", 300, "level 1");
+                Assert.Equal(1, game.Get<int>("level"));
+            });
+        }
+
+        static string Sub(GameDriver game)
+        {
+            return game.Get<object>("CurrentSubState").ToString();
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name).GetValue(owner);
+        }
+
+        /// <summary>Main menu, Story Mode, then Start, on easy difficulty if asked: the opening cutscene.</summary>
+        static void StartCampaign(GameDriver game, bool easy)
+        {
+            game.ToMainMenu();
+            // Game1 goes on loading on a worker thread (the pause menu last); a game disposed before
+            // that ends takes the test host down.
+            game.Until(() => game.Get<IList>("PauseMenuNames").Count == 6 && game.Get<bool>("EndVideoLoaded"), 3000, "the menu's loads");
+            game.Press(Buttons.X);
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            Assert.Equal("Campaign", game.MenuState);
+            if (easy)
+            {
+                game.Press(Buttons.DPadDown);
+                game.Press(Buttons.DPadDown);
+                game.Press(Buttons.DPadLeft);
+                game.Press(Buttons.DPadUp);
+                game.Press(Buttons.DPadUp);
+            }
+            game.Press(Buttons.A);
+            game.Until(() => Sub(game) == "Cutscene", 300, "the opening cutscene");
+            Assert.Equal("SinglePlayer", game.State);
+        }
+
+        static void SkipCutscene(GameDriver game)
+        {
+            game.Until(() => !game.Get<bool>("TransitionActive"), 600, "the fade into the cutscene");
+            for (int i = 0; i < 20 && !game.Get<bool>("TransitionActive"); i++)
+                game.Press(Buttons.Start);
+            game.Until(() => Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "play");
+        }
+
+        static Func<bool> Near(GameDriver game, Vector3 spot)
+        {
+            return () => Vector3.Distance(game.Get<PlayerShip>("Player").Position * new Vector3(1, 0, 1), spot) < 8;
+        }
+
+        /// <summary>Steers player one's boat at the target with throttle and left stick (and boost if asked) until done.</summary>
+        static void Sail(GameDriver game, Func<Vector3> target, Func<bool> done, bool boost)
+        {
+            game.Axis(1, -1);
+            for (int i = 0; !done(); i++)
+            {
+                Assert.True(i < 8000, "Gave up sailing");
+                Assert.Equal("Playing", Sub(game));
+                PlayerShip ship = game.Get<PlayerShip>("Player");
+                Vector3 to = target() - ship.Position;
+                to.Y = 0;
+                to.Normalize();
+                float side = Vector3.Dot(to, new Vector3(-ship.Direction.Z, 0, ship.Direction.X));
+                game.Axis(0, Vector3.Dot(to, ship.Direction) < 0 ? Math.Sign(side + 0.001f) : MathHelper.Clamp(side * 3, -1, 1));
+                game.Hold(Buttons.Y, boost && i % 40 < 3);
+                game.Frames(1);
+            }
+            game.Hold(Buttons.Y, false);
+            game.Axis(0, 0);
+            game.Axis(1, 0);
+        }
+    }
+}
