@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Lotus.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -186,7 +188,31 @@ namespace NashRevenge.Tests
                 if (pad != IntPtr.Zero)
                     close(pad);
             while (detach(0) == 0) { }
+            FinishWorkerThreads();
             Game.Dispose();
+        }
+
+        /// <summary>
+        /// Content still loads on the game's worker threads while the menu shows: lets each live
+        /// worker finish what it was given, running the graphics work it hands to this thread.
+        /// </summary>
+        void FinishWorkerThreads()
+        {
+            int finished = 0, started = 0;
+            foreach (FieldInfo field in typeof(Game1).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                ManagedThread worker = field.GetValue(Game) as ManagedThread;
+                if (worker == null || (bool)typeof(ManagedThread).GetField("killed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker))
+                    continue;
+                started++;
+                worker.AddTask(() => Interlocked.Increment(ref finished));
+            }
+            Stopwatch clock = Stopwatch.StartNew();
+            while (Volatile.Read(ref finished) < started && clock.Elapsed < TimeSpan.FromSeconds(60))
+            {
+                RunHandedWork.Invoke(null, null);
+                Thread.Sleep(1);
+            }
         }
     }
 }
