@@ -163,7 +163,10 @@ namespace NashRevenge.Tests
             get { return Get<object>("CurrentGameState").ToString(); }
         }
 
-        /// <summary>Plays the intro until the title screen takes Start, then presses it: the main menu (in trial, its intro page).</summary>
+        /// <summary>
+        /// Plays the intro until the title screen takes Start, then presses it: the main menu (in
+        /// trial, its intro page), once the content that loads behind the menu is in.
+        /// </summary>
         public void ToMainMenu()
         {
             Until(() => Get<object>("currentIntroState").ToString() == "TitleScreen", 3000, "the title screen");
@@ -173,6 +176,7 @@ namespace NashRevenge.Tests
                 return State == "Menu";
             }, 600, "the main menu");
             Until(() => !Get<bool>("TitleToMainMenuTransitionActive"), 600, "the title transition");
+            FinishWorkerThreads(() => Frames(1));
         }
 
         public string MenuState
@@ -188,15 +192,19 @@ namespace NashRevenge.Tests
                 if (pad != IntPtr.Zero)
                     close(pad);
             while (detach(0) == 0) { }
-            FinishWorkerThreads();
+            FinishWorkerThreads(() =>
+            {
+                RunHandedWork.Invoke(null, null);
+                Thread.Sleep(1);
+            });
             Game.Dispose();
         }
 
         /// <summary>
         /// Content still loads on the game's worker threads while the menu shows: lets each live
-        /// worker finish what it was given, running the graphics work it hands to this thread.
+        /// worker finish what it was given, stepping the game with step meanwhile.
         /// </summary>
-        void FinishWorkerThreads()
+        void FinishWorkerThreads(Action step)
         {
             int finished = 0, started = 0;
             foreach (FieldInfo field in typeof(Game1).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
@@ -209,10 +217,7 @@ namespace NashRevenge.Tests
             }
             Stopwatch clock = Stopwatch.StartNew();
             while (Volatile.Read(ref finished) < started && clock.Elapsed < TimeSpan.FromSeconds(60))
-            {
-                RunHandedWork.Invoke(null, null);
-                Thread.Sleep(1);
-            }
+                step();
         }
     }
 }

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Reflection;
-using System.Threading;
-using Lotus.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -18,17 +16,6 @@ namespace NashRevenge.Tests
             game.Press(Buttons.X);
             Assert.Equal("Main", game.MenuState);
             Assert.Equal(0, game.Get<int>("MenuSelectedIndex"));
-            Settle(game);
-        }
-
-        /// <summary>Steps until the loading queued on the game's worker threads is done, so none of it outlives the game.</summary>
-        static void Settle(GameDriver game)
-        {
-            int done = 0;
-            string[] threads = { "MiniThread", "TricksThread", "CollisionThread", "EnemyShipThread" };
-            foreach (string thread in threads)
-                game.Get<ManagedThread>(thread).AddTask(() => Interlocked.Increment(ref done));
-            game.Until(() => done == threads.Length, 3000, "the worker threads");
         }
 
         static void Down(GameDriver game, int times)
