@@ -23,7 +23,7 @@ namespace Microsoft.Xna.Framework.Storage
         internal StorageContainer(string titleName)
         {
             // LocalApplicationData is $XDG_DATA_HOME (or ~/.local/share) on Linux.
-            Path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SavedGames", titleName);
+            Path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SavedGames", titleName);
             Directory.CreateDirectory(Path);
         }
 

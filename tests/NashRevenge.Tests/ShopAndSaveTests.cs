@@ -1,0 +1,218 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace NashRevenge.Tests
+{
+    public class ShopAndSaveTests
+    {
+        static string Sub(GameDriver game)
+        {
+            return game.Get<object>("CurrentSubState").ToString();
+        }
+
+        static PlayerShip Player(GameDriver game)
+        {
+            return game.Get<PlayerShip>("Player");
+        }
+
+        static List<string> Upgrades(GameDriver game)
+        {
+            List<string> names = new List<string>();
+            foreach (object item in game.Get<IList>("WeaponsAndUpgrades"))
+                names.Add(item.ToString());
+            return names;
+        }
+
+        /// <summary>Pushes the left stick one way and lets it go (axis 0 X, 1 Y with down positive).</summary>
+        static void Stick(GameDriver game, int axis, float value)
+        {
+            game.Axis(axis, value);
+            game.Frames(3);
+            game.Axis(axis, 0);
+            game.Frames(3);
+        }
+
+        static void WaitForPlay(GameDriver game)
+        {
+            game.Until(() =>
+            {
+                if (Sub(game) == "Cutscene" && !game.Get<bool>("TransitionActive"))
+                    game.Press(Buttons.Start);
+                return game.State == "SinglePlayer" && Sub(game) == "Playing" && !game.Get<bool>("TransitionActive");
+            }, 3000, "play");
+        }
+
+        /// <summary>Main menu, Story Mode, new game, the opening cutscene skipped with Start: level 1.</summary>
+        static void NewCampaign(GameDriver game)
+        {
+            game.ToMainMenu();
+            if (game.MenuState == "Intro")
+                game.Press(Buttons.X);
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            game.Press(Buttons.A);
+            WaitForPlay(game);
+            Assert.Equal(1, game.Get<int>("level"));
+        }
+
+        /// <summary>Battle mode on the trial's map: the first wave pays 250, then Start and the pause menu's Shop.</summary>
+        static void BattleShop(GameDriver game)
+        {
+            game.ToMainMenu();
+            game.Press(Buttons.X);
+            game.Press(Buttons.A);
+            game.Until(() => Sub(game) == "BorderMenu" && !game.Get<bool>("ThreadLoadingInProgress") && !game.Get<bool>("MenuToBoderTransitionActive"), 3000, "the battle menu");
+            game.Press(Buttons.A);
+            WaitForPlay(game);
+            game.Press(Buttons.Start);
+            game.Until(() => Player(game).Money == 250, 1500, "the first wave's money");
+            game.Press(Buttons.Start);
+            Assert.Equal("Paused", Sub(game));
+            game.Press(Buttons.A);
+            game.Until(() => Sub(game) == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
+        }
+
+        [Fact]
+        public void ShopSellsAnItemForItsPriceAndTheWeaponSelectEquipsIt()
+        {
+            GameDriver.Play(game =>
+            {
+                BattleShop(game);
+                // Right to the weapons, down past the Cannon to the Shotgun (100).
+                Stick(game, 0, 1);
+                Stick(game, 1, 1);
+                game.Press(Buttons.A);
+                Assert.Equal(150, Player(game).Money);
+                Assert.Contains("Shotgun", Upgrades(game));
+                Assert.Contains(PlayerShip.Weapon.shotgun, Player(game).EnabledSecondaryWeapons);
+
+                // In trial the Flamethrower (50, three rows down) stays locked: the lock screen shows and B closes it.
+                Stick(game, 1, 1);
+                Stick(game, 1, 1);
+                Stick(game, 1, 1);
+                game.Press(Buttons.A);
+                Assert.True(game.Get<bool>("ShowLockScreen"));
+                Assert.Equal(150, Player(game).Money);
+                Assert.DoesNotContain("FlameThrower", Upgrades(game));
+                game.Press(Buttons.B);
+
+                // B opens the weapon select: A equips the first weapon, right and A the bought one.
+                game.Press(Buttons.B);
+                game.Press(Buttons.A);
+                Assert.Equal(Player(game).EnabledSecondaryWeapons[0], Player(game).SecondaryWeapon);
+                Stick(game, 0, 1);
+                game.Press(Buttons.A);
+                Assert.Equal(PlayerShip.Weapon.shotgun, Player(game).SecondaryWeapon);
+                game.Press(Buttons.B);
+                WaitForPlay(game);
+                Assert.Equal(PlayerShip.Weapon.shotgun, Player(game).SecondaryWeapon);
+            });
+        }
+
+        [Fact]
+        public void BackInTheCampaignOpensTheShopWhichRefusesWhatTheMoneyDoesNotCover()
+        {
+            GameDriver.Play(game =>
+            {
+                NewCampaign(game);
+                // Back skips the lessons; the pirates' chase ends level 1 and its cutscene leads to level 2.
+                game.Press(Buttons.Back);
+                game.Until(() => game.Get<int>("level") == 2, 6000, "level 2");
+                WaitForPlay(game);
+                game.Press(Buttons.Back);
+                game.Until(() => Sub(game) == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
+                // The first item, the Machine Gun Lv 2, costs 200.
+                game.Press(Buttons.A);
+                Assert.Equal(0, Player(game).Money);
+                Assert.DoesNotContain("MachineGun1", Upgrades(game));
+                Assert.False(game.Get<bool>("ShowLockScreen"));
+            });
+        }
+
+        [Fact]
+        public void StartPausesPlayAndBResumesIt()
+        {
+            GameDriver.Play(game =>
+            {
+                NewCampaign(game);
+                game.Press(Buttons.Start);
+                Assert.Equal("Paused", Sub(game));
+                Vector3 position = Player(game).Position;
+                game.Frames(30);
+                Assert.Equal(position, Player(game).Position);
+                game.Press(Buttons.B);
+                Assert.Equal("Playing", Sub(game));
+            });
+        }
+
+        [Fact]
+        public void EndCurrentGameQuitsToTheMainMenu()
+        {
+            GameDriver.Play(game =>
+            {
+                NewCampaign(game);
+                game.Press(Buttons.Start);
+                Stick(game, 1, -1);
+                Stick(game, 1, -1);
+                game.Press(Buttons.A);
+                game.Press(Buttons.A);
+                game.Until(() => game.State == "Menu", 600, "the main menu");
+                game.Frames(120);
+                Assert.Equal("Main", game.MenuState);
+            });
+        }
+
+        [Fact]
+        public void SavingIntoASlotIsLoadedBackByANewGame()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "NashRevengeTests", Guid.NewGuid().ToString());
+            Guide.IsTrialMode = false;
+            try
+            {
+                Vector3 saved = Vector3.Zero;
+                GameDriver.Play(game =>
+                {
+                    NewCampaign(game);
+                    game.Frames(60);
+                    game.Press(Buttons.Start);
+                    saved = Player(game).Position;
+                    // Down twice to Save, A, then A on the first numbered slot.
+                    Stick(game, 1, 1);
+                    Stick(game, 1, 1);
+                    game.Press(Buttons.A);
+                    game.Press(Buttons.A);
+                    Assert.True(File.Exists(Path.Combine(folder, "SavedGames", "Nash Revenge Save Data", "Nash00001.sav")));
+                }, folder);
+                GameDriver.Play(game =>
+                {
+                    game.ToMainMenu();
+                    Assert.NotEmpty(Upgrades(game));
+                    game.Press(Buttons.DPadDown);
+                    game.Press(Buttons.A);
+                    game.Press(Buttons.DPadDown);
+                    game.Press(Buttons.A);
+                    Assert.Equal("Load", game.MenuState);
+                    // The save names are read on a worker thread while the menu shows; the slot got a new name.
+                    game.Until(() => game.Get<IList>("Names").Count == 6, 600, "the save names");
+                    Assert.NotEqual("New Save", ((Game1.SaveName)game.Get<IList>("Names")[2]).DisplayName);
+                    game.Press(Buttons.DPadDown);
+                    game.Press(Buttons.A);
+                    Assert.Equal("SinglePlayer", game.State);
+                    Assert.Equal(1, game.Get<int>("level"));
+                    Assert.Empty(Upgrades(game));
+                    Assert.True(Vector3.Distance(saved, Player(game).Position) < 0.5f);
+                }, folder);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+    }
+}
