@@ -368,6 +368,7 @@ namespace NashRevenge
                                         {
                                             PauseMenuState = PauseState.Main;
                                             CurrentSubState = GameSubState.Playing;
+                                            PauseFirstRun = true;
                                         }
                                     }
                                 }
