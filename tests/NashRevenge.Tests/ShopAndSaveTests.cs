@@ -38,14 +38,20 @@ namespace NashRevenge.Tests
             game.Frames(3);
         }
 
-        static void WaitForPlay(GameDriver game)
+        /// <summary>Steps until the condition holds, skipping cutscenes with Start as they come.</summary>
+        static void SkippingCutscenes(GameDriver game, Func<bool> condition, string what)
         {
             game.Until(() =>
             {
                 if (Sub(game) == "Cutscene" && !game.Get<bool>("TransitionActive"))
                     game.Press(Buttons.Start);
-                return game.State == "SinglePlayer" && Sub(game) == "Playing" && !game.Get<bool>("TransitionActive");
-            }, 3000, "play");
+                return condition();
+            }, 6000, what);
+        }
+
+        static void WaitForPlay(GameDriver game)
+        {
+            SkippingCutscenes(game, () => game.State == "SinglePlayer" && Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), "play");
         }
 
         /// <summary>Main menu, Story Mode, new game, the opening cutscene skipped with Start: level 1.</summary>
@@ -102,10 +108,10 @@ namespace NashRevenge.Tests
                 Assert.DoesNotContain("FlameThrower", Upgrades(game));
                 game.Press(Buttons.B);
 
-                // B opens the weapon select: A equips the first weapon, right and A the bought one.
+                // B opens the weapon select: A equips the first weapon (the missile), right and A the bought one.
                 game.Press(Buttons.B);
                 game.Press(Buttons.A);
-                Assert.Equal(Player(game).EnabledSecondaryWeapons[0], Player(game).SecondaryWeapon);
+                Assert.Equal(PlayerShip.Weapon.missile, Player(game).SecondaryWeapon);
                 Stick(game, 0, 1);
                 game.Press(Buttons.A);
                 Assert.Equal(PlayerShip.Weapon.shotgun, Player(game).SecondaryWeapon);
@@ -123,7 +129,7 @@ namespace NashRevenge.Tests
                 NewCampaign(game);
                 // Back skips the lessons; the pirates' chase ends level 1 and its cutscene leads to level 2.
                 game.Press(Buttons.Back);
-                game.Until(() => game.Get<int>("level") == 2, 6000, "level 2");
+                SkippingCutscenes(game, () => game.Get<int>("level") == 2, "level 2");
                 WaitForPlay(game);
                 game.Press(Buttons.Back);
                 game.Until(() => Sub(game) == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
@@ -143,11 +149,15 @@ namespace NashRevenge.Tests
                 NewCampaign(game);
                 game.Press(Buttons.Start);
                 Assert.Equal("Paused", Sub(game));
+                // The throttle held while paused moves nothing until B resumes play.
                 Vector3 position = Player(game).Position;
-                game.Frames(30);
+                game.Axis(1, -1);
+                game.Frames(100);
                 Assert.Equal(position, Player(game).Position);
                 game.Press(Buttons.B);
                 Assert.Equal("Playing", Sub(game));
+                game.Frames(100);
+                Assert.True(Vector3.Distance(position, Player(game).Position) > 0.1f);
             });
         }
 
@@ -157,10 +167,12 @@ namespace NashRevenge.Tests
             GameDriver.Play(game =>
             {
                 NewCampaign(game);
+                // Up from Quicksave wraps to Back, then End Current Game; A asks, A answers yes.
                 game.Press(Buttons.Start);
                 Stick(game, 1, -1);
                 Stick(game, 1, -1);
                 game.Press(Buttons.A);
+                Assert.Equal("Question", game.Get<object>("PauseMenuState").ToString());
                 game.Press(Buttons.A);
                 game.Until(() => game.State == "Menu", 600, "the main menu");
                 game.Frames(120);
