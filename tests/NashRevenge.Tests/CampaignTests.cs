@@ -116,9 +116,6 @@ namespace NashRevenge.Tests
         static void StartCampaign(GameDriver game, bool easy)
         {
             game.ToMainMenu();
-            // Game1 goes on loading on a worker thread (the pause menu last); a game disposed before
-            // that ends takes the test host down.
-            game.Until(() => game.Get<IList>("PauseMenuNames").Count == 6 && game.Get<bool>("EndVideoLoaded"), 3000, "the menu's loads");
             game.Press(Buttons.X);
             game.Press(Buttons.DPadDown);
             game.Press(Buttons.A);
