@@ -172,7 +172,7 @@ namespace NashRevenge
         /// indices are 0–7 on each axis, so all of them must change together.
         /// </summary>
         private BoundingSphere[,] GridBoundingSpheres = new BoundingSphere[8, 8];
-        int RollHeatValue = 0;
+        int RollHeatValue = 100;
 
         List<Particle> images = new List<Particle>();
         List<Projectile> projectiles = new List<Projectile>();

@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using GameTraining360;
+using GT2FlightSim;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace NashRevenge.Tests
+{
+    /// <summary>Play in a battle (main menu row 0), driven with the game pad as a player does.</summary>
+    public class CombatTests
+    {
+        static string Sub(GameDriver game)
+        {
+            return game.Get<object>("CurrentSubState").ToString();
+        }
+
+        static PlayerShip Player(GameDriver game)
+        {
+            return game.Get<PlayerShip>("Player");
+        }
+
+        /// <summary>Main menu, Arcade Mode, the battle menu's first row, then Start to close the battle tutorial.</summary>
+        static void ToBattle(GameDriver game)
+        {
+            game.ToMainMenu();
+            game.Press(Buttons.X);
+            game.Press(Buttons.A);
+            game.Until(() => !game.Get<bool>("MenuToBoderTransitionActive") && !game.Get<bool>("ThreadLoadingInProgress"), 1200, "the battle menu");
+            game.Press(Buttons.A);
+            game.Until(() => Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "play");
+            game.Press(Buttons.Start);
+        }
+
+        /// <summary>Bearing of a direction as the game measures it: 0 along -Z, growing toward +X.</summary>
+        static float Bearing(Vector3 v)
+        {
+            return (float)Math.Atan2(v.X, -v.Z);
+        }
+
+        static float Turn(float from, float to)
+        {
+            return MathHelper.WrapAngle(to - from);
+        }
+
+        static EnemyShip NearestGrunt(GameDriver game)
+        {
+            EnemyShip nearest = null;
+            Vector3 at = Player(game).Position;
+            foreach (EnemyShip ship in game.Get<List<EnemyShip>>("EnemyShips"))
+                if (ship.Type == EnemyShip.ShipType.BattleGrunt && ship.Health > 0 &&
+                    (nearest == null || Vector3.Distance(ship.Position, at) < Vector3.Distance(nearest.Position, at)))
+                    nearest = ship;
+            return nearest;
+        }
+
+        /// <summary>Steers with the left stick and holds the throttle until the boat is within range of the target.</summary>
+        static void SailTo(GameDriver game, Func<Vector3> target, float range)
+        {
+            game.Until(() =>
+            {
+                PlayerShip player = Player(game);
+                float turn = Turn(Bearing(player.Direction), Bearing(target() - player.Position));
+                game.Axis(0, MathHelper.Clamp(turn * 3, -1, 1));
+                game.Axis(1, -1);
+                return Vector3.Distance(player.Position, target()) < range;
+            }, 1500, "the boat to reach its target");
+            game.Axis(0, 0);
+            game.Axis(1, 0);
+        }
+
+        /// <summary>Turns the turret with the right stick, past its dead zone, toward the target.</summary>
+        static void Aim(GameDriver game, Vector3 target)
+        {
+            PlayerShip player = Player(game);
+            float turn = Turn(Bearing(player.CannonDirection), Bearing(target - player.Position));
+            float push = Math.Abs(turn) < 0.002f ? 0 : 0.27f + 0.73f * Math.Min(1, Math.Abs(turn) / 0.05f);
+            game.Axis(2, Math.Sign(turn) * push);
+        }
+
+        [Fact]
+        public void SailingMovesAndTurnsTheBoatAndTheCameraFollows()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBattle(game);
+                PlayerShip player = Player(game);
+                Vector3 start = player.Position;
+                Vector3 ahead = player.Direction;
+
+                game.Axis(1, -1);
+                game.Frames(120);
+                Assert.True(player.thrust > 0.1f);
+                Assert.True(Vector3.Dot(player.Position - start, ahead) > 5);
+
+                float heading = Bearing(player.Direction);
+                game.Axis(0, 1);
+                game.Frames(60);
+                Assert.True(Turn(heading, Bearing(player.Direction)) > 0.3f);
+                game.Axis(0, 0);
+                game.Axis(1, 0);
+
+                Vector3 camera = game.Get<Camera>("SinglePlayerCamera").myPosition;
+                Assert.True(Vector3.Distance(camera, player.Position) < 5);
+
+                float thrust = player.thrust;
+                game.Hold(Buttons.A, true);
+                game.Frames(60);
+                Assert.True(player.breaking);
+                Assert.True(player.thrust < thrust * 0.8f);
+                game.Hold(Buttons.A, false);
+
+                game.Press(Buttons.Y);
+                Assert.True(player.BoostCount > 0);
+                float boosted = player.thrust;
+                game.Frames(30);
+                Assert.True(player.thrust > boosted);
+            });
+        }
+
+        [Fact]
+        public void RollingHeatsTheBoatUntilItOverheats()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBattle(game);
+                PlayerShip player = Player(game);
+
+                game.Hold(Buttons.LeftShoulder, true);
+                game.Hold(Buttons.RightShoulder, true);
+                game.Frames(3);
+                Assert.True(player.Backflip);
+                game.Hold(Buttons.LeftShoulder, false);
+                game.Hold(Buttons.RightShoulder, false);
+                game.Until(() => !player.Backflip, 300, "the backflip to end");
+
+                int rolls = 0;
+                while (!player.OverHeated && rolls < 10)
+                {
+                    float heat = player.OverHeat;
+                    game.Press(Buttons.RightShoulder);
+                    Assert.True(player.RollingRight);
+                    Assert.True(player.OverHeat > heat);
+                    rolls++;
+                    game.Until(() => !player.RollingRight, 300, "the roll to end");
+                }
+                Assert.True(player.OverHeated);
+                Assert.InRange(rolls, 2, 4);
+
+                game.Press(Buttons.LeftShoulder);
+                Assert.False(player.RollingLeft);
+                game.Until(() => !player.OverHeated, 600, "the boat to cool");
+                game.Press(Buttons.LeftShoulder);
+                Assert.True(player.RollingLeft);
+            });
+        }
+
+        [Fact]
+        public void FiringThePrimaryAndSecondaryWeaponsDamagesAnEnemyShip()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBattle(game);
+                game.Press(Buttons.X);
+                Assert.Equal("WeaponSelect", Sub(game));
+                game.Press(Buttons.A);
+                game.Press(Buttons.B);
+                Assert.Equal("Playing", Sub(game));
+                Assert.Equal(PlayerShip.Weapon.missile, Player(game).SecondaryWeapon);
+
+                game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
+                EnemyShip target = NearestGrunt(game);
+                SailTo(game, () => target.Position, 20);
+                game.Hold(Buttons.A, true);
+
+                game.Axis(5, 1);
+                game.Until(() =>
+                {
+                    Aim(game, target.Position);
+                    return target.Health < target.MaxHealth;
+                }, 600, "a machine gun hit");
+                game.Axis(5, 0);
+                float health = target.Health;
+
+                game.Until(() =>
+                {
+                    Aim(game, target.Position);
+                    return game.Get<bool>("lockedOn") && game.Get<List<EnemyShip>>("EnemyShips")[game.Get<int>("lockedIndex")] == target;
+                }, 600, "a lock on the target");
+                game.Axis(2, 0);
+                game.Axis(4, 1);
+                game.Frames(3);
+                game.Axis(4, 0);
+                game.Until(() => target.Health < health, 300, "the missile to hit");
+
+                game.Until(() => !game.Get<List<EnemyShip>>("EnemyShips").Contains(target), 300, "the pirate to sink");
+                Assert.Contains(game.Get<List<MovieInstance>>("BigExplosions"), explosion => !explosion.done);
+                Assert.Equal(50, game.Get<int>("BorderPirateScore"));
+                Assert.Equal(1, Player(game).PiratesKilled);
+            });
+        }
+
+        [Fact]
+        public void AnEnemyShipAttacksThePlayer()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBattle(game);
+                game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
+                EnemyShip pirate = NearestGrunt(game);
+                SailTo(game, () => pirate.Position, 25);
+                game.Hold(Buttons.A, true);
+                PlayerShip player = Player(game);
+                float health = player.health;
+                game.Until(() => player.DamageTaken > 0, 1200, "a hit on the player");
+                Assert.True(player.health < health);
+            });
+        }
+
+        [Fact]
+        public void DeathShowsTheDeadScreenAndRespawns()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBattle(game);
+                game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
+                EnemyShip pirate = NearestGrunt(game);
+                SailTo(game, () => pirate.Position, 15);
+                game.Hold(Buttons.A, true);
+                PlayerShip player = Player(game);
+                game.Until(() => Sub(game) == "Dead", 5000, "the player's death");
+                game.Hold(Buttons.A, false);
+                Assert.True(player.health <= 0);
+                Assert.Equal(3, player.BorderLives);
+
+                game.Frames(30);
+                Assert.Equal("Dead", Sub(game));
+                Assert.Equal(new Point(400, 300), game.Get<Rectangle>("TipRectangle").Size);
+                game.Press(Buttons.A);
+                game.Until(() => Sub(game) == "Playing", 300, "the respawn");
+                Assert.Equal(2, player.BorderLives);
+                Assert.True(player.health > 0);
+                Assert.Empty(game.Get<List<EnemyShip>>("EnemyShips"));
+            });
+        }
+    }
+}
