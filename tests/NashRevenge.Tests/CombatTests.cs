@@ -70,11 +70,19 @@ namespace NashRevenge.Tests
             game.Axis(1, 0);
         }
 
-        /// <summary>Turns the turret with the right stick, past its dead zone, toward the target.</summary>
-        static void Aim(GameDriver game, Vector3 target)
+        /// <summary>
+        /// One frame's input to fight a target: the left stick and throttle keep the boat near
+        /// it, braking when close, and the right stick, pushed past its dead zone, turns the
+        /// turret onto it.
+        /// </summary>
+        static void Engage(GameDriver game, EnemyShip target)
         {
             PlayerShip player = Player(game);
-            float turn = Turn(Bearing(player.CannonDirection), Bearing(target - player.Position));
+            Vector3 to = target.Position - player.Position;
+            game.Axis(0, MathHelper.Clamp(Turn(Bearing(player.Direction), Bearing(to)) * 3, -1, 1));
+            game.Axis(1, to.Length() > 15 ? -1 : 0);
+            game.Hold(Buttons.A, to.Length() < 10);
+            float turn = Turn(Bearing(player.CannonDirection), Bearing(to));
             float push = Math.Abs(turn) < 0.002f ? 0 : 0.27f + 0.73f * Math.Min(1, Math.Abs(turn) / 0.05f);
             game.Axis(2, Math.Sign(turn) * push);
         }
@@ -171,27 +179,25 @@ namespace NashRevenge.Tests
 
                 game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
                 EnemyShip target = NearestGrunt(game);
-                SailTo(game, () => target.Position, 20);
-                game.Hold(Buttons.A, true);
-
                 game.Axis(5, 1);
                 game.Until(() =>
                 {
-                    Aim(game, target.Position);
+                    Engage(game, target);
                     return target.Health < target.MaxHealth;
-                }, 600, "a machine gun hit");
+                }, 1200, "a machine gun hit");
                 game.Axis(5, 0);
                 float health = target.Health;
 
                 game.Until(() =>
                 {
-                    Aim(game, target.Position);
+                    Engage(game, target);
                     return game.Get<bool>("lockedOn") && game.Get<List<EnemyShip>>("EnemyShips")[game.Get<int>("lockedIndex")] == target;
-                }, 600, "a lock on the target");
-                game.Axis(2, 0);
+                }, 1200, "a lock on the target");
                 game.Axis(4, 1);
                 game.Frames(3);
                 game.Axis(4, 0);
+                game.Axis(0, 0);
+                game.Axis(2, 0);
                 game.Until(() => target.Health < health, 300, "the missile to hit");
 
                 game.Until(() => !game.Get<List<EnemyShip>>("EnemyShips").Contains(target), 300, "the pirate to sink");
