@@ -885,10 +885,8 @@ namespace NashRevenge
 					{
 					for (int d = yGridposMin; d < yGridposMax; d++)
 						{
-						// Only spheres that straddle the frustum edge pass this test. A sphere
-						// fully inside the frustum returns Contains, not Intersects, and is not
-						// added.
-						if (SinglePlayerCamera.Frustum.Contains(GridBoundingSpheres[c, d]) == ContainmentType.Intersects)
+						// Cells whose sphere is inside the frustum or straddles its edge are drawn.
+						if (SinglePlayerCamera.Frustum.Contains(GridBoundingSpheres[c, d]) != ContainmentType.Disjoint)
 							{
 							GridPos[index].x = c;
 							GridPos[index].y = d;
@@ -904,8 +902,8 @@ namespace NashRevenge
 					{
 					for (int d = yGridposMin; d < yGridposMax; d++)
 						{
-						if (MultiplayerCamera1.Frustum.Contains(GridBoundingSpheres[c, d]) == ContainmentType.Intersects ||
-						    MultiplayerCamera2.Frustum.Contains(GridBoundingSpheres[c, d]) == ContainmentType.Intersects)
+						if (MultiplayerCamera1.Frustum.Contains(GridBoundingSpheres[c, d]) != ContainmentType.Disjoint ||
+						    MultiplayerCamera2.Frustum.Contains(GridBoundingSpheres[c, d]) != ContainmentType.Disjoint)
 							{
 							GridPos[index].x = c;
 							GridPos[index].y = d;
