@@ -772,12 +772,12 @@ namespace NashRevenge
 
                 FindPlayer2();
 
-                // Up moves the index forward and wraps to 0 past the end. The stick counts only
+                // Down moves the index forward and wraps to 0 past the end. The stick counts only
                 // when it crosses -0.75 this frame, so holding it does not repeat.
                 if ((
                     (Player.currentState.ThumbSticks.Left.Y < -.75f && Player.lastState.ThumbSticks.Left.Y > -.75f) ||
-                    CheckInput(Buttons.DPadUp, Player) ||
-                    (KS.IsKeyDown(Keys.Up) && LKS.IsKeyUp(Keys.Up)))
+                    CheckInput(Buttons.DPadDown, Player) ||
+                    (KS.IsKeyDown(Keys.Down) && LKS.IsKeyUp(Keys.Down)))
                     )
                 {
                     MenuClick.Play(MenuSoundVolume, 0, 0);
@@ -791,11 +791,11 @@ namespace NashRevenge
                     }
                 }
 
-                // Down moves the index back and wraps to the last option.
+                // Up moves the index back and wraps to the last option.
                 if ((
                     (Player.currentState.ThumbSticks.Left.Y > .75f && Player.lastState.ThumbSticks.Left.Y < .75f) ||
-                    CheckInput(Buttons.DPadDown, Player) ||
-                    (KS.IsKeyDown(Keys.Down) && LKS.IsKeyUp(Keys.Down)))
+                    CheckInput(Buttons.DPadUp, Player) ||
+                    (KS.IsKeyDown(Keys.Up) && LKS.IsKeyUp(Keys.Up)))
                     )
                 {
                     MenuClick.Play(MenuSoundVolume, 0, 0);
@@ -899,14 +899,14 @@ namespace NashRevenge
                         }
                             break;
 
-                        // Sets the desired level to 0 and loads it in the background only when it
+                        // Sets the desired level to 2 and loads it in the background only when it
                         // differs from the current level, then transitions out.
                         case 2:
                             MenuSelect.Play(MenuSoundVolume, 0, 0);
                             BorderMenuFirstRun = true;
                             ChangeWeapon();
                             BattleMenuSelectedIndex = 0;
-                            DesiredBorderLevel = 0;
+                            DesiredBorderLevel = 2;
                             if (level != DesiredBorderLevel)
                             {
                                 ThreadLoadingInProgress = true;
