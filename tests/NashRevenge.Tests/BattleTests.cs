@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GT2FlightSim;
+using Highscores;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace NashRevenge.Tests
+{
+    public class BattleTests
+    {
+        static PlayerShip Player(GameDriver game)
+        {
+            return game.Get<PlayerShip>("Player");
+        }
+
+        static string SubState(GameDriver game)
+        {
+            return game.Get<object>("CurrentSubState").ToString();
+        }
+
+        static List<EnemyShip> Pirates(GameDriver game)
+        {
+            return game.Get<List<EnemyShip>>("EnemyShips");
+        }
+
+        /// <summary>Main menu row 0, then waits for the battle menu with its map loaded.</summary>
+        static void ToBorderMenu(GameDriver game)
+        {
+            // A trigger axis at rest reads half pressed: let go of both.
+            game.Axis(4, -1);
+            game.Axis(5, -1);
+            game.ToMainMenu();
+            game.Press(Buttons.X);
+            game.Press(Buttons.A);
+            game.Until(() => SubState(game) == "BorderMenu" && !game.Get<bool>("ThreadLoadingInProgress")
+                && !game.Get<bool>("MenuToBoderTransitionActive"), 600, "the battle menu");
+        }
+
+        /// <summary>A on the battle menu's first row, then Start on the tutorial image.</summary>
+        static void StartBattle(GameDriver game)
+        {
+            game.Press(Buttons.A);
+            game.Until(() => SubState(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "the battle");
+            Assert.True(game.Get<bool>("BorderTutorial"));
+            game.Press(Buttons.Start);
+            Assert.False(game.Get<bool>("BorderTutorial"));
+        }
+
+        static float Bearing(Vector3 direction)
+        {
+            return (float)Math.Atan2(direction.X, -direction.Z);
+        }
+
+        /// <summary>
+        /// One frame as a player plays it: steers at the nearest pirate (or at a deployer when not
+        /// firing), turns the gun onto it and fires the machine gun in range and a missile on a lock.
+        /// </summary>
+        static void Fight(GameDriver game, bool fire, float near)
+        {
+            PlayerShip player = Player(game);
+            EnemyShip target = null;
+            float best = float.MaxValue;
+            foreach (EnemyShip pirate in Pirates(game).ToArray())
+            {
+                if (pirate == null || pirate.Health <= 0)
+                    continue;
+                float rank = Vector3.Distance(pirate.Position, player.Position) - (!fire && pirate.Type == EnemyShip.ShipType.Deployer ? 1000 : 0);
+                if (rank < best)
+                {
+                    best = rank;
+                    target = pirate;
+                }
+            }
+            // With no pirate about, sail where the gun points: the next wave spawns ahead of it.
+            Vector3 way = target != null ? target.Position - player.Position : player.CannonDirection * 1000;
+            float distance = way.Length();
+            float aim = MathHelper.WrapAngle(Bearing(way) - Bearing(player.CannonDirection));
+            float heading = MathHelper.WrapAngle(Bearing(way) - Bearing(player.Direction));
+            game.Axis(0, Math.Clamp(heading * 3, -1, 1));
+            game.Axis(1, distance > near ? -1 : 0);
+            game.Axis(2, Math.Clamp(aim * 8, -1, 1));
+            game.Axis(5, fire && distance < 30 && Math.Abs(aim) < 0.1f ? 1 : -1);
+            game.Axis(4, fire && game.Get<bool>("lockedOn") && player.SecondaryWeaponCount < 0 ? 1 : -1);
+            game.Hold(Buttons.A, !fire && distance < near);
+            game.Frames(1);
+        }
+
+        [Fact]
+        public void ArcadeModeStartsABattleAndAWaveOfPiratesSpawns()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBorderMenu(game);
+                Assert.Equal(3, game.Get<int>("level"));
+                Assert.Equal("Sea of Aquilla", game.Get<string>("BorderMapTitle"));
+                StartBattle(game);
+                Assert.Empty(Pirates(game));
+                game.Until(() => game.Get<byte>("SpawnBannerAlpha") > 0, 300, "the spawn banner");
+                game.Until(() => Pirates(game).Count == 3, 300, "the first wave");
+                Assert.Equal(1, game.Get<int>("BorderPirateLevelNumber"));
+            });
+        }
+
+        [Fact]
+        public void ClearingAWaveMovesTheBattleToTheNextLevel()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBorderMenu(game);
+                StartBattle(game);
+                game.Until(() => Pirates(game).Count > 0, 400, "the first wave");
+                for (int frame = 0; game.Get<int>("BorderPirateLevelNumber") == 1; frame++)
+                {
+                    Assert.True(frame < 3000, "the first wave was not cleared");
+                    Fight(game, true, 12);
+                }
+                game.Until(() => Pirates(game).Count == 6, 10, "the second wave");
+                Assert.True(game.Get<int>("BorderModePiratesKilled") >= 3);
+                // Level 2's reward: 1500 points with three lives left, and 400 on top of level 1's 250.
+                Assert.True(game.Get<int>("BorderPirateScore") >= 1500 + 3 * 50);
+                Assert.Equal(650, Player(game).Money);
+            });
+        }
+
+        /// <summary>Main menu row 2: the scores kept on this machine and the shared ones, best first.</summary>
+        static void AssertLeaderboardShows(GameDriver game, int score)
+        {
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            Assert.Equal("LeaderBoard", game.MenuState);
+            Assert.Equal(1, game.Get<int>("NumGlobalScores"));
+            Highscore shared = game.Get<Highscore[]>("GlobalScores")[0];
+            Assert.Equal(("Guest", score), (shared.Gamer, shared.Score));
+            Assert.Equal(score, game.Get<List<Game1.NHighScore>>("ScoreList")[0].Score);
+        }
+
+        [Fact]
+        public void LosingAllLivesRecordsTheScoreOnTheLeaderboard()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "NashRevengeTests", Guid.NewGuid().ToString());
+            int score = -1;
+            GameDriver.Play(game =>
+            {
+                ToBorderMenu(game);
+                StartBattle(game);
+                for (int frame = 0; SubState(game) != "BorderMenu"; frame++)
+                {
+                    Assert.True(frame < 10000, "the battle did not end");
+                    if (SubState(game) == "Dead")
+                    {
+                        if (game.Get<bool>("GameOver") && score < 0)
+                            score = game.Get<int>("BorderPirateScore");
+                        game.Press(Buttons.A);
+                    }
+                    else
+                        Fight(game, game.Get<int>("BorderModePiratesKilled") == 0, 5);
+                }
+                Assert.True(score > 0);
+
+                game.Press(Buttons.B);
+                game.Until(() => game.State == "Menu" && game.MenuState == "Main" && !game.Get<bool>("ThreadLoadingInProgress"), 600, "the main menu");
+                AssertLeaderboardShows(game, score);
+            }, folder);
+            // The next start of the game shows them again.
+            GameDriver.Play(game =>
+            {
+                game.ToMainMenu();
+                game.Press(Buttons.X);
+                AssertLeaderboardShows(game, score);
+            }, folder);
+        }
+
+        [Fact]
+        public void InTrialASecondPadAndAnotherMapShowTheLock()
+        {
+            GameDriver.Play(game =>
+            {
+                ToBorderMenu(game);
+                game.Press(Buttons.DPadDown);
+                game.Press(Buttons.A);
+                Assert.Equal(4, game.Get<int>("level"));
+                game.Press(Buttons.DPadUp);
+                game.Press(Buttons.A);
+                Assert.True(game.Get<bool>("ShowLockScreen"));
+                Assert.Equal("BorderMenu", SubState(game));
+                game.Press(Buttons.B);
+                Assert.False(game.Get<bool>("ShowLockScreen"));
+
+                game.PlugIn(1);
+                game.Press(Buttons.A, 1);
+                Assert.True(game.Get<bool>("ShowLockScreen"));
+                Assert.False(game.Get<bool>("Player2Found"));
+            });
+        }
+
+        [Fact]
+        public void UnlockedASecondPadJoinsAndTheBattleSplitsTheScreen()
+        {
+            GameDriver.Play(game =>
+            {
+                Guide.IsTrialMode = false;
+                try
+                {
+                    ToBorderMenu(game);
+                    game.PlugIn(1);
+                    game.Axis(4, -1, 1);
+                    game.Axis(5, -1, 1);
+                    game.Press(Buttons.A, 1);
+                    Assert.True(game.Get<bool>("Player2Found"));
+                    Assert.Equal(PlayerIndex.Two, game.Get<PlayerIndex>("Player2Index"));
+                    StartBattle(game);
+                    Assert.True(game.Get<bool>("MultiPlayer"));
+                    Camera top = game.Get<Camera>("MultiplayerCamera1");
+                    Camera bottom = game.Get<Camera>("MultiplayerCamera2");
+                    Assert.Equal(0, top.myViewport.Y);
+                    Assert.True(bottom.myViewport.Y >= top.myViewport.Height);
+
+                    // Player two's right stick turns the gun that the bottom camera follows.
+                    float gun = Bearing(Player(game).CannonDirection);
+                    game.Axis(2, 1, 1);
+                    game.Frames(20);
+                    game.Axis(2, 0, 1);
+                    game.Frames(20);
+                    Assert.True(Math.Abs(MathHelper.WrapAngle(Bearing(Player(game).CannonDirection) - gun)) > 0.5f);
+                    Vector3 look = Vector3.Transform(Vector3.Forward, bottom.myRotation);
+                    Assert.True(Math.Abs(MathHelper.WrapAngle(Bearing(look) - Bearing(Player(game).CannonDirection))) < 0.1f);
+                }
+                finally
+                {
+                    Guide.IsTrialMode = true;
+                }
+            });
+        }
+    }
+}
