@@ -30,9 +30,6 @@ namespace NashRevenge.Tests
         /// <summary>Main menu row 0, then waits for the battle menu with its map loaded.</summary>
         static void ToBorderMenu(GameDriver game)
         {
-            // A trigger axis at rest reads half pressed: let go of both.
-            game.Axis(4, -1);
-            game.Axis(5, -1);
             game.ToMainMenu();
             game.Press(Buttons.X);
             game.Press(Buttons.A);
@@ -208,8 +205,6 @@ namespace NashRevenge.Tests
                 {
                     ToBorderMenu(game);
                     game.PlugIn(1);
-                    game.Axis(4, -1, 1);
-                    game.Axis(5, -1, 1);
                     game.Press(Buttons.A, 1);
                     Assert.True(game.Get<bool>("Player2Found"));
                     Assert.Equal(PlayerIndex.Two, game.Get<PlayerIndex>("Player2Index"));

@@ -185,7 +185,7 @@ namespace NashRevenge.Tests
                     Engage(game, target);
                     return target.Health < target.MaxHealth;
                 }, 1200, "a machine gun hit");
-                game.Axis(5, 0);
+                game.Axis(5, -1);
                 float health = target.Health;
 
                 game.Until(() =>
@@ -195,7 +195,7 @@ namespace NashRevenge.Tests
                 }, 1200, "a lock on the target");
                 game.Axis(4, 1);
                 game.Frames(3);
-                game.Axis(4, 0);
+                game.Axis(4, -1);
                 game.Axis(0, 0);
                 game.Axis(2, 0);
                 game.Until(() => target.Health < health, 300, "the missile to hit");

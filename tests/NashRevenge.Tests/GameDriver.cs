@@ -80,6 +80,8 @@ namespace NashRevenge.Tests
             var attach = (delegate* unmanaged<int, int, int, int, int>)NativeLibrary.GetExport(sdl, "SDL_JoystickAttachVirtual");
             var open = (delegate* unmanaged<int, IntPtr>)NativeLibrary.GetExport(sdl, "SDL_JoystickOpen");
             pads[player] = open(attach(1, 6, 15, 0));
+            Axis(4, -1, player);
+            Axis(5, -1, player);
             Frames(2);
         }
 
@@ -144,7 +146,8 @@ namespace NashRevenge.Tests
 
         /// <summary>
         /// Sets an axis: 0 left stick X, 1 left stick Y (up is negative, as SDL has it), 2 right
-        /// stick X, 3 right stick Y, 4 left trigger, 5 right trigger; value from -1 to 1.
+        /// stick X, 3 right stick Y, 4 left trigger, 5 right trigger; value from -1 to 1. A trigger
+        /// spans the whole range: -1 is let go, 1 pulled all the way.
         /// </summary>
         public void Axis(int axis, float value, int player = 0)
         {
