@@ -12,44 +12,9 @@ namespace NashRevenge.Tests
 {
     public class BattleTests
     {
-        static PlayerShip Player(GameDriver game)
-        {
-            return game.Get<PlayerShip>("Player");
-        }
-
-        static string SubState(GameDriver game)
-        {
-            return game.Get<object>("CurrentSubState").ToString();
-        }
-
         static List<EnemyShip> Pirates(GameDriver game)
         {
             return game.Get<List<EnemyShip>>("EnemyShips");
-        }
-
-        /// <summary>Main menu row 0, then waits for the battle menu with its map loaded.</summary>
-        static void ToBorderMenu(GameDriver game)
-        {
-            game.ToMainMenu();
-            game.Press(Buttons.X);
-            game.Press(Buttons.A);
-            game.Until(() => SubState(game) == "BorderMenu" && !game.Get<bool>("ThreadLoadingInProgress")
-                && !game.Get<bool>("MenuToBoderTransitionActive"), 600, "the battle menu");
-        }
-
-        /// <summary>A on the battle menu's first row, then Start on the tutorial image.</summary>
-        static void StartBattle(GameDriver game)
-        {
-            game.Press(Buttons.A);
-            game.Until(() => SubState(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "the battle");
-            Assert.True(game.Get<bool>("BorderTutorial"));
-            game.Press(Buttons.Start);
-            Assert.False(game.Get<bool>("BorderTutorial"));
-        }
-
-        static float Bearing(Vector3 direction)
-        {
-            return (float)Math.Atan2(direction.X, -direction.Z);
         }
 
         /// <summary>
@@ -58,7 +23,7 @@ namespace NashRevenge.Tests
         /// </summary>
         static void Fight(GameDriver game, bool fire, float near)
         {
-            PlayerShip player = Player(game);
+            PlayerShip player = game.Player;
             EnemyShip target = null;
             float best = float.MaxValue;
             foreach (EnemyShip pirate in Pirates(game).ToArray())
@@ -75,8 +40,8 @@ namespace NashRevenge.Tests
             // With no pirate about, sail where the gun points: the next wave spawns ahead of it.
             Vector3 way = target != null ? target.Position - player.Position : player.CannonDirection * 1000;
             float distance = way.Length();
-            float aim = MathHelper.WrapAngle(Bearing(way) - Bearing(player.CannonDirection));
-            float heading = MathHelper.WrapAngle(Bearing(way) - Bearing(player.Direction));
+            float aim = MathHelper.WrapAngle(GameDriver.Bearing(way) - GameDriver.Bearing(player.CannonDirection));
+            float heading = MathHelper.WrapAngle(GameDriver.Bearing(way) - GameDriver.Bearing(player.Direction));
             game.Axis(0, Math.Clamp(heading * 3, -1, 1));
             game.Axis(1, distance > near ? -1 : 0);
             game.Axis(2, Math.Clamp(aim * 8, -1, 1));
@@ -91,10 +56,10 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBorderMenu(game);
+                game.ToBattleMenu();
                 Assert.Equal(3, game.Get<int>("level"));
                 Assert.Equal("Sea of Aquilla", game.Get<string>("BorderMapTitle"));
-                StartBattle(game);
+                game.StartBattle();
                 Assert.Empty(Pirates(game));
                 game.Until(() => game.Get<byte>("SpawnBannerAlpha") > 0, 300, "the spawn banner");
                 game.Until(() => Pirates(game).Count == 3, 300, "the first wave");
@@ -107,8 +72,8 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBorderMenu(game);
-                StartBattle(game);
+                game.ToBattleMenu();
+                game.StartBattle();
                 game.Until(() => Pirates(game).Count > 0, 400, "the first wave");
                 for (int frame = 0; game.Get<int>("BorderPirateLevelNumber") == 1; frame++)
                 {
@@ -119,7 +84,7 @@ namespace NashRevenge.Tests
                 Assert.True(game.Get<int>("BorderModePiratesKilled") >= 3);
                 // Level 2's reward: 1500 points with three lives left, and 400 on top of level 1's 250.
                 Assert.True(game.Get<int>("BorderPirateScore") >= 1500 + 3 * 50);
-                Assert.Equal(650, Player(game).Money);
+                Assert.Equal(650, game.Player.Money);
             });
         }
 
@@ -143,12 +108,12 @@ namespace NashRevenge.Tests
             int score = -1;
             GameDriver.Play(game =>
             {
-                ToBorderMenu(game);
-                StartBattle(game);
-                for (int frame = 0; SubState(game) != "BorderMenu"; frame++)
+                game.ToBattleMenu();
+                game.StartBattle();
+                for (int frame = 0; game.SubState != "BorderMenu"; frame++)
                 {
                     Assert.True(frame < 10000, "the battle did not end");
-                    if (SubState(game) == "Dead")
+                    if (game.SubState == "Dead")
                     {
                         if (game.Get<bool>("GameOver") && score < 0)
                             score = game.Get<int>("BorderPirateScore");
@@ -177,14 +142,14 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBorderMenu(game);
+                game.ToBattleMenu();
                 game.Press(Buttons.DPadDown);
                 game.Press(Buttons.A);
                 Assert.Equal(4, game.Get<int>("level"));
                 game.Press(Buttons.DPadUp);
                 game.Press(Buttons.A);
                 Assert.True(game.Get<bool>("ShowLockScreen"));
-                Assert.Equal("BorderMenu", SubState(game));
+                Assert.Equal("BorderMenu", game.SubState);
                 game.Press(Buttons.B);
                 Assert.False(game.Get<bool>("ShowLockScreen"));
 
@@ -203,12 +168,12 @@ namespace NashRevenge.Tests
                 Guide.IsTrialMode = false;
                 try
                 {
-                    ToBorderMenu(game);
+                    game.ToBattleMenu();
                     game.PlugIn(1);
                     game.Press(Buttons.A, 1);
                     Assert.True(game.Get<bool>("Player2Found"));
                     Assert.Equal(PlayerIndex.Two, game.Get<PlayerIndex>("Player2Index"));
-                    StartBattle(game);
+                    game.StartBattle();
                     Assert.True(game.Get<bool>("MultiPlayer"));
                     Camera top = game.Get<Camera>("MultiplayerCamera1");
                     Camera bottom = game.Get<Camera>("MultiplayerCamera2");
@@ -216,14 +181,14 @@ namespace NashRevenge.Tests
                     Assert.True(bottom.myViewport.Y >= top.myViewport.Height);
 
                     // Player two's right stick turns the gun that the bottom camera follows.
-                    float gun = Bearing(Player(game).CannonDirection);
+                    float gun = GameDriver.Bearing(game.Player.CannonDirection);
                     game.Axis(2, 1, 1);
                     game.Frames(20);
                     game.Axis(2, 0, 1);
                     game.Frames(20);
-                    Assert.True(Math.Abs(MathHelper.WrapAngle(Bearing(Player(game).CannonDirection) - gun)) > 0.5f);
+                    Assert.True(Math.Abs(MathHelper.WrapAngle(GameDriver.Bearing(game.Player.CannonDirection) - gun)) > 0.5f);
                     Vector3 look = Vector3.Transform(Vector3.Forward, bottom.myRotation);
-                    Assert.True(Math.Abs(MathHelper.WrapAngle(Bearing(look) - Bearing(Player(game).CannonDirection))) < 0.1f);
+                    Assert.True(Math.Abs(MathHelper.WrapAngle(GameDriver.Bearing(look) - GameDriver.Bearing(game.Player.CannonDirection))) < 0.1f);
                 }
                 finally
                 {

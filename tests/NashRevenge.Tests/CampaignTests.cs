@@ -15,7 +15,7 @@ namespace NashRevenge.Tests
             GameDriver.Play(game =>
             {
                 StartCampaign(game, false);
-                game.Until(() => Sub(game) == "Playing", 3000, "the cutscene to end and level 1 to start");
+                game.Until(() => game.SubState == "Playing", 3000, "the cutscene to end and level 1 to start");
                 Assert.Equal(1, game.Get<int>("level"));
                 Assert.Equal("Content/Textures/Levels/Level1World", game.Get<Texture2D>("displacementTexture").Name);
                 Assert.NotEmpty(game.Get<IList>("ModelPositions"));
@@ -38,7 +38,7 @@ namespace NashRevenge.Tests
                 Assert.Equal(7, game.Get<int>("subLevel"));
                 Assert.Empty(game.Get<IList>("Sprites"));
                 Assert.Equal("W0Chase", Field<object>(game.Get<IList>("Quests")[0], "Name").ToString());
-                game.Until(() => Sub(game) == "Cutscene", 3000, "the pirates to catch Nash");
+                game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
                 SkipCutscene(game);
                 Assert.Equal(2, game.Get<int>("level"));
                 Assert.Equal("Content/Textures/Levels/Level2Terrain", game.Get<Texture2D>("displacementTexture").Name);
@@ -54,7 +54,7 @@ namespace NashRevenge.Tests
                 StartCampaign(game, true);
                 SkipCutscene(game);
                 game.Press(Buttons.Back);
-                game.Until(() => Sub(game) == "Cutscene", 3000, "the pirates to catch Nash");
+                game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
                 SkipCutscene(game);
 
                 // The lost son's mother starts talking, but Nash sails off to the bartender.
@@ -74,7 +74,7 @@ namespace NashRevenge.Tests
 
                 // The arrow leads from bottle to bottle.
                 Sail(game, () => Field<Vector3>(quest, "ArrowTarget"), () => game.Get<IList>("Quests").Count == 0, true);
-                PlayerShip ship = game.Get<PlayerShip>("Player");
+                PlayerShip ship = game.Player;
                 Assert.Equal(750, ship.Money);
                 Assert.Equal(750, ship.MoneyCollected);
                 Assert.Equal(1, ship.QuestsCompleted);
@@ -97,14 +97,9 @@ namespace NashRevenge.Tests
                 }
                 game.Press(Buttons.Start);
                 Assert.True(game.Get<bool>("TransitionActive"));
-                game.Until(() => Sub(game) == "Playing", 300, "level 1");
+                game.Until(() => game.SubState == "Playing", 300, "level 1");
                 Assert.Equal(1, game.Get<int>("level"));
             });
-        }
-
-        static string Sub(GameDriver game)
-        {
-            return game.Get<object>("CurrentSubState").ToString();
         }
 
         static T Field<T>(object owner, string name)
@@ -129,7 +124,7 @@ namespace NashRevenge.Tests
                 game.Press(Buttons.DPadUp);
             }
             game.Press(Buttons.A);
-            game.Until(() => Sub(game) == "Cutscene", 300, "the opening cutscene");
+            game.Until(() => game.SubState == "Cutscene", 300, "the opening cutscene");
             Assert.Equal("SinglePlayer", game.State);
         }
 
@@ -138,12 +133,12 @@ namespace NashRevenge.Tests
             game.Until(() => !game.Get<bool>("TransitionActive"), 600, "the fade into the cutscene");
             for (int i = 0; i < 20 && !game.Get<bool>("TransitionActive"); i++)
                 game.Press(Buttons.Start);
-            game.Until(() => Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "play");
+            game.Until(() => game.SubState == "Playing" && !game.Get<bool>("TransitionActive"), 600, "play");
         }
 
         static Func<bool> Near(GameDriver game, Vector3 spot)
         {
-            return () => Vector3.Distance(game.Get<PlayerShip>("Player").Position * new Vector3(1, 0, 1), spot) < 8;
+            return () => Vector3.Distance(game.Player.Position * new Vector3(1, 0, 1), spot) < 8;
         }
 
         /// <summary>Steers player one's boat at the target with throttle and left stick (and boost if asked) until done.</summary>
@@ -153,8 +148,8 @@ namespace NashRevenge.Tests
             for (int i = 0; !done(); i++)
             {
                 Assert.True(i < 8000, "Gave up sailing");
-                Assert.Equal("Playing", Sub(game));
-                PlayerShip ship = game.Get<PlayerShip>("Player");
+                Assert.Equal("Playing", game.SubState);
+                PlayerShip ship = game.Player;
                 Vector3 to = target() - ship.Position;
                 to.Y = 0;
                 to.Normalize();

@@ -11,34 +11,6 @@ namespace NashRevenge.Tests
     /// <summary>Play in a battle (main menu row 0), driven with the game pad as a player does.</summary>
     public class CombatTests
     {
-        static string Sub(GameDriver game)
-        {
-            return game.Get<object>("CurrentSubState").ToString();
-        }
-
-        static PlayerShip Player(GameDriver game)
-        {
-            return game.Get<PlayerShip>("Player");
-        }
-
-        /// <summary>Main menu, Arcade Mode, the battle menu's first row, then Start to close the battle tutorial.</summary>
-        static void ToBattle(GameDriver game)
-        {
-            game.ToMainMenu();
-            game.Press(Buttons.X);
-            game.Press(Buttons.A);
-            game.Until(() => !game.Get<bool>("MenuToBoderTransitionActive") && !game.Get<bool>("ThreadLoadingInProgress"), 1200, "the battle menu");
-            game.Press(Buttons.A);
-            game.Until(() => Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), 600, "play");
-            game.Press(Buttons.Start);
-        }
-
-        /// <summary>Bearing of a direction as the game measures it: 0 along -Z, growing toward +X.</summary>
-        static float Bearing(Vector3 v)
-        {
-            return (float)Math.Atan2(v.X, -v.Z);
-        }
-
         static float Turn(float from, float to)
         {
             return MathHelper.WrapAngle(to - from);
@@ -47,7 +19,7 @@ namespace NashRevenge.Tests
         static EnemyShip NearestGrunt(GameDriver game)
         {
             EnemyShip nearest = null;
-            Vector3 at = Player(game).Position;
+            Vector3 at = game.Player.Position;
             foreach (EnemyShip ship in game.Get<List<EnemyShip>>("EnemyShips"))
                 if (ship.Type == EnemyShip.ShipType.BattleGrunt && ship.Health > 0 &&
                     (nearest == null || Vector3.Distance(ship.Position, at) < Vector3.Distance(nearest.Position, at)))
@@ -60,8 +32,8 @@ namespace NashRevenge.Tests
         {
             game.Until(() =>
             {
-                PlayerShip player = Player(game);
-                float turn = Turn(Bearing(player.Direction), Bearing(target() - player.Position));
+                PlayerShip player = game.Player;
+                float turn = Turn(GameDriver.Bearing(player.Direction), GameDriver.Bearing(target() - player.Position));
                 game.Axis(0, MathHelper.Clamp(turn * 3, -1, 1));
                 game.Axis(1, -1);
                 return Vector3.Distance(player.Position, target()) < range;
@@ -77,12 +49,12 @@ namespace NashRevenge.Tests
         /// </summary>
         static void Engage(GameDriver game, EnemyShip target)
         {
-            PlayerShip player = Player(game);
+            PlayerShip player = game.Player;
             Vector3 to = target.Position - player.Position;
-            game.Axis(0, MathHelper.Clamp(Turn(Bearing(player.Direction), Bearing(to)) * 3, -1, 1));
+            game.Axis(0, MathHelper.Clamp(Turn(GameDriver.Bearing(player.Direction), GameDriver.Bearing(to)) * 3, -1, 1));
             game.Axis(1, to.Length() > 15 ? -1 : 0);
             game.Hold(Buttons.A, to.Length() < 10);
-            float turn = Turn(Bearing(player.CannonDirection), Bearing(to));
+            float turn = Turn(GameDriver.Bearing(player.CannonDirection), GameDriver.Bearing(to));
             float push = Math.Abs(turn) < 0.002f ? 0 : 0.27f + 0.73f * Math.Min(1, Math.Abs(turn) / 0.05f);
             game.Axis(2, Math.Sign(turn) * push);
         }
@@ -92,8 +64,9 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBattle(game);
-                PlayerShip player = Player(game);
+                game.ToBattleMenu();
+                game.StartBattle();
+                PlayerShip player = game.Player;
                 Vector3 start = player.Position;
                 Vector3 ahead = player.Direction;
 
@@ -102,10 +75,10 @@ namespace NashRevenge.Tests
                 Assert.True(player.thrust > 0.1f);
                 Assert.True(Vector3.Dot(player.Position - start, ahead) > 5);
 
-                float heading = Bearing(player.Direction);
+                float heading = GameDriver.Bearing(player.Direction);
                 game.Axis(0, 1);
                 game.Frames(60);
-                Assert.True(Turn(heading, Bearing(player.Direction)) > 0.3f);
+                Assert.True(Turn(heading, GameDriver.Bearing(player.Direction)) > 0.3f);
                 game.Axis(0, 0);
                 game.Axis(1, 0);
 
@@ -132,8 +105,9 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBattle(game);
-                PlayerShip player = Player(game);
+                game.ToBattleMenu();
+                game.StartBattle();
+                PlayerShip player = game.Player;
 
                 game.Hold(Buttons.LeftShoulder, true);
                 game.Hold(Buttons.RightShoulder, true);
@@ -169,13 +143,14 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBattle(game);
+                game.ToBattleMenu();
+                game.StartBattle();
                 game.Press(Buttons.X);
-                Assert.Equal("WeaponSelect", Sub(game));
+                Assert.Equal("WeaponSelect", game.SubState);
                 game.Press(Buttons.A);
                 game.Press(Buttons.B);
-                Assert.Equal("Playing", Sub(game));
-                Assert.Equal(PlayerShip.Weapon.missile, Player(game).SecondaryWeapon);
+                Assert.Equal("Playing", game.SubState);
+                Assert.Equal(PlayerShip.Weapon.missile, game.Player.SecondaryWeapon);
 
                 game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
                 EnemyShip target = NearestGrunt(game);
@@ -203,7 +178,7 @@ namespace NashRevenge.Tests
                 game.Until(() => !game.Get<List<EnemyShip>>("EnemyShips").Contains(target), 300, "the pirate to sink");
                 Assert.Contains(game.Get<List<MovieInstance>>("BigExplosions"), explosion => !explosion.done);
                 Assert.Equal(50, game.Get<int>("BorderPirateScore"));
-                Assert.Equal(1, Player(game).PiratesKilled);
+                Assert.Equal(1, game.Player.PiratesKilled);
             });
         }
 
@@ -212,12 +187,13 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBattle(game);
+                game.ToBattleMenu();
+                game.StartBattle();
                 game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
                 EnemyShip pirate = NearestGrunt(game);
                 SailTo(game, () => pirate.Position, 25);
                 game.Hold(Buttons.A, true);
-                PlayerShip player = Player(game);
+                PlayerShip player = game.Player;
                 float health = player.health;
                 game.Until(() => player.DamageTaken > 0, 1200, "a hit on the player");
                 Assert.True(player.health < health);
@@ -229,22 +205,23 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                ToBattle(game);
+                game.ToBattleMenu();
+                game.StartBattle();
                 game.Until(() => NearestGrunt(game) != null, 600, "a wave of pirates");
                 EnemyShip pirate = NearestGrunt(game);
                 SailTo(game, () => pirate.Position, 15);
                 game.Hold(Buttons.A, true);
-                PlayerShip player = Player(game);
-                game.Until(() => Sub(game) == "Dead", 5000, "the player's death");
+                PlayerShip player = game.Player;
+                game.Until(() => game.SubState == "Dead", 5000, "the player's death");
                 game.Hold(Buttons.A, false);
                 Assert.True(player.health <= 0);
                 Assert.Equal(3, player.BorderLives);
 
                 game.Frames(30);
-                Assert.Equal("Dead", Sub(game));
+                Assert.Equal("Dead", game.SubState);
                 Assert.Equal(new Point(400, 300), game.Get<Rectangle>("TipRectangle").Size);
                 game.Press(Buttons.A);
-                game.Until(() => Sub(game) == "Playing", 300, "the respawn");
+                game.Until(() => game.SubState == "Playing", 300, "the respawn");
                 Assert.Equal(2, player.BorderLives);
                 Assert.True(player.health > 0);
                 Assert.Empty(game.Get<List<EnemyShip>>("EnemyShips"));

@@ -187,6 +187,42 @@ namespace NashRevenge.Tests
             get { return Get<object>("CurrentMainMenuState").ToString(); }
         }
 
+        public string SubState
+        {
+            get { return Get<object>("CurrentSubState").ToString(); }
+        }
+
+        public PlayerShip Player
+        {
+            get { return Get<PlayerShip>("Player"); }
+        }
+
+        /// <summary>Main menu row 0, Arcade Mode: the battle menu, once its map is loaded.</summary>
+        public void ToBattleMenu()
+        {
+            ToMainMenu();
+            if (MenuState == "Intro")
+                Press(Buttons.X);
+            Press(Buttons.A);
+            Until(() => SubState == "BorderMenu" && !Get<bool>("ThreadLoadingInProgress") && !Get<bool>("MenuToBoderTransitionActive"), 1200, "the battle menu");
+        }
+
+        /// <summary>A on the battle menu's first row starts play behind the battle tutorial, which Start closes.</summary>
+        public void StartBattle()
+        {
+            Press(Buttons.A);
+            Until(() => SubState == "Playing" && !Get<bool>("TransitionActive"), 600, "the battle");
+            Assert.True(Get<bool>("BorderTutorial"));
+            Press(Buttons.Start);
+            Assert.False(Get<bool>("BorderTutorial"));
+        }
+
+        /// <summary>Bearing of a direction as the game measures it: 0 along -Z, growing toward +X.</summary>
+        public static float Bearing(Vector3 direction)
+        {
+            return (float)Math.Atan2(direction.X, -direction.Z);
+        }
+
         public void Dispose()
         {
             var detach = (delegate* unmanaged<int, int>)NativeLibrary.GetExport(sdl, "SDL_JoystickDetachVirtual");

@@ -11,16 +11,6 @@ namespace NashRevenge.Tests
 {
     public class ShopAndSaveTests
     {
-        static string Sub(GameDriver game)
-        {
-            return game.Get<object>("CurrentSubState").ToString();
-        }
-
-        static PlayerShip Player(GameDriver game)
-        {
-            return game.Get<PlayerShip>("Player");
-        }
-
         static List<string> Upgrades(GameDriver game)
         {
             List<string> names = new List<string>();
@@ -43,7 +33,7 @@ namespace NashRevenge.Tests
         {
             game.Until(() =>
             {
-                if (Sub(game) == "Cutscene" && !game.Get<bool>("TransitionActive"))
+                if (game.SubState == "Cutscene" && !game.Get<bool>("TransitionActive"))
                     game.Press(Buttons.Start);
                 return condition();
             }, 6000, what);
@@ -51,7 +41,7 @@ namespace NashRevenge.Tests
 
         static void WaitForPlay(GameDriver game)
         {
-            SkippingCutscenes(game, () => game.State == "SinglePlayer" && Sub(game) == "Playing" && !game.Get<bool>("TransitionActive"), "play");
+            SkippingCutscenes(game, () => game.State == "SinglePlayer" && game.SubState == "Playing" && !game.Get<bool>("TransitionActive"), "play");
         }
 
         /// <summary>Main menu, Story Mode, new game, the opening cutscene skipped with Start: level 1.</summary>
@@ -70,18 +60,13 @@ namespace NashRevenge.Tests
         /// <summary>Battle mode on the trial's map: the first wave pays 250, then Start and the pause menu's Shop.</summary>
         static void BattleShop(GameDriver game)
         {
-            game.ToMainMenu();
-            game.Press(Buttons.X);
-            game.Press(Buttons.A);
-            game.Until(() => Sub(game) == "BorderMenu" && !game.Get<bool>("ThreadLoadingInProgress") && !game.Get<bool>("MenuToBoderTransitionActive"), 3000, "the battle menu");
-            game.Press(Buttons.A);
-            WaitForPlay(game);
+            game.ToBattleMenu();
+            game.StartBattle();
+            game.Until(() => game.Player.Money == 250, 1500, "the first wave's money");
             game.Press(Buttons.Start);
-            game.Until(() => Player(game).Money == 250, 1500, "the first wave's money");
-            game.Press(Buttons.Start);
-            Assert.Equal("Paused", Sub(game));
+            Assert.Equal("Paused", game.SubState);
             game.Press(Buttons.A);
-            game.Until(() => Sub(game) == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
+            game.Until(() => game.SubState == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
         }
 
         [Fact]
@@ -94,9 +79,9 @@ namespace NashRevenge.Tests
                 Stick(game, 0, 1);
                 Stick(game, 1, 1);
                 game.Press(Buttons.A);
-                Assert.Equal(150, Player(game).Money);
+                Assert.Equal(150, game.Player.Money);
                 Assert.Contains("Shotgun", Upgrades(game));
-                Assert.Contains(PlayerShip.Weapon.shotgun, Player(game).EnabledSecondaryWeapons);
+                Assert.Contains(PlayerShip.Weapon.shotgun, game.Player.EnabledSecondaryWeapons);
 
                 // In trial the Flamethrower (50, three rows down) stays locked: the lock screen shows and B closes it.
                 Stick(game, 1, 1);
@@ -104,20 +89,20 @@ namespace NashRevenge.Tests
                 Stick(game, 1, 1);
                 game.Press(Buttons.A);
                 Assert.True(game.Get<bool>("ShowLockScreen"));
-                Assert.Equal(150, Player(game).Money);
+                Assert.Equal(150, game.Player.Money);
                 Assert.DoesNotContain("FlameThrower", Upgrades(game));
                 game.Press(Buttons.B);
 
                 // B opens the weapon select: A equips the first weapon (the missile), right and A the bought one.
                 game.Press(Buttons.B);
                 game.Press(Buttons.A);
-                Assert.Equal(PlayerShip.Weapon.missile, Player(game).SecondaryWeapon);
+                Assert.Equal(PlayerShip.Weapon.missile, game.Player.SecondaryWeapon);
                 Stick(game, 0, 1);
                 game.Press(Buttons.A);
-                Assert.Equal(PlayerShip.Weapon.shotgun, Player(game).SecondaryWeapon);
+                Assert.Equal(PlayerShip.Weapon.shotgun, game.Player.SecondaryWeapon);
                 game.Press(Buttons.B);
                 WaitForPlay(game);
-                Assert.Equal(PlayerShip.Weapon.shotgun, Player(game).SecondaryWeapon);
+                Assert.Equal(PlayerShip.Weapon.shotgun, game.Player.SecondaryWeapon);
             });
         }
 
@@ -132,10 +117,10 @@ namespace NashRevenge.Tests
                 SkippingCutscenes(game, () => game.Get<int>("level") == 2, "level 2");
                 WaitForPlay(game);
                 game.Press(Buttons.Back);
-                game.Until(() => Sub(game) == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
+                game.Until(() => game.SubState == "Timbers" && !game.Get<bool>("TransitionActive"), 600, "the shop");
                 // The first item, the Machine Gun Lv 2, costs 200.
                 game.Press(Buttons.A);
-                Assert.Equal(0, Player(game).Money);
+                Assert.Equal(0, game.Player.Money);
                 Assert.DoesNotContain("MachineGun1", Upgrades(game));
                 Assert.False(game.Get<bool>("ShowLockScreen"));
             });
@@ -148,16 +133,16 @@ namespace NashRevenge.Tests
             {
                 NewCampaign(game);
                 game.Press(Buttons.Start);
-                Assert.Equal("Paused", Sub(game));
+                Assert.Equal("Paused", game.SubState);
                 // The throttle held while paused moves nothing until B resumes play.
-                Vector3 position = Player(game).Position;
+                Vector3 position = game.Player.Position;
                 game.Axis(1, -1);
                 game.Frames(100);
-                Assert.Equal(position, Player(game).Position);
+                Assert.Equal(position, game.Player.Position);
                 game.Press(Buttons.B);
-                Assert.Equal("Playing", Sub(game));
+                Assert.Equal("Playing", game.SubState);
                 game.Frames(100);
-                Assert.True(Vector3.Distance(position, Player(game).Position) > 0.1f);
+                Assert.True(Vector3.Distance(position, game.Player.Position) > 0.1f);
             });
         }
 
@@ -193,7 +178,7 @@ namespace NashRevenge.Tests
                     NewCampaign(game);
                     game.Frames(60);
                     game.Press(Buttons.Start);
-                    saved = Player(game).Position;
+                    saved = game.Player.Position;
                     // Down twice to Save, A, then A on the first numbered slot.
                     Stick(game, 1, 1);
                     Stick(game, 1, 1);
@@ -218,7 +203,7 @@ namespace NashRevenge.Tests
                     Assert.Equal("SinglePlayer", game.State);
                     Assert.Equal(1, game.Get<int>("level"));
                     Assert.Empty(Upgrades(game));
-                    Assert.True(Vector3.Distance(saved, Player(game).Position) < 0.5f);
+                    Assert.True(Vector3.Distance(saved, game.Player.Position) < 0.5f);
                 }, folder);
             }
             finally
