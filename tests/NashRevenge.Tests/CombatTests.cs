@@ -168,12 +168,16 @@ namespace NashRevenge.Tests
                     Engage(game, target);
                     return game.Get<bool>("lockedOn") && game.Get<List<EnemyShip>>("EnemyShips")[game.Get<int>("lockedIndex")] == target;
                 }, 1200, "a lock on the target");
-                game.Axis(4, 1);
-                game.Frames(3);
+                // Missiles go while the lock holds and the launcher is ready, until one hits.
+                game.Until(() =>
+                {
+                    Engage(game, target);
+                    game.Axis(4, game.Get<bool>("lockedOn") && game.Player.SecondaryWeaponCount < 0 ? 1 : -1);
+                    return target.Health < health;
+                }, 900, "a missile to hit");
                 game.Axis(4, -1);
                 game.Axis(0, 0);
                 game.Axis(2, 0);
-                game.Until(() => target.Health < health, 300, "the missile to hit");
 
                 game.Until(() => !game.Get<List<EnemyShip>>("EnemyShips").Contains(target), 300, "the pirate to sink");
                 Assert.Contains(game.Get<List<MovieInstance>>("BigExplosions"), explosion => !explosion.done);

@@ -91,9 +91,18 @@ namespace NashRevenge.Tests
             for (int i = 0; i < count; i++)
             {
                 pumpEvents.Invoke(platform, null);
+                // One update a frame, without waiting for the wall clock to catch up.
+                Stopwatch clock = (Stopwatch)GameField("_gameTimer").GetValue(Game);
+                GameField("_previousTicks").SetValue(Game, clock.Elapsed.Ticks);
+                GameField("_accumulatedElapsedTime").SetValue(Game, Game.TargetElapsedTime);
                 Game.Tick();
                 RunHandedWork.Invoke(null, null);
             }
+        }
+
+        static FieldInfo GameField(string name)
+        {
+            return typeof(Game).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
         /// <summary>Steps until the condition holds; fails after maxFrames.</summary>
