@@ -357,6 +357,12 @@ namespace NashRevenge
 		/// </summary>
 		protected override void UnloadContent()
 		{
+				// However the game ends, the worker threads stop as Quit stops them, before the content they use goes.
+				CollisionThread.Kill();
+				EnemyShipThread.Kill();
+				MiniThread.Kill();
+				TricksThread.Kill();
+
 				// Three content managers are unloaded: content, levelContent and Content.
 				content.Unload();
 

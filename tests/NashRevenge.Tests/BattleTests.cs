@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using GT2FlightSim;
 using Highscores;
+using Lotus.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -64,6 +67,22 @@ namespace NashRevenge.Tests
                 game.Until(() => game.Get<byte>("SpawnBannerAlpha") > 0, 300, "the spawn banner");
                 game.Until(() => Pirates(game).Count == 3, 300, "the first wave");
                 Assert.Equal(1, game.Get<int>("BorderPirateLevelNumber"));
+            });
+        }
+
+        [Fact]
+        public void ClosingTheWindowInABattleStopsTheWorkerThreadsAsTheGameEnds()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                game.StartBattle();
+                game.Until(() => Pirates(game).Count == 3, 600, "the first wave");
+                game.CloseWindow();
+                Assert.True(game.Exiting);
+                foreach (FieldInfo field in typeof(Game1).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                    if (field.GetValue(game.Game) is ManagedThread worker)
+                        Assert.False(((Thread)typeof(ManagedThread).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker)).IsAlive, field.Name);
             });
         }
 

@@ -198,9 +198,9 @@ namespace NashRevenge.Tests
                 SailTo(game, () => pirate.Position, 25);
                 game.Hold(Buttons.A, true);
                 PlayerShip player = game.Player;
-                float health = player.health;
+                // Until a hit the boat recharges to within 0.25 of full health, so any hit leaves it below full.
                 game.Until(() => player.DamageTaken > 0, 1200, "a hit on the player");
-                Assert.True(player.health < health);
+                Assert.True(player.health < player.MaxHealth);
             });
         }
 

@@ -191,6 +191,22 @@ namespace NashRevenge.Tests
             FinishWorkerThreads(() => Frames(1));
         }
 
+        /// <summary>Closes the window as its close button does: SDL's quit event, which the next frame reads.</summary>
+        public void CloseWindow()
+        {
+            var push = (delegate* unmanaged<byte*, int>)NativeLibrary.GetExport(sdl, "SDL_PushEvent");
+            byte* quit = stackalloc byte[64];
+            *(uint*)quit = 0x100;
+            push(quit);
+            Frames(1);
+        }
+
+        /// <summary>The game has ended: Program's run loop stops after this frame.</summary>
+        public bool Exiting
+        {
+            get { return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) != 0; }
+        }
+
         public string MenuState
         {
             get { return Get<object>("CurrentMainMenuState").ToString(); }
@@ -240,11 +256,12 @@ namespace NashRevenge.Tests
                 if (pad != IntPtr.Zero)
                     close(pad);
             while (detach(0) == 0) { }
-            FinishWorkerThreads(() =>
+            // Ends the game as closing its window does, Exit and then the tick that unloads it, unless it has ended.
+            if (!Exiting)
             {
-                RunHandedWork.Invoke(null, null);
-                Thread.Sleep(1);
-            });
+                Game.Exit();
+                Frames(1);
+            }
             Game.Dispose();
         }
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -92,8 +91,7 @@ namespace NashRevenge.Tests
                 // Exit ends Program's run loop after this frame, so no further frame is stepped.
                 game.Hold(Buttons.A, true);
                 game.Frames(1);
-                object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Game);
-                Assert.NotEqual(0, (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform));
+                Assert.True(game.Exiting);
             });
         }
 
