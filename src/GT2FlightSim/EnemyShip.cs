@@ -280,7 +280,7 @@ namespace GT2FlightSim
         public bool PlayedDeadSounds = false;
         public bool Sinking = false;
         public float MaxHealth;
-        public CollisionType Collision;
+        public CollisionType Collision = CollisionType.none;
 
         public QuestName QName;
         public int Difficulty;
@@ -288,12 +288,12 @@ namespace GT2FlightSim
         public EnemyShip(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, QuestName QName, int Difficulty)
         {
             this.QName = QName;
-            Initilize(Pos, type, weapon, waterHeight, Difficulty);
+            Initilize(Pos, type, weapon, WaterHeight, Difficulty);
         }
         public EnemyShip(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, int Difficulty)
         {
             this.QName = QuestName.None;
-            Initilize(Pos, type, weapon, waterHeight, Difficulty);
+            Initilize(Pos, type, weapon, WaterHeight, Difficulty);
         }
 
         /// <summary>
@@ -405,7 +405,8 @@ namespace GT2FlightSim
         /// <summary>
         /// Collision is set outside this class and cleared here once it has been handled.
         /// InLandCount counts consecutive colliding frames. After more than 2 such frames the ship
-        /// jumps 5 units directly away from the player and faces that way.
+        /// jumps 5 units directly away from the player and faces that way; after more than 4 it is
+        /// killed.
         /// </summary>
         void UpdateCollision(ref PlayerShip Play)
         {
@@ -414,7 +415,7 @@ namespace GT2FlightSim
                 InLandCount++;
                 Vector3 tempPosition;
 
-                if (InLandCount > 2)
+                if (InLandCount > 2 && InLandCount <= 4)
                 {
                     tempPosition = Vector3.Subtract(Position, Play.Position);
                     tempPosition.Normalize();
@@ -595,15 +596,15 @@ namespace GT2FlightSim
 
         void UpdateShipHealth()
         {
-            // A sunk hull drops 0.01 per frame. A grunt at water height 0 reaches DeadHeight -0.1
-            // after about 10 frames, and the Boss reaches -3.0 after about 300. Only then is dead
-            // set.
+            // A sunk hull drops 0.01 per frame. A grunt reaches DeadHeight, 0.1 below the water,
+            // after about 10 frames, and the Boss reaches 3.0 below after about 300. Only then is
+            // dead set.
             if (Health <= 0)
             {
                 Sinking = true;
                 DesiredPosition.Y -= 0.01f;
                 PlayDeadSounds = true;
-                if (DesiredPosition.Y < DeadHeight)
+                if (DesiredPosition.Y < waterHeight + DeadHeight)
                 {
                     dead = true;
                 }
@@ -645,7 +646,7 @@ namespace GT2FlightSim
                     // Tilt towards the turn between the current and the desired heading,
                     // braking on sharp turns.
                     float playerDirectionAngle = (float)Math.Atan2(Direction.X, -Direction.Z);
-                    float requestedTilt = (float)Math.Atan2(DesiredDirection.X, -DesiredDirection.Z) - playerDirectionAngle;
+                    float requestedTilt = MathHelper.WrapAngle((float)Math.Atan2(DesiredDirection.X, -DesiredDirection.Z) - playerDirectionAngle);
 
                     // A turn of more than 0.8 rad sheds 3% of speed per frame and sets Breaking.
                     // The tilt itself is limited to 0.6 rad.
@@ -694,7 +695,7 @@ namespace GT2FlightSim
 
             // turnSpeed is the fraction of the heading gap closed each frame.
             Vector3.Lerp(ref Direction, ref DesiredDirection, turnSpeed, out Direction);
-            Direction.Y = waterHeight;
+            Direction.Y = 0;
             if (State == EnemyState.Evade)
             {
                 // Evading covers 1.5 times the normal distance at the same ShipSpeed.

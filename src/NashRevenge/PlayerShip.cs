@@ -206,7 +206,7 @@ namespace NashRevenge {
 
     public float DesiredBoostAngle;
 
-    public CollisionType Collision;
+    public CollisionType Collision = CollisionType.none;
 
     public int PlayerNumber;
 

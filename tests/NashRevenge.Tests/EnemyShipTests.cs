@@ -147,5 +147,27 @@ namespace NashRevenge.Tests
             Assert.True(ship.dead);
             Assert.True(ship.Position.Y < 0);
         }
+
+        [Fact]
+        public void ShipsRideAndSinkAtTheWaterHeightTheyAreBuiltFor()
+        {
+            var player = Player(new Vector3(0, 2, 100));
+            foreach (var ship in new[] {
+                new EnemyShip(new Vector3(0, 2, 0), EnemyShip.ShipType.Grunt, EnemyShip.WeaponType.Cannon, 2f, 0),
+                new EnemyShip(new Vector3(0, 2, 0), EnemyShip.ShipType.Grunt, EnemyShip.WeaponType.Cannon, 2f, EnemyShip.QuestName.W1PirateRaid, 0) })
+            {
+                ship.State = EnemyShip.EnemyState.Waypoint;
+                for (int i = 0; i < 30; i++)
+                    ship.Update(ref player);
+                Assert.InRange(ship.Position.Y, 1.9f, 2.1f);
+                Assert.Equal(0f, ship.Direction.Y, 3);
+
+                ship.Health = 0;
+                for (int i = 0; i < 13; i++)
+                    ship.Update(ref player);
+                Assert.True(ship.dead);
+                Assert.InRange(ship.Position.Y, 1.5f, 2f);
+            }
+        }
     }
 }
