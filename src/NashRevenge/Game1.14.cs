@@ -304,11 +304,11 @@ namespace NashRevenge
 
                                 if (storageDevice != null && storageDevice.IsConnected)
                                 {
-                                    // This check does not require a fresh press. After a save the
-                                    // state returns to Main, where A does need a fresh press, so a
-                                    // held A does not trigger a menu entry straight away.
-                                    if (KS.IsKeyDown(Keys.A) ||
-                                        CheckInput(Buttons.A, Player))
+                                    // A needs a fresh press, so the A that opened this page does
+                                    // not save into a slot the player has not chosen. An empty
+                                    // Names list (the save names could not be read) has no slot.
+                                    if (((KS.IsKeyDown(Keys.A) && LKS.IsKeyUp(Keys.A)) ||
+                                        CheckInput(Buttons.A, Player)) && saveGameIntex < Names.Count)
                                     {
                                         // SaveGame writes the file and then rewrites the save name
                                         // list, giving numbered slots a new display name.
@@ -346,7 +346,9 @@ namespace NashRevenge
 
                                 if (storageDevice != null && storageDevice.IsConnected)
                                 {
-                                    if (KS.IsKeyDown(Keys.A) ||
+                                    // A needs a fresh press, so the A that opened this page does
+                                    // not load a slot the player has not chosen.
+                                    if ((KS.IsKeyDown(Keys.A) && LKS.IsKeyUp(Keys.A)) ||
                                         CheckInput(Buttons.A, Player))
                                     {
                                         MenuSelect.Play(MenuSoundVolume, 0, 0);
@@ -354,16 +356,18 @@ namespace NashRevenge
 
                                         // LoadSaveNames can run here even though the names were
                                         // already loaded on entry, because a newly selected device
-                                        // can change the list.
+                                        // can change the list. If they still could not be read,
+                                        // Names is empty and there is no slot to load.
                                         if (savedNamesLoaded == false)
                                             LoadSaveNames(storageDevice);
 
-                                        LoadGame(storageDevice, Names[loadGameIntex]);
+                                        if (loadGameIntex < Names.Count)
+                                            LoadGame(storageDevice, Names[loadGameIntex]);
 
-                                        // ShowGameLoadedNotificationCount is set to 100 only when
-                                        // a file was found and read, so play resumes only after a
-                                        // successful load. A missing file keeps the player on the
-                                        // Load page.
+                                        // LoadGame clears ShowGameLoadedNotificationCount and sets
+                                        // it to 100 only when a file was found and read, so play
+                                        // resumes only after a successful load. A missing file
+                                        // keeps the player on the Load page.
                                         if (ShowGameLoadedNotificationCount > 0)
                                         {
                                             PauseMenuState = PauseState.Main;
@@ -668,6 +672,15 @@ namespace NashRevenge
                             }
                         }
 
+                        if (ShowInvalidFileNotificationCount > 0)
+                        {
+                            ShowInvalidFileNotificationCount--;
+                            spriteBatch.DrawString(spriteFont,
+                                                   "Invalid Storage Selection",
+                                                   new Vector2(400, 400),
+                                                   Color.Green);
+                        }
+
                         if (ShowGameLoadedNotificationCount > 0)
                         {
                             ShowGameLoadedNotificationCount--;
@@ -802,10 +815,10 @@ namespace NashRevenge
 
             try
             {
-                StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
+                using StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
                 string filePath = Path.Combine(container.Path, inName.filePath);
                 // FileMode.Create overwrites any existing save in the slot.
-                FileStream fs = new FileStream(filePath, FileMode.Create);
+                using FileStream fs = new FileStream(filePath, FileMode.Create);
                 XmlSerializer serializer = new XmlSerializer(typeof(GameData));
                 serializer.Serialize(fs, gameData);
                 fs.Close();
@@ -839,21 +852,22 @@ namespace NashRevenge
             }
             catch
             {
-
+                operationPending = false;
             }
         }
         private void LoadGame(StorageDevice storageDevice, SaveName inName)
         {
+            ShowGameLoadedNotificationCount = 0;
             try
             {
-                StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
+                using StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
                 string filePath = Path.Combine(container.Path, inName.filePath);
 
-                // A slot with no file sets the invalid notification instead of the loaded one, so
-                // UpdatePause keeps the player on the Load page.
+                // A slot with no file, or one that cannot be read, sets the invalid notification
+                // instead of the loaded one, so UpdatePause keeps the player on the Load page.
                 if (File.Exists(filePath))
                 {
-                    FileStream fs = new FileStream(filePath, FileMode.Open);
+                    using FileStream fs = new FileStream(filePath, FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(GameData));
                     gameData = (GameData)serializer.Deserialize(fs);
                     fs.Close();
@@ -875,6 +889,8 @@ namespace NashRevenge
             }
             catch
             {
+                ShowInvalidFileNotificationCount = 100;
+                operationPending = false;
             }
         }
         /// <summary>
@@ -944,7 +960,7 @@ namespace NashRevenge
             try
             {
                 //Open a storage container.
-                StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
+                using StorageContainer container = storageDevice.OpenContainer("Nash Revenge Save Data");
 
                 //Get the path of the save game.
                 string filePath = Path.Combine(container.Path, "SaveNamesList1.sav");
@@ -953,7 +969,7 @@ namespace NashRevenge
                 if (File.Exists(filePath))
                 {
 
-                    FileStream fs = new FileStream(filePath, FileMode.Open);
+                    using FileStream fs = new FileStream(filePath, FileMode.Open);
 
                     //Read the data from the file.
                     XmlSerializer serializer = new XmlSerializer(typeof(SaveNameData));

@@ -599,11 +599,12 @@ namespace NashRevenge
                     // selector is requested again under the same once-only guard used above.
                     if (storageDevice != null && storageDevice.IsConnected)
                     {
-                        if (CheckInput(Buttons.A, Player) || (KS.IsKeyDown(Keys.A) && LKS.IsKeyUp(Keys.A)))
+                        // A loads only while the selected index is within Names: the list opens
+                        // with the campaign row's index and is empty until the save names are read.
+                        if ((CheckInput(Buttons.A, Player) || (KS.IsKeyDown(Keys.A) && LKS.IsKeyUp(Keys.A))) &&
+                            MenuSelectedIndex >= 0 && MenuSelectedIndex < Names.Count)
                         {
                             MenuSelect.Play(MenuSoundVolume, 0, 0);
-                            // The selected index must be within Names. An empty Names list with A
-                            // pressed would index out of range.
                             LoadGame(storageDevice, Names[MenuSelectedIndex]);
                             // A positive ShowGameLoadedNotificationCount is treated as proof that
                             // LoadGame succeeded. Only then does the game switch into play.

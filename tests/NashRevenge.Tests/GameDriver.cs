@@ -284,5 +284,22 @@ namespace NashRevenge.Tests
             while (Volatile.Read(ref finished) < started && clock.Elapsed < TimeSpan.FromSeconds(60))
                 step();
         }
+
+        /// <summary>Presses and releases a letter key, a few frames each, through SDL's key events.</summary>
+        public void PressKey(Keys letter)
+        {
+            var push = (delegate* unmanaged<byte*, int>)NativeLibrary.GetExport(sdl, "SDL_PushEvent");
+            byte* key = stackalloc byte[64];
+            foreach (uint type in new uint[] { 0x300, 0x301 })
+            {
+                new Span<byte>(key, 64).Clear();
+                *(uint*)key = type;
+                key[12] = (byte)(type == 0x300 ? 1 : 0);
+                *(int*)(key + 16) = 4 + (letter - Keys.A);
+                *(int*)(key + 20) = 'a' + (letter - Keys.A);
+                push(key);
+                Frames(3);
+            }
+        }
     }
 }

@@ -211,5 +211,68 @@ namespace NashRevenge.Tests
                 Guide.IsTrialMode = true;
             }
         }
+
+        [Fact]
+        public void TheKeyThatOpensTheLoadOrSavePageChoosesNoSlot()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "NashRevengeTests", Guid.NewGuid().ToString());
+            Guide.IsTrialMode = false;
+            try
+            {
+                GameDriver.Play(game =>
+                {
+                    NewCampaign(game);
+                    // A on Quicksave writes the quicksave and the autosave (slot 0).
+                    game.Press(Buttons.Start);
+                    game.Press(Buttons.A);
+                    // The A key on Load opens the list and stays there for a fresh press.
+                    Stick(game, 1, 1);
+                    game.PressKey(Keys.A);
+                    Assert.Equal("Paused", game.SubState);
+                    Assert.Equal("Load", game.Get<object>("PauseMenuState").ToString());
+                    // The A key on Save opens the list and writes no numbered slot.
+                    game.Press(Buttons.B);
+                    Stick(game, 1, 1);
+                    game.PressKey(Keys.A);
+                    Assert.Equal("Save", game.Get<object>("PauseMenuState").ToString());
+                    Assert.False(File.Exists(Path.Combine(folder, "SavedGames", "Nash Revenge Save Data", "Nash00001.sav")));
+                }, folder);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+
+        [Fact]
+        public void TheLoadListOfAnUnreadableSaveNameFileLoadsNothing()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "NashRevengeTests", Guid.NewGuid().ToString());
+            string saves = Path.Combine(folder, "SavedGames", "Nash Revenge Save Data");
+            Directory.CreateDirectory(saves);
+            // A name list cut off while it was written.
+            File.WriteAllText(Path.Combine(saves, "SaveNamesList1.sav"), "<?xml version=\"1.0\"?>\n<SaveNameData>");
+            Guide.IsTrialMode = false;
+            try
+            {
+                GameDriver.Play(game =>
+                {
+                    game.ToMainMenu();
+                    game.Press(Buttons.DPadDown);
+                    game.Press(Buttons.A);
+                    game.Press(Buttons.DPadDown);
+                    game.Press(Buttons.A);
+                    Assert.Equal("Load", game.MenuState);
+                    Assert.Empty(game.Get<IList>("Names"));
+                    game.Press(Buttons.A);
+                    Assert.Equal("Menu", game.State);
+                    Assert.Equal("Load", game.MenuState);
+                }, folder);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
     }
 }
