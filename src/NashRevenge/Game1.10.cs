@@ -93,8 +93,9 @@ namespace NashRevenge
                         Remove = true;
                     }
 
+                    // The index steps back so the mine that shifts into i is not skipped.
                     if (Remove)
-                        Mines.RemoveAt(i);
+                        Mines.RemoveAt(i--);
                 }
             }
         }
@@ -245,6 +246,7 @@ namespace NashRevenge
                         Play3DSound(ref GuidedWeapons[i].Position, ref RocketHitFX);
 
                     GuidedWeapons.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -414,12 +414,16 @@ public partial class Game1 : Game
         }
         else if (lockedOn)
         {
-            // In the kept-lock branch lockedIndex is always treated as a ship index, even when the
-            // lock is on a turret. The direction is not normalized here.
-            if (EnemyShips.Count > lockedIndex)
+            // In the kept-lock branch lockedIndex indexes the turrets when the lock is on a turret,
+            // else the ships. The direction is not normalized here.
+            if (!turretLock && EnemyShips.Count > lockedIndex)
             {
                 Play.TargetDirection = EnemyShips[lockedIndex].Position - Play.Position;
 
+            }
+            else if (turretLock && Turrets.Count > lockedIndex)
+            {
+                Play.TargetDirection = Turrets[lockedIndex].Position - Play.Position;
             }
         }
 
@@ -485,9 +489,8 @@ public partial class Game1 : Game
                         }
                         else //Check if it hit anything
                         {
-                            // Unguided friendly weapons are not expired on a hit here, so a weapon
-                            // inside a ship's bounds takes Damage off that ship on every update
-                            // while it stays inside.
+                            // Unguided friendly weapons expire on a hit, as locked ones do, so a
+                            // weapon takes Damage off a ship whose bounds it enters only once.
                             for (int j = 0; j < EnemyShips.Count; j++)
                             {
                                 if (EnemyShips[j].UpdateOk)
@@ -496,6 +499,7 @@ public partial class Game1 : Game
                                     {
                                         EnemyShips[j].Health -= GuidedWeapons[i].Damage;
                                         Player.DamageGiven += (int)GuidedWeapons[i].Damage;
+                                        GuidedWeapons[i].lifeTime = -1;
                                     }
                                 }
                             }
@@ -509,6 +513,7 @@ public partial class Game1 : Game
                                     if (FriendlyShips[j].Bounds.Contains(GuidedWeapons[i].Position) == ContainmentType.Contains)
                                     {
                                         FriendlyShips[j].Health -= GuidedWeapons[i].Damage;
+                                        GuidedWeapons[i].lifeTime = -1;
                                     }
                                 }
                             }

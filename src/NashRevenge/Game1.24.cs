@@ -188,10 +188,8 @@ namespace NashRevenge
                     }
                     else
                     {
-                        // Only missile and torpedo home on the player. For missile3x,
-                        // torpedoUpgraded and grenade on this path desiredDirection stays
-                        // Vector3.Zero, and the Lerp toward zero shrinks Direction before it is
-                        // normalized again.
+                        // Only missile and torpedo home on the player. Missile3x,
+                        // torpedoUpgraded and grenade on this path keep their own heading.
                         switch (this.Type)
                         {
                             case WeaponType.missile:
@@ -218,6 +216,9 @@ namespace NashRevenge
                                     // flat rather than pitching toward a flare in the air.
                                     desiredDirection.Y = 0;
                                 }
+                                break;
+                            default:
+                                desiredDirection = Direction;
                                 break;
                         }
                     }

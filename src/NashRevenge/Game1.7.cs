@@ -188,8 +188,8 @@ namespace NashRevenge
                 }
             }
             // Slots whose weapon type is not owned are skipped by calling this method again in the
-            // same direction. When nothing is owned, the list is empty and no skipping happens.
-            if (!WeaponsAndUpgrades.Contains(IconsOfWeapons[WeaponIndex].Type) && WeaponsAndUpgrades.Count > 0)
+            // same direction. When no slot's weapon is owned, no skipping happens.
+            if (!WeaponsAndUpgrades.Contains(IconsOfWeapons[Index].Type) && Array.Exists(IconsOfWeapons, icon => WeaponsAndUpgrades.Contains(icon.Type)))
             {
                 AddToWeaponIndex(Subtract, ref Index);
             }

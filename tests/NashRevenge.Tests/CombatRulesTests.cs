@@ -57,6 +57,21 @@ namespace NashRevenge.Tests
         }
 
         [Fact]
+        public void EnemyTorpedoThatDoesNotHomeKeepsItsHeading()
+        {
+            var player = new PlayerShip(PlayerIndex.One, 0, 0f);
+            Model model = null;
+            var torpedo = new Game1.GuidedWeapon(Vector3.Zero, Vector3.Forward, Game1.GuidedWeapon.WeaponType.torpedoUpgraded,
+                ref model, false, -1, player, new Game1.Weapon(50, 0.25f, 200, 0.035f));
+            Vector3 noFlare = Vector3.Zero;
+
+            for (int i = 0; i < 10; i++)
+                torpedo.Update(false, ref noFlare);
+            Assert.Equal(-2.5f, torpedo.Position.Z, 3);
+            Assert.Equal(0f, torpedo.Position.X, 3);
+        }
+
+        [Fact]
         public void FriendlyShipSailsItsWaypointsInALoopAndSinksWhenSunk()
         {
             var ship = new Game1.FriendlyShip(Vector3.Zero, Game1.FriendlyShip.ShipType.Sailboat);

@@ -187,6 +187,32 @@ namespace NashRevenge.Tests
         }
 
         [Fact]
+        public void AMissileFiredWithoutALockHitsAShipOnce()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                game.StartBattle();
+                game.Until(() => NearestGrunt(game) != null && NearestGrunt(game).UpdateOk, 600, "a wave of pirates");
+                EnemyShip target = NearestGrunt(game);
+                List<Game1.GuidedWeapon> weapons = game.Get<List<Game1.GuidedWeapon>>("GuidedWeapons");
+                game.Until(() => game.Player.SecondaryWeaponCount < 0, 300, "the launcher");
+                game.Axis(4, 1);
+                game.Until(() => weapons.Count > 0, 30, "a missile");
+                game.Axis(4, -1);
+                Game1.GuidedWeapon missile = weapons[0];
+                Assert.True(missile.Friendly && missile.enemyShip == null && missile.turret == null);
+
+                // Where the missile meets the pirate it hits once and is spent.
+                int given = game.Player.DamageGiven;
+                missile.Position = target.ShipBounds.Center;
+                game.Frames(10);
+                Assert.Equal(given + (int)missile.Damage, game.Player.DamageGiven);
+                Assert.DoesNotContain(missile, weapons);
+            });
+        }
+
+        [Fact]
         public void AnEnemyShipAttacksThePlayer()
         {
             GameDriver.Play(game =>
