@@ -17,7 +17,7 @@ namespace NashRevenge
 
         /// <summary>
         /// Plays the quest giver's voice line and sets the three subtitle lines for the quest's
-        /// start or end. GuyTalking is set to 75% of the clip's Duration.Milliseconds value. The
+        /// start or end. GuyTalking is set to 75% of the clip's whole duration in milliseconds. The
         /// returned rectangle is the 200x150 portrait source on the HUD sheet.
         /// </summary>
         public Rectangle QuestGuyTalking(QuestNames QName, bool StartOfQuest)
@@ -31,7 +31,7 @@ namespace NashRevenge
                     if (StartOfQuest)
                     {
                         Bartender1.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Bartender1.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Bartender1.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "This is a disaster, the rum I was";
                         QuestLine2 = "suppose to get in today for the party all";
                         QuestLine3 = "fell overboard.  Please help me find it.     ";
@@ -39,7 +39,7 @@ namespace NashRevenge
                     else
                     {
                         Bartender2.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Bartender2.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Bartender2.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Thanks you saved the party. ";
                         QuestLine2 = "Here's some cold hard cash.      ";
                         QuestLine3 = " ";
@@ -56,7 +56,7 @@ namespace NashRevenge
                     if (StartOfQuest)
                     {
                         Pirate1.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Pirate1.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Pirate1.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "I like your ship.";
                         QuestLine2 = "I think i'll kill you";
                         QuestLine3 = "and take it! ";
@@ -65,7 +65,7 @@ namespace NashRevenge
                     else
                     {
                         Pirate2.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Pirate2.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Pirate2.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Damn you Pirate Hunter";
                         QuestLine2 = "  ";
                         QuestLine3 = " ";
@@ -82,7 +82,7 @@ namespace NashRevenge
                     if (StartOfQuest)
                     {
                         Southern1.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Southern1.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Southern1.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Please help us!";
                         QuestLine2 = "The pirates are attacking the village";
                         QuestLine3 = "    ";
@@ -92,7 +92,7 @@ namespace NashRevenge
                     else
                     {
                         Southern2.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Southern2.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Southern2.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Thanks, here's something for your trouble.";
                         QuestLine2 = "    ";
                         QuestLine3 = " ";
@@ -108,7 +108,7 @@ namespace NashRevenge
                     if (StartOfQuest)
                     {
                         FisherWoman1.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((FisherWoman1.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((FisherWoman1.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Help my son has been kidnapped! ";
                         QuestLine2 = "If you find him I'll do anything....";
                         QuestLine3 = "           ";
@@ -117,7 +117,7 @@ namespace NashRevenge
                     else
                     {
                         FisherWoman2.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((FisherWoman2.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((FisherWoman2.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Oh thank god he's safe.";
                         QuestLine2 = "You're a real hero,";
                         QuestLine3 = "stop by anytime..      ";
@@ -134,7 +134,7 @@ namespace NashRevenge
                     if (StartOfQuest)
                     {
                         Snoody1.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Snoody1.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Snoody1.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "You're that Pirate Hunter guy.";
                         QuestLine2 = "If you could take out some poachers around";
                         QuestLine3 = "here I would pay you handsomly.       ";
@@ -142,7 +142,7 @@ namespace NashRevenge
                     else
                     {
                         Snoody2.Play(VoiceVolume, 0.0f, 0.0f);
-                        GuyTalking = (int)((Snoody2.Duration.Milliseconds) * scale);
+                        GuyTalking = (int)((Snoody2.Duration.TotalMilliseconds) * scale);
                         QuestLine1 = "Very decent.";
                         QuestLine2 = "Here's something for your trouble.    ";
                         QuestLine3 = " ";
@@ -160,7 +160,7 @@ namespace NashRevenge
                       if (StartOfQuest)
                       {
                           Timbers6.Play(VoiceVolume, 0.0f, 0.0f);
-                          GuyTalking = (int)((Timbers6.Duration.Milliseconds) * scale);
+                          GuyTalking = (int)((Timbers6.Duration.TotalMilliseconds) * scale);
                           QuestLine1 = "Nash, I've been able to track down";
                           QuestLine2 = "one of the pirates who was involved";
                           QuestLine3 = "in the raid on your boat";
@@ -454,15 +454,15 @@ namespace NashRevenge
                             PirateKilled = false;
                             Quests[i].Counter1++;
                         }
-                        // Counter1 must pass 20, so it takes 21 counted kills. The text shows 21 -
-                        // Counter1; after 5 kills it reads "16 Remain".
-                        if (Quests[i].Counter1 > 20)
+                        // Counter1 must reach 20, so it takes 20 counted kills. The text shows 20 -
+                        // Counter1; after 5 kills it reads "15 Remain".
+                        if (Quests[i].Counter1 >= 20)
                         {
                             Quests[i].Completed = true;
                         }
                         else
                         {
-                            Quests[i].Text = "Active Quest: Kill 20 Pirates \n" + (21 - Quests[i].Counter1).ToString() + " Remain";
+                            Quests[i].Text = "Active Quest: Kill 20 Pirates \n" + (20 - Quests[i].Counter1).ToString() + " Remain";
                         }
 
                         // While enemies exist, the arrow points at the first spawn zone that has

@@ -171,9 +171,7 @@ namespace NashRevenge
 
                             if (CutSceneSoundInstance != null)
                             {
-                                // Unlike cases 0 and 1, this checks State on an instance that may
-                                // already be disposed, rather than checking IsDisposed.
-                                if (CutSceneSoundInstance.State == SoundState.Playing)
+                                if (!CutSceneSoundInstance.IsDisposed)
                                 {
                                     CutSceneSoundInstance.Stop();
                                 }

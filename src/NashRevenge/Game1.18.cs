@@ -454,8 +454,10 @@ namespace NashRevenge
                                     CutSceneLoaded = false;
                                     break;
                                 case 2:
+                                    // The menu fade starts over from here, so this peak must not
+                                    // go on to clear its first half.
                                     ActivateTransition(GameState.Menu);
-                                    break;
+                                    return;
                             }
                         }
                         // Entering a cutscene forces the single-player game state as well as

@@ -42,16 +42,16 @@ namespace NashRevenge
             }
             float pan;
             // The two half-circles give pans of opposite sign. Pan peaks where the angle is π/2
-            // away from either split, e.g. 3π/2 gives 1 and π/2 gives -1. At 0 or π the raw value
-            // is 1 - π/2 ≈ -0.57, before clamping.
+            // away from either split, e.g. 3π/2 gives 1 and π/2 gives -1. At 0 or π, straight
+            // behind or ahead, it is 0, centred.
             if (degrees > MathHelper.Pi)
             {
                 degrees -= MathHelper.Pi;
-                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees);
+                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees) / MathHelper.PiOver2;
             }
             else
             {
-                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees);
+                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees) / MathHelper.PiOver2;
                 pan *= -1f;
             }
 
@@ -319,19 +319,19 @@ namespace NashRevenge
                     if (!ShowZoomBoat)
                         UpdateTitleScreen(gameTime);
 
-                    // Pulses the Press Start alpha between 0 and 255 in steps of 5. The equality
-                    // checks depend on OverlayAlpha starting at a multiple of 5. BenderIntro
-                    // leaves it at 256, and the title entry does not reset it.
+                    // Pulses the Press Start alpha between 0 and 255 in steps of 5. BenderIntro
+                    // leaves it at 256, and the title entry does not reset it, so the turns come
+                    // once it passes either end rather than on an exact value.
                     if (AlphaUp)
                     {
                         OverlayAlpha += 5;
-                        if (OverlayAlpha == 255)
+                        if (OverlayAlpha >= 255)
                             AlphaUp = false;
                     }
                     else
                     {
                         OverlayAlpha -= 5;
-                        if (OverlayAlpha == 0)
+                        if (OverlayAlpha <= 0)
                             AlphaUp = true;
                     }
 

@@ -520,6 +520,7 @@ namespace NashRevenge
                     HUDTransition.Activate();
                     HUDCompSourceRect = new Rectangle((int)LastHUDCompSourceRect.X, (int)LastHUDCompSourceRect.Y, (int)LastHUDCompSourceRect.Width, (int)LastHUDCompSourceRect.Height);
                     StopShowingHUDComp = true;
+                    NoSubTitles = true;
                 }
             }
 

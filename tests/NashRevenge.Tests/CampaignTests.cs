@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using GT2FlightSim;
 using Xunit;
 
 namespace NashRevenge.Tests
@@ -99,6 +102,63 @@ namespace NashRevenge.Tests
                 Assert.True(game.Get<bool>("TransitionActive"));
                 game.Until(() => game.SubState == "Playing", 300, "level 1");
                 Assert.Equal(1, game.Get<int>("level"));
+            });
+        }
+
+        [Fact]
+        public void APirateDeadAheadIsHeardFromTheCentre()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, false);
+                SkipCutscene(game);
+                game.Until(() => game.Get<IList>("Sprites").Count > 0, 3000, "the first lesson");
+                game.Press(Buttons.Back);
+
+                // Nash heads straight at the first pirate of the chase: its engine is heard from the front.
+                EnemyShip pirate = (EnemyShip)game.Get<IList>("EnemyShips")[0];
+                int ahead = 0;
+                Sail(game, () => pirate.Position, () =>
+                {
+                    PlayerShip ship = game.Player;
+                    Vector3 to = pirate.Position - ship.Position;
+                    float off = (float)Math.Atan2(to.X * ship.Direction.Z - to.Z * ship.Direction.X, to.X * ship.Direction.X + to.Z * ship.Direction.Z);
+                    if (pirate.UpdateOk && Math.Abs(off) < 0.03f)
+                    {
+                        ahead++;
+                        Assert.InRange(Field<SoundEffectInstance>(game.Get<IList>("EnemyBoatSoundInstances")[0], "Instance").Pan, -0.2f, 0.2f);
+                    }
+                    return to.Length() < 6;
+                }, false);
+                Assert.True(ahead > 0);
+            });
+        }
+
+        [Fact]
+        public void QuestGiverTalksForHerWholeLineAndHerPanelClosesOnceNashSailsOff()
+        {
+            GameDriver.Play(game =>
+            {
+                StartCampaign(game, true);
+                SkipCutscene(game);
+                game.Press(Buttons.Back);
+                game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
+                SkipCutscene(game);
+
+                // The placeholder lines last a tenth of a second; the mother's runs 1.1 seconds here, and
+                // she talks for 75% of its 1100 ms.
+                Vector3 mother = new Vector3(180, 0, 180), bartender = new Vector3(270, 0, 300);
+                Sail(game, () => mother, Near(game, mother), false);
+                typeof(Game1).GetField("FisherWoman1", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Game, new SoundEffect(new byte[48510], 22050, AudioChannels.Mono));
+                game.Press(Buttons.A);
+                Assert.InRange(game.Get<int>("GuyTalking"), 800, 825);
+                game.Until(() => game.Get<int>("GuyTalking") == 0, 900, "her line to end");
+                Assert.True(game.Get<bool>("OkUpdateQuestOption"));
+
+                // Sailing off with the offer unanswered withdraws it, and its panel closes.
+                Sail(game, () => bartender, () => Vector3.Distance(game.Player.Position * new Vector3(1, 0, 1), mother) > 80, false);
+                Assert.False(game.Get<bool>("HUDCompActive"));
+                game.Until(() => !game.Get<bool>("ShowHUDComputer"), 300, "the panel to close");
             });
         }
 
