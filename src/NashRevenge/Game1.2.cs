@@ -38,11 +38,10 @@ namespace NashRevenge
 			SinglePlayerCamera.myViewport.Width = Window.ClientBounds.Width;
 			SinglePlayerCamera.myViewport.Height = Window.ClientBounds.Height;
 			MultiplayerCamera1.myViewport.Width = Window.ClientBounds.Width;
-			// The Y offset of the bottom split-screen viewport is not changed here, only its width
-			// and height.
 			MultiplayerCamera1.myViewport.Height = Window.ClientBounds.Height / 2;
 			MultiplayerCamera2.myViewport.Width = Window.ClientBounds.Width;
 			MultiplayerCamera2.myViewport.Height = Window.ClientBounds.Height / 2;
+			MultiplayerCamera2.myViewport.Y = MultiplayerCamera1.myViewport.Height;
 		}
 
 		#endregion
@@ -69,9 +68,9 @@ namespace NashRevenge
 			// 360-pixel viewports stacked top and bottom.
 			topViewport.Height /= 2;
 			bottomViewport.Height /= 2;
-			// The bottom half starts one row below the top half's height, so with 720 pixels it
-			// begins at Y = 361 and the top half covers rows 0 to 359.
-			bottomViewport.Y = topViewport.Height + 1;
+			// The bottom half starts right below the top half, so with 720 pixels it begins at
+			// Y = 360 and the top half covers rows 0 to 359.
+			bottomViewport.Y = topViewport.Height;
 
 			float nearClipPlane = 1;
 			float farClipPlane = 150f;

@@ -579,9 +579,11 @@ namespace NashRevenge
                             Vector3 pos = Vector3.Zero;
                             Vector3 pospush = Vector3.Zero;
                             bool found = false;
+                            float reach = 1;
                             // Positions are drawn again until the terrain there is lower than
-                            // terrainHeight, so ships only spawn where that test passes. There is
-                            // no limit on retries.
+                            // terrainHeight, so ships only spawn where that test passes. Each miss
+                            // draws the spot nearer the player, who is on the water, so land all
+                            // round the spot ahead cannot hold the wave back for ever.
                             while (found == false)
                             {
                                 int neg = 1;
@@ -605,12 +607,13 @@ namespace NashRevenge
                                     (RandWake.Next(10) + 5) * neg;
 
                                 pospush =
-                                    Player.Position + (Player.CannonDirection*75) + pos;
+                                    Player.Position + ((Player.CannonDirection*75) + pos) * reach;
 
                                 if (GetAccurateHeight(ref pospush) < terrainHeight)
                                 {
                                     found = true;
                                 }
+                                reach *= 0.95f;
                             }
                             
                             SpawnBattleModeShip
@@ -967,7 +970,7 @@ namespace NashRevenge
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
                         BattleMenuOptions[i].Offset + Vector2.One,
                         menuColor, 0, Vector2.Zero,
-                        MainMenuOptions[i].Scale * scaler, SpriteEffects.None, 0);
+                        BattleMenuOptions[i].Scale * scaler, SpriteEffects.None, 0);
 
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
                         BattleMenuOptions[i].Offset,
@@ -976,7 +979,7 @@ namespace NashRevenge
                         (byte)255,
                         (byte)255,
                         MainMenuAlpha), 0, Vector2.Zero,
-                        MainMenuOptions[i].Scale * scaler, SpriteEffects.None, 0);
+                        BattleMenuOptions[i].Scale * scaler, SpriteEffects.None, 0);
                 }
                 else
                 {
@@ -984,7 +987,7 @@ namespace NashRevenge
                         BattleMenuOptions[i].Offset + Vector2.One,
                         menuColor,
                         0, Vector2.Zero,
-                        MainMenuOptions[i].Scale,
+                        BattleMenuOptions[i].Scale,
                         SpriteEffects.None, 0);
 
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -548,25 +549,25 @@ namespace NashRevenge
             public ModelPosition(String Data)
             {
                 // Expects nine comma-separated fields: X, Y, Z, quaternion W, X, Y, Z, scale,
-                // model index. Fewer fields throw IndexOutOfRangeException, and Convert uses the
-                // current culture's number format.
+                // model index. Fewer fields throw IndexOutOfRangeException. Numbers are read in
+                // the invariant culture, as WriteToTextFile writes them.
                 string[] strArr = Data.Split(',');
 
                 Vector3 Pos = new Vector3();
 
-                Pos.X = (float)Convert.ToDouble(strArr[0]);
-                Pos.Y = (float)Convert.ToDouble(strArr[1]);
-                Pos.Z = (float)Convert.ToDouble(strArr[2]);
+                Pos.X = (float)Convert.ToDouble(strArr[0], CultureInfo.InvariantCulture);
+                Pos.Y = (float)Convert.ToDouble(strArr[1], CultureInfo.InvariantCulture);
+                Pos.Z = (float)Convert.ToDouble(strArr[2], CultureInfo.InvariantCulture);
 
                 Position = Pos;
                 Quaternion quat = new Quaternion();
-                quat.W = (float)Convert.ToDouble(strArr[3]);
-                quat.X = (float)Convert.ToDouble(strArr[4]);
-                quat.Y = (float)Convert.ToDouble(strArr[5]);
-                quat.Z = (float)Convert.ToDouble(strArr[6]);
+                quat.W = (float)Convert.ToDouble(strArr[3], CultureInfo.InvariantCulture);
+                quat.X = (float)Convert.ToDouble(strArr[4], CultureInfo.InvariantCulture);
+                quat.Y = (float)Convert.ToDouble(strArr[5], CultureInfo.InvariantCulture);
+                quat.Z = (float)Convert.ToDouble(strArr[6], CultureInfo.InvariantCulture);
                 rotation = quat;
-                scale = (float)Convert.ToDouble(strArr[7]);
-                ModelIndex = Convert.ToInt32(strArr[8]);
+                scale = (float)Convert.ToDouble(strArr[7], CultureInfo.InvariantCulture);
+                ModelIndex = Convert.ToInt32(strArr[8], CultureInfo.InvariantCulture);
                 world = Matrix.CreateScale(scale, scale, scale) * Matrix.CreateRotationY(MathHelper.Pi) * Matrix.CreateFromQuaternion(rotation) * Matrix.CreateTranslation(Position);
             }
         }

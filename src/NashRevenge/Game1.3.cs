@@ -230,7 +230,8 @@ namespace NashRevenge
                         SkipTutorial();
                 }
 
-                if (CheckInput(Keys.S))
+                // Enter is the keyboard's Start, as on the title screen; S is left to reversing.
+                if (CheckInput(Keys.Enter))
                 {
                     if (!BorderTutorial)
                         CurrentSubState = GameSubState.Paused;
@@ -601,8 +602,8 @@ namespace NashRevenge
             Player.EngineColor = new Color(Vector3.Lerp(Color.White.ToVector3(), Color.Red.ToVector3(), Player.OverHeat / Player.OverHeatValue));
             Play.MiniMapRotation = (float)Math.Atan2(Player.Direction.X, -Player.Direction.Z);
 
-            // Stores the turret angle relative to the hull heading rather than as a world bearing.
-            Play.CannonTurretRotateAngle = Play.MiniMapRotation -
+            // Stores the turret angle as the world bearing of the cannon, as UpdateCannon reads it.
+            Play.CannonTurretRotateAngle =
                 (float)Math.Atan2(Player.CannonDirection.X, -Player.CannonDirection.Z);
 
             // Entering Dead only once sets DeadFirstRun, so the one-time death setup in UpdateDead

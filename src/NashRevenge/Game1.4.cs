@@ -814,9 +814,9 @@ namespace NashRevenge
 				int h1Z = (int) MathHelper.Clamp((Position.X + 1), 0, 511);
 				float sX = Position.X - (int) Position.X;
 				float sZ = Position.Z - (int) Position.Z;
-				// Blend factor, not bounded to 0..1. Example: sX = 0.8 and sZ = 0.6 give 1.1, so
-				// Lerp slightly extrapolates past h1.
-				var sampHeight = sX + sZ/2;
+				// Blend factor along the diagonal, the mean of the two fractions, so it stays in
+				// 0..1. Example: sX = 0.8 and sZ = 0.6 give 0.7.
+				var sampHeight = (sX + sZ)/2;
 				float h0 = terrain.heightMap[h0X, h0Z];
 				float h1 = terrain.heightMap[h1X, h1Z];
 				float height = MathHelper.Lerp(h0, h1, sampHeight);

@@ -372,7 +372,7 @@ namespace NashRevenge
                 Play.BackflipAngle = 0;
                 Play.BackflipTurnAngle = 0;
                 AddSplash(Vector3.Zero, ref Play);
-                Play.DesiredPosition.Y = 0 - waterHeightOffset;
+                Play.DesiredPosition.Y = 0 + waterHeightOffset;
                 // The flip ends facing backwards, so the heading is turned half a circle about the
                 // vertical axis. Rotation is set directly so the ship does not swing round to the
                 // new heading.

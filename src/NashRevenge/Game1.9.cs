@@ -10,6 +10,7 @@ using Microsoft.Xna.Framework.Media;
 using BloomPostprocess;
 using System.Xml.Serialization;
 using System.IO;
+using System.Globalization;
 using Microsoft.Xna.Framework.Storage;
 using GT2FlightSim;
 
@@ -771,11 +772,11 @@ namespace NashRevenge
             foreach (ModelPosition i in ModelPositions)
             {
                 // Each line has nine comma-separated fields: position X,Y,Z, then rotation W,X,Y,Z
-                // (W comes first), then scale, then the model index. A reader must use the same
-                // order.
-                sr.WriteLine((i.Position.X).ToString() + "," + (i.Position.Y).ToString() + "," + (i.Position.Z).ToString() + "," +
-                (i.rotation.W).ToString() + "," + (i.rotation.X).ToString() + "," + (i.rotation.Y).ToString() + "," + (i.rotation.Z).ToString() + "," +
-                    (i.scale).ToString() + "," + (i.ModelIndex).ToString());
+                // (W comes first), then scale, then the model index, in the invariant culture. A
+                // reader must use the same order.
+                sr.WriteLine((i.Position.X).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Y).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Z).ToString(CultureInfo.InvariantCulture) + "," +
+                (i.rotation.W).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.X).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.Y).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.Z).ToString(CultureInfo.InvariantCulture) + "," +
+                    (i.scale).ToString(CultureInfo.InvariantCulture) + "," + (i.ModelIndex).ToString(CultureInfo.InvariantCulture));
 
             }
             sr.Close();

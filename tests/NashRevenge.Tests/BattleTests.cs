@@ -71,6 +71,67 @@ namespace NashRevenge.Tests
         }
 
         [Fact]
+        public void TheGunKeepsItsBearingWhenTheBattleStarts()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                float gun = GameDriver.Bearing(game.Player.CannonDirection);
+                game.StartBattle();
+                Assert.Equal(gun, GameDriver.Bearing(game.Player.CannonDirection), 3);
+            });
+        }
+
+        [Fact]
+        public void AWaveFacingLandSpawnsOnTheWater()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                game.StartBattle();
+                // On the frame before the wave spawns, land all round the spot 75 units ahead of
+                // the gun, where it spawns.
+                game.Until(() => game.Get<int>("outSideBoundsCount") <= 200, 600, "the wave's timer");
+                float[,] heights = game.Get<TerrainLOD.Components.Terrain>("terrain").heightMap;
+                Vector3 ahead = game.Player.Position + game.Player.CannonDirection * 75;
+                for (int z = (int)ahead.Z - 35; z <= ahead.Z + 35; z++)
+                    for (int x = (int)ahead.X - 35; x <= ahead.X + 35; x++)
+                        heights[z, x] = 10;
+                game.Until(() => Pirates(game).Count == 3, 300, "the first wave");
+                // None is on the land, a few units in from its shore.
+                foreach (EnemyShip pirate in Pirates(game))
+                    Assert.False(Math.Abs(pirate.Position.X - ahead.X) < 30 && Math.Abs(pirate.Position.Z - ahead.Z) < 30);
+            });
+        }
+
+        [Fact]
+        public void OnTheKeyboardSReversesWithoutPausingAndEnterPauses()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                game.StartBattle();
+                // The keyboard steers only where the game does not take the pad.
+                typeof(Game1).GetField("Xbox", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Game, false);
+                // The mouse rests mid-screen, where it neither boosts nor brakes.
+                Mouse.SetPosition(640, 400);
+                game.Frames(1);
+                float accell = game.Player.accell;
+                game.Key(Keys.S, true);
+                game.Frames(10);
+                game.Key(Keys.S, false);
+                game.Frames(1);
+                Assert.Equal("Playing", game.SubState);
+                Assert.True(game.Player.accell < accell);
+                game.Key(Keys.Enter, true);
+                game.Frames(2);
+                game.Key(Keys.Enter, false);
+                game.Frames(1);
+                Assert.Equal("Paused", game.SubState);
+            });
+        }
+
+        [Fact]
         public void ClosingTheWindowInABattleStopsTheWorkerThreadsAsTheGameEnds()
         {
             GameDriver.Play(game =>
@@ -197,7 +258,9 @@ namespace NashRevenge.Tests
                     Camera top = game.Get<Camera>("MultiplayerCamera1");
                     Camera bottom = game.Get<Camera>("MultiplayerCamera2");
                     Assert.Equal(0, top.myViewport.Y);
-                    Assert.True(bottom.myViewport.Y >= top.myViewport.Height);
+                    // The bottom half starts right below the top half and ends with the back buffer.
+                    Assert.Equal(top.myViewport.Height, bottom.myViewport.Y);
+                    Assert.Equal(game.Game.GraphicsDevice.PresentationParameters.BackBufferHeight, bottom.myViewport.Y + bottom.myViewport.Height);
 
                     // Player two's right stick turns the gun that the bottom camera follows.
                     float gun = GameDriver.Bearing(game.Player.CannonDirection);

@@ -284,5 +284,16 @@ namespace NashRevenge.Tests
             while (Volatile.Read(ref finished) < started && clock.Elapsed < TimeSpan.FromSeconds(60))
                 step();
         }
+
+        /// <summary>Presses (down) or lets go of a key, as SDL reports the keyboard; the next frame reads it.</summary>
+        public void Key(Keys key, bool down)
+        {
+            var push = (delegate* unmanaged<byte*, int>)NativeLibrary.GetExport(sdl, "SDL_PushEvent");
+            byte* press = stackalloc byte[64];
+            *(uint*)press = down ? 0x300u : 0x301u;
+            // SDL's key code: a letter's is its lower case, Enter's is 13 as in Keys.
+            *(int*)(press + 20) = key >= Keys.A && key <= Keys.Z ? (int)key + 32 : (int)key;
+            push(press);
+        }
     }
 }
