@@ -318,18 +318,20 @@ namespace NashRevenge
                     Quests.Add(new Quest(QuestNames.W0Chase));
                     Vector3 FlameFight = new Vector3();
                     bool VFound = false;
+                    float reach = 1;
                     // Random offsets of 10 to 39 on x and z (Next excludes its upper bound) are
-                    // retried until the point lies below terrainHeight. There is no retry limit,
-                    // so the loop only ends once such a point is hit near the player.
+                    // retried until the point lies below terrainHeight. Each miss draws the spot
+                    // nearer the player, who is on the water, so land there cannot hold it for ever.
                     while (!VFound)
                     {
                         // Only positive offsets are drawn, so the spot is always ahead on both the
                         // x and z axes from the player.
-                        FlameFight = Player.Position + new Vector3((float)RandWake.Next(10, 40), 0, (float)RandWake.Next(10, 40));
+                        FlameFight = Player.Position + new Vector3((float)RandWake.Next(10, 40), 0, (float)RandWake.Next(10, 40)) * reach;
                         if (GetAccurateHeight(ref FlameFight) < terrainHeight)
                         {
                             VFound = true;
                         }
+                        reach *= 0.95f;
                     }
                     // Each of the three ships spawns at the same point and gets the same three
                     // settings. Their assignment order makes no difference.

@@ -154,8 +154,10 @@ namespace NashRevenge
 
                                                         // Names[1] is the quicksave slot set up in
                                                         // RecoverSaveNameData. LoadSaveNames must run first
-                                                        // so that the Names list exists.
-                                                        SaveGame(storageDevice, Names[1]);
+                                                        // so that the Names list exists; it stays empty
+                                                        // when the names could not be read.
+                                                        if (Names.Count > 1)
+                                                            SaveGame(storageDevice, Names[1]);
                                                         // The autosave slot, Names[0], is written at the
                                                         // same time, so "Most Recent Save" always matches
                                                         // the quicksave.
@@ -772,8 +774,8 @@ namespace NashRevenge
         /// </summary>
         private void Autosave(bool DisplayText)
         {
-            //Save Game If There's a connected Storage Device
-            if (storageDevice != null && storageDevice.IsConnected)
+            //Save Game If There's a connected Storage Device and the save names were read
+            if (storageDevice != null && storageDevice.IsConnected && Names.Count > 0)
             {
                 SaveGame(storageDevice, Names[0]);
                 if (DisplayText)

@@ -285,21 +285,15 @@ namespace NashRevenge.Tests
                 step();
         }
 
-        /// <summary>Presses and releases a letter key, a few frames each, through SDL's key events.</summary>
-        public void PressKey(Keys letter)
+        /// <summary>Presses (down) or lets go of a key, as SDL reports the keyboard; the next frame reads it.</summary>
+        public void Key(Keys key, bool down)
         {
             var push = (delegate* unmanaged<byte*, int>)NativeLibrary.GetExport(sdl, "SDL_PushEvent");
-            byte* key = stackalloc byte[64];
-            foreach (uint type in new uint[] { 0x300, 0x301 })
-            {
-                new Span<byte>(key, 64).Clear();
-                *(uint*)key = type;
-                key[12] = (byte)(type == 0x300 ? 1 : 0);
-                *(int*)(key + 16) = 4 + (letter - Keys.A);
-                *(int*)(key + 20) = 'a' + (letter - Keys.A);
-                push(key);
-                Frames(3);
-            }
+            byte* press = stackalloc byte[64];
+            *(uint*)press = down ? 0x300u : 0x301u;
+            // SDL's key code: a letter's is its lower case, Enter's is 13 as in Keys.
+            *(int*)(press + 20) = key >= Keys.A && key <= Keys.Z ? (int)key + 32 : (int)key;
+            push(press);
         }
     }
 }
