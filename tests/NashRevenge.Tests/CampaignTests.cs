@@ -123,14 +123,14 @@ namespace NashRevenge.Tests
                     PlayerShip ship = game.Player;
                     Vector3 to = pirate.Position - ship.Position;
                     float off = (float)Math.Atan2(to.X * ship.Direction.Z - to.Z * ship.Direction.X, to.X * ship.Direction.X + to.Z * ship.Direction.Z);
-                    if (pirate.UpdateOk && Math.Abs(off) < 0.03f)
+                    if (pirate.UpdateOk && Math.Abs(off) < 0.1f)
                     {
                         ahead++;
                         Assert.InRange(Field<SoundEffectInstance>(game.Get<IList>("EnemyBoatSoundInstances")[0], "Instance").Pan, -0.2f, 0.2f);
                     }
-                    return to.Length() < 6;
+                    return ahead == 3 || to.Length() < 6;
                 }, false);
-                Assert.True(ahead > 0);
+                Assert.Equal(3, ahead);
             });
         }
 
