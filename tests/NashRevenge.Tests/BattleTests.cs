@@ -132,6 +132,22 @@ namespace NashRevenge.Tests
         }
 
         [Fact]
+        public void AShipDeadAheadOrBehindIsHeardFromTheCentre()
+        {
+            GameDriver.Play(game =>
+            {
+                game.ToBattleMenu();
+                game.StartBattle();
+                MethodInfo soundAt = typeof(Game1).GetMethod("DetermineSoundAttributes", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (float way in new[] { 10f, -10f })
+                {
+                    object sound = soundAt.Invoke(game.Game, new object[] { game.Player.Position + game.Player.Direction * way });
+                    Assert.Equal(0f, (float)sound.GetType().GetField("Pan").GetValue(sound), 2);
+                }
+            });
+        }
+
+        [Fact]
         public void ClosingTheWindowInABattleStopsTheWorkerThreadsAsTheGameEnds()
         {
             GameDriver.Play(game =>

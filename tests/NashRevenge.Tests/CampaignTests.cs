@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using GT2FlightSim;
 using Xunit;
 
 namespace NashRevenge.Tests
@@ -102,35 +101,6 @@ namespace NashRevenge.Tests
                 Assert.True(game.Get<bool>("TransitionActive"));
                 game.Until(() => game.SubState == "Playing", 300, "level 1");
                 Assert.Equal(1, game.Get<int>("level"));
-            });
-        }
-
-        [Fact]
-        public void APirateDeadAheadIsHeardFromTheCentre()
-        {
-            GameDriver.Play(game =>
-            {
-                StartCampaign(game, false);
-                SkipCutscene(game);
-                game.Until(() => game.Get<IList>("Sprites").Count > 0, 3000, "the first lesson");
-                game.Press(Buttons.Back);
-
-                // Nash heads straight at the first pirate of the chase: its engine is heard from the front.
-                EnemyShip pirate = (EnemyShip)game.Get<IList>("EnemyShips")[0];
-                int ahead = 0;
-                Sail(game, () => pirate.Position, () =>
-                {
-                    PlayerShip ship = game.Player;
-                    Vector3 to = pirate.Position - ship.Position;
-                    float off = (float)Math.Atan2(to.X * ship.Direction.Z - to.Z * ship.Direction.X, to.X * ship.Direction.X + to.Z * ship.Direction.Z);
-                    if (pirate.UpdateOk && Math.Abs(off) < 0.1f)
-                    {
-                        ahead++;
-                        Assert.InRange(Field<SoundEffectInstance>(game.Get<IList>("EnemyBoatSoundInstances")[0], "Instance").Pan, -0.2f, 0.2f);
-                    }
-                    return ahead == 3 || to.Length() < 6;
-                }, false);
-                Assert.Equal(3, ahead);
             });
         }
 
