@@ -53,11 +53,7 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                StartCampaign(game, true);
-                SkipCutscene(game);
-                game.Press(Buttons.Back);
-                game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
-                SkipCutscene(game);
+                ToLevelTwo(game);
 
                 // The lost son's mother starts talking, but Nash sails off to the bartender.
                 Vector3 mother = new Vector3(180, 0, 180), bartender = new Vector3(270, 0, 300);
@@ -109,11 +105,7 @@ namespace NashRevenge.Tests
         {
             GameDriver.Play(game =>
             {
-                StartCampaign(game, true);
-                SkipCutscene(game);
-                game.Press(Buttons.Back);
-                game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
-                SkipCutscene(game);
+                ToLevelTwo(game);
 
                 // The placeholder lines last a tenth of a second; the mother's runs 1.1 seconds here, and
                 // she talks for 75% of its 1100 ms.
@@ -156,6 +148,16 @@ namespace NashRevenge.Tests
             game.Press(Buttons.A);
             game.Until(() => game.SubState == "Cutscene", 300, "the opening cutscene");
             Assert.Equal("SinglePlayer", game.State);
+        }
+
+        /// <summary>An easy campaign past the tutorial and the pirates' catch: level 2, where the quests are.</summary>
+        static void ToLevelTwo(GameDriver game)
+        {
+            StartCampaign(game, true);
+            SkipCutscene(game);
+            game.Press(Buttons.Back);
+            game.Until(() => game.SubState == "Cutscene", 3000, "the pirates to catch Nash");
+            SkipCutscene(game);
         }
 
         static void SkipCutscene(GameDriver game)

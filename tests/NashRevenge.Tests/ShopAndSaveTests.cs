@@ -28,6 +28,15 @@ namespace NashRevenge.Tests
             game.Frames(3);
         }
 
+        /// <summary>Presses the A key and lets it go.</summary>
+        static void KeyA(GameDriver game)
+        {
+            game.Key(Keys.A, true);
+            game.Frames(3);
+            game.Key(Keys.A, false);
+            game.Frames(3);
+        }
+
         /// <summary>Steps until the condition holds, skipping cutscenes with Start as they come.</summary>
         static void SkippingCutscenes(GameDriver game, Func<bool> condition, string what)
         {
@@ -227,19 +236,13 @@ namespace NashRevenge.Tests
                     game.Press(Buttons.A);
                     // The A key on Load opens the list and stays there for a fresh press.
                     Stick(game, 1, 1);
-                    game.Key(Keys.A, true);
-                    game.Frames(3);
-                    game.Key(Keys.A, false);
-                    game.Frames(3);
+                    KeyA(game);
                     Assert.Equal("Paused", game.SubState);
                     Assert.Equal("Load", game.Get<object>("PauseMenuState").ToString());
                     // The A key on Save opens the list and writes no numbered slot.
                     game.Press(Buttons.B);
                     Stick(game, 1, 1);
-                    game.Key(Keys.A, true);
-                    game.Frames(3);
-                    game.Key(Keys.A, false);
-                    game.Frames(3);
+                    KeyA(game);
                     Assert.Equal("Save", game.Get<object>("PauseMenuState").ToString());
                     Assert.False(File.Exists(Path.Combine(folder, "SavedGames", "Nash Revenge Save Data", "Nash00001.sav")));
                 }, folder);
