@@ -538,7 +538,7 @@ namespace NashRevenge
             Play.thrust *= thrustAccelFactoring * breakFactor;
             Play.thrust *= Play.TurnDragFactor;
 
-            addVector = Vector3.Transform(new Vector3(0, 0, -1), Play.Rotation) * (float)Play.thrust *
+            addVector = Vector3.Transform(new Vector3(0, 0, -1), Play.Rotation) * Play.thrust *
             Play.SpeedFactor;
 
             Play.DesiredPosition += addVector;
@@ -549,25 +549,25 @@ namespace NashRevenge
             }
 
             // Engine pitch rises with speed but is held at 1.0 or below.
-            BoatEngineInstance.Pitch = (float)Math.Min(1.0f, (Play.thrust * 3.0f) + GlobalPitch);
+            BoatEngineInstance.Pitch = Math.Min(1.0f, (Play.thrust * 3.0f) + GlobalPitch);
         }
 
         private void UpdatePlayerShipNoInput(GameTime gameTime, ref PlayerShip Play, ref Camera cam, bool MoveShipForward)
         {
-            float PlayeScaleFactor = 0.01f;
+            float PlayerScaleFactor = 0.01f;
             // This flips every update. The draw code uses it to alternate between the two engine
             // models.
             EngineIndex = !EngineIndex;
 
             // Update turret world matrix
             Play.TurretWorld2 =
-                Matrix.CreateScale(PlayeScaleFactor) *
+                Matrix.CreateScale(PlayerScaleFactor) *
                 Matrix.CreateWorld(Play.Position +
                     (Play.Direction * TurretForward2 + Play.Right * TurretRight2 + Play.World[UpdateBuffer].Up * TurretUp2),
                     Player.CannonDirection, Player.World[UpdateBuffer].Up);
 
             Play.TurretWorld =
-                Matrix.CreateScale(PlayeScaleFactor) *
+                Matrix.CreateScale(PlayerScaleFactor) *
                 Matrix.CreateWorld(Play.Position +
                     (Play.Direction * TurretForward + Play.Right * TurretRight + Play.World[UpdateBuffer].Up * TurretUp),
                     Player.CannonDirection, Player.World[UpdateBuffer].Up);
@@ -576,25 +576,25 @@ namespace NashRevenge
             CameraTurretPos = Play.TurretWorld.Translation - Play.TurretWorld.Forward * 300;
             // The turret camera is held one unit above the boat's height.
             CameraTurretPos.Y = Play.Position.Y + 1;
-            Quaternion test;
+            Quaternion shipRotation;
             // Only the moving path advances the ship. The still path instead adds the bobbing
             // motion to the drawn rotation.
             if (MoveShipForward)
             {
                 MoveForward(ref Play);
                 Play.UpdatePlayerShip();
-                test = Quaternion.Multiply(Play.Rotation, tricksRotation);
+                shipRotation = Quaternion.Multiply(Play.Rotation, tricksRotation);
             }
             else
             {
-                test = Quaternion.Multiply(Play.Rotation, tricksRotation);
-                test *= UpdateShipBob();
+                shipRotation = Quaternion.Multiply(Play.Rotation, tricksRotation);
+                shipRotation *= UpdateShipBob();
             }
 
             // Update Ship Positions
-            Play.World[UpdateBuffer] = Matrix.CreateScale(PlayeScaleFactor) *
+            Play.World[UpdateBuffer] = Matrix.CreateScale(PlayerScaleFactor) *
                 Matrix.CreateRotationY(MathHelper.Pi)
-                * Matrix.CreateFromQuaternion(test) *
+                * Matrix.CreateFromQuaternion(shipRotation) *
                 Matrix.CreateTranslation(Play.Position);
 
             UpdateWeaponOnShipTransforms();
@@ -621,18 +621,18 @@ namespace NashRevenge
             // A fixed step of 1/60 s is passed as the turn amount, so turning does not follow the
             // real frame time.
             float gametimeMod = 0.016666f;
-            float PlayeScaleFactor = 0.01f;
+            float PlayerScaleFactor = 0.01f;
             EngineIndex = !EngineIndex;
 
             // Update turret world matrix
             Play.TurretWorld2 =
-                Matrix.CreateScale(PlayeScaleFactor) *
+                Matrix.CreateScale(PlayerScaleFactor) *
                 Matrix.CreateWorld(Play.Position +
                     (Play.Direction * TurretForward2 + Play.Right * TurretRight2 + Play.World[UpdateBuffer].Up * TurretUp2),
                     Player.CannonDirection, Player.World[UpdateBuffer].Up);
 
             Play.TurretWorld =
-                Matrix.CreateScale(PlayeScaleFactor) *
+                Matrix.CreateScale(PlayerScaleFactor) *
                 Matrix.CreateWorld(Play.Position +
                     (Play.Direction*TurretForward + Play.Right*TurretRight + Play.World[UpdateBuffer].Up*TurretUp),
                     Player.CannonDirection, Player.World[UpdateBuffer].Up);
@@ -649,12 +649,12 @@ namespace NashRevenge
             MoveForward(ref Play);
 
             Play.UpdatePlayerShip();
-            Quaternion test = Quaternion.Multiply(Play.Rotation, tricksRotation);
+            Quaternion shipRotation = Quaternion.Multiply(Play.Rotation, tricksRotation);
 
             // Update Ship Positions
-            Play.World[UpdateBuffer] = Matrix.CreateScale(PlayeScaleFactor) * 
+            Play.World[UpdateBuffer] = Matrix.CreateScale(PlayerScaleFactor) * 
                 Matrix.CreateRotationY(MathHelper.Pi)
-                * Matrix.CreateFromQuaternion(test) *
+                * Matrix.CreateFromQuaternion(shipRotation) *
                 Matrix.CreateTranslation(Play.Position);
 
             UpdateWeaponOnShipTransforms();
