@@ -342,8 +342,7 @@ namespace NashRevenge
 
 		private Model LoadModel(string assetName)
 		{
-			Model newModel = Content.Load<Model>(assetName);
-			return newModel;
+			return Content.Load<Model>(assetName);
 		}
 
 		#endregion
