@@ -75,8 +75,8 @@ namespace NashRevenge
 					if(EnemyShips[c].ShipBounds.Intersects(Player.ShipBounds))
 						{
 						const float Rate = 0.1f;
-						Vector3 temp = EnemyShips[c].Position - Player.Position;
-						EnemyShips[c].DesiredPosition += temp*Rate;
+						Vector3 separation = EnemyShips[c].Position - Player.Position;
+						EnemyShips[c].DesiredPosition += separation*Rate;
 						EnemyShips[c].ShipSpeed *= 0.5f;
 						EnemyShips[c].ChangeState(EnemyShip.EnemyState.Evade);
 
@@ -293,8 +293,8 @@ namespace NashRevenge
 							else if(EnemyShips[c].ShipBounds.Intersects(EnemyShips[d].ShipBounds))
 								{
 								const float Rate = 0.1f;
-								Vector3 temp = EnemyShips[c].Position - EnemyShips[d].Position;
-								EnemyShips[c].DesiredPosition += temp*Rate;
+								Vector3 separation = EnemyShips[c].Position - EnemyShips[d].Position;
+								EnemyShips[c].DesiredPosition += separation*Rate;
 								}
 							}
 						}
@@ -782,10 +782,10 @@ namespace NashRevenge
 			{
 			Vector3 r;
 			Vector3.Subtract(ref centerA, ref centerB, out r);
-			var res = radiusA + radiusB;
+			var radiusSum = radiusA + radiusB;
 			// This compares squared lengths to avoid a square root. Spheres that exactly touch
 			// count as not overlapping.
-			return (r.LengthSquared() < res * res);
+			return (r.LengthSquared() < radiusSum * radiusSum);
 			}
 
 		
@@ -805,22 +805,21 @@ namespace NashRevenge
 			// under the water, such as a detonated kamikaze at Y = -10.
 			if (Position.Y > -1)
 				{
-				// The heightMap is indexed [Z, X], so the names h0X and h0Z hold the Z and X
-				// indices swapped. Clamping to 0..511 keeps off-map positions inside a 512-wide
+				// The heightMap is indexed [Z, X], so z0 and z1 are the row indices and x0 and x1
+				// the column indices. Clamping to 0..511 keeps off-map positions inside a 512-wide
 				// map.
-				int h0X = (int) MathHelper.Clamp((Position.Z), 0, 511);
-				int h0Z = (int) MathHelper.Clamp((Position.X), 0, 511);
-				int h1X = (int) MathHelper.Clamp((Position.Z + 1), 0, 511);
-				int h1Z = (int) MathHelper.Clamp((Position.X + 1), 0, 511);
+				int z0 = (int) MathHelper.Clamp((Position.Z), 0, 511);
+				int x0 = (int) MathHelper.Clamp((Position.X), 0, 511);
+				int z1 = (int) MathHelper.Clamp((Position.Z + 1), 0, 511);
+				int x1 = (int) MathHelper.Clamp((Position.X + 1), 0, 511);
 				float sX = Position.X - (int) Position.X;
 				float sZ = Position.Z - (int) Position.Z;
 				// Blend factor along the diagonal, the mean of the two fractions, so it stays in
 				// 0..1. Example: sX = 0.8 and sZ = 0.6 give 0.7.
-				var sampHeight = (sX + sZ)/2;
-				float h0 = terrain.heightMap[h0X, h0Z];
-				float h1 = terrain.heightMap[h1X, h1Z];
-				float height = MathHelper.Lerp(h0, h1, sampHeight);
-				return height;
+				var blend = (sX + sZ)/2;
+				float h0 = terrain.heightMap[z0, x0];
+				float h1 = terrain.heightMap[z1, x1];
+				return MathHelper.Lerp(h0, h1, blend);
 				}
 			return 0;
 			}
