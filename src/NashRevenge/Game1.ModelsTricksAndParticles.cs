@@ -277,7 +277,7 @@ namespace NashRevenge
                 {
                     // When the roll ends the height is snapped to the water level, so it does not
                     // build up error over many rolls.
-                    Play.DesiredPosition.Y = waterHeightOffset + 0;
+                    Play.DesiredPosition.Y = waterHeightOffset + waterHeight;
                     Play.rollAngle = 0;
                     Play.RollingRight = false;
                 }
@@ -310,7 +310,7 @@ namespace NashRevenge
                 }
                 else
                 {
-                    Play.DesiredPosition.Y = 0 + waterHeightOffset;
+                    Play.DesiredPosition.Y = waterHeight + waterHeightOffset;
                     Play.rollAngle = 0;
                     Play.RollingLeft = false;
                 }
@@ -372,7 +372,7 @@ namespace NashRevenge
                 Play.BackflipAngle = 0;
                 Play.BackflipTurnAngle = 0;
                 AddSplash(Vector3.Zero, ref Play);
-                Play.DesiredPosition.Y = 0 + waterHeightOffset;
+                Play.DesiredPosition.Y = waterHeight + waterHeightOffset;
                 // The flip ends facing backwards, so the heading is turned half a circle about the
                 // vertical axis. Rotation is set directly so the ship does not swing round to the
                 // new heading.
@@ -526,7 +526,7 @@ namespace NashRevenge
                     // A missile or grenade that drops below the water line splashes, and its
                     // lifeTime is set to -1. The torpedo branch uses that same -1 value to mean it
                     // has ended.
-                    if (Weapon.Position.Y < 0 + waterHeightOffset)
+                    if (Weapon.Position.Y < waterHeight + waterHeightOffset)
                     {
                         splashParticles.AddParticle(Weapon.Position, Vector3.Zero);
                         Weapon.lifeTime = -1;

@@ -420,8 +420,8 @@ namespace NashRevenge
                 // While rising, Y eases 2% per call toward half of waterHeightOffset. The flip to
                 // sinking happens once Y reaches -20 times waterHeightOffset, so the bob reverses
                 // well before the lerp target is reached.
-                Player.DesiredPosition.Y = MathHelper.Lerp(Player.DesiredPosition.Y, waterHeightOffset * .50f - 0f, .02f);
-                if (Player.DesiredPosition.Y >= 0f - waterHeightOffset * 20f)
+                Player.DesiredPosition.Y = MathHelper.Lerp(Player.DesiredPosition.Y, waterHeightOffset * .50f - waterHeight, .02f);
+                if (Player.DesiredPosition.Y >= waterHeight - waterHeightOffset * 20f)
                 {
                     Player.bobUp = false;
                 }
@@ -431,8 +431,8 @@ namespace NashRevenge
                 // While sinking, Y eases 2% per call toward a quarter of waterHeightOffset and
                 // flips back to rising at +20 times waterHeightOffset. Changing either target or
                 // threshold changes the bob amplitude and whether the flip condition is ever met.
-                Player.DesiredPosition.Y = MathHelper.Lerp(Player.DesiredPosition.Y, 0 + waterHeightOffset * .25f, .02f);
-                if (Player.DesiredPosition.Y <= 0 + waterHeightOffset * 20f)
+                Player.DesiredPosition.Y = MathHelper.Lerp(Player.DesiredPosition.Y, waterHeight + waterHeightOffset * .25f, .02f);
+                if (Player.DesiredPosition.Y <= waterHeight + waterHeightOffset * 20f)
                 {
                     Player.bobUp = true;
                 }
