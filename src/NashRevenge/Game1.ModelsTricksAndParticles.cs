@@ -452,8 +452,8 @@ namespace NashRevenge
             // The result lies on a circle of radius 30 around (0, 40) in the XY plane. For
             // example, an angle of 0 gives (30, 40, 0).
             double angle = rand.NextDouble() * Math.PI * 2;
-            float x = (float)Math.Cos((double)angle);
-            float y = (float)Math.Sin((double)angle);
+            float x = (float)Math.Cos(angle);
+            float y = (float)Math.Sin(angle);
             return new Vector3(x * 30, y * 30 + 40, 0);
         }
         /// <summary>

@@ -553,7 +553,7 @@ namespace NashRevenge
             {
                 // This draw is rotated by Pi around its top-left origin, so the column grows
                 // upward and leftward from HeatDest2's position instead of downward.
-                spriteBatch.Draw(MiniMapIcons, HeatDest2, HeatSource, Color.Blue, (float)Math.PI, Vector2.Zero, SpriteEffects.None, 0f);
+                spriteBatch.Draw(MiniMapIcons, HeatDest2, HeatSource, Color.Blue, MathHelper.Pi, Vector2.Zero, SpriteEffects.None, 0f);
             }
             if (BorderPirateMode)
             {

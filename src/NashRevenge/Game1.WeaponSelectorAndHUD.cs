@@ -518,7 +518,7 @@ namespace NashRevenge
                     // the saved screen.
                     HUDFinalBoarderPos = HUDCompStart;
                     HUDTransition.Activate();
-                    HUDCompSourceRect = new Rectangle((int)LastHUDCompSourceRect.X, (int)LastHUDCompSourceRect.Y, (int)LastHUDCompSourceRect.Width, (int)LastHUDCompSourceRect.Height);
+                    HUDCompSourceRect = new Rectangle(LastHUDCompSourceRect.X, LastHUDCompSourceRect.Y, LastHUDCompSourceRect.Width, LastHUDCompSourceRect.Height);
                     StopShowingHUDComp = true;
                     NoSubTitles = true;
                 }
