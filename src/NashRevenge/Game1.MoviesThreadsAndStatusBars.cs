@@ -17,39 +17,39 @@ namespace NashRevenge
     {        
             private void LoadMovieInstances()
         {
-            Texture2D tempTex = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion");
-            Texture2D tempTex2 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash");
-            Texture2D tempTex3 = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion");
-            Texture2D tempTex4 = Content.Load<Texture2D>("Content/Textures/MovieInstances/WaterExplosion");
-            Texture2D tempTex5 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion2");
-            Texture2D tempTex6 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash2");
-            Texture2D tempTex7 = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion2");
-            Texture2D tempTex8 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion3");
-            Texture2D tempTex9 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash3");
-            Texture2D tempTex10 = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion3");
-            Texture2D tempTex12 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BoatExplosion");
+            Texture2D bulletExplosion = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion");
+            Texture2D bulletSplash = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash");
+            Texture2D dirtExplosion = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion");
+            Texture2D waterExplosion = Content.Load<Texture2D>("Content/Textures/MovieInstances/WaterExplosion");
+            Texture2D bulletExplosion2 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion2");
+            Texture2D bulletSplash2 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash2");
+            Texture2D dirtExplosion2 = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion2");
+            Texture2D bulletExplosion3 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletExplosion3");
+            Texture2D bulletSplash3 = Content.Load<Texture2D>("Content/Textures/MovieInstances/BulletSplash3");
+            Texture2D dirtExplosion3 = Content.Load<Texture2D>("Content/Textures/MovieInstances/DirtExplosion3");
+            Texture2D boatExplosion = Content.Load<Texture2D>("Content/Textures/MovieInstances/BoatExplosion");
 
             // All instances in one pool share a single loaded texture. The two numbers are fixed
             // per sheet, and each sheet must be paired with the values that match its layout, for
             // example 5,2 for BulletExplosion3.
-            BigExplosions.Add(new MovieInstance(8, 6, ref tempTex12, true));
-            BigExplosions.Add(new MovieInstance(8, 6, ref tempTex12, true));
-            BigExplosions.Add(new MovieInstance(8, 6, ref tempTex12, true));
+            BigExplosions.Add(new MovieInstance(8, 6, ref boatExplosion, true));
+            BigExplosions.Add(new MovieInstance(8, 6, ref boatExplosion, true));
+            BigExplosions.Add(new MovieInstance(8, 6, ref boatExplosion, true));
            
-            ExplosionInstances.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances.Add(new MovieInstance(9, 4, ref tempTex4, true));
+            ExplosionInstances.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances.Add(new MovieInstance(9, 4, ref waterExplosion, true));
 
             //Player 1 movie instances. HIT
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex5, true));
-            HitMovieInstances.Add(new MovieInstance(5, 2, ref tempTex8, true));
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex5, true));
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances.Add(new MovieInstance(5, 2,  ref tempTex8, true));
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances.Add(new MovieInstance(5, 4, ref tempTex5, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
+            HitMovieInstances.Add(new MovieInstance(5, 2, ref bulletExplosion3, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances.Add(new MovieInstance(5, 2,  ref bulletExplosion3, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
 
             // Scale is set after all hit instances exist, so any hit instance added later would
             // keep its default scale.
@@ -60,32 +60,32 @@ namespace NashRevenge
 
 
             //Bullet splashs.
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances.Add(new MovieInstance(9, 4, ref tempTex9, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
 
 
 
@@ -93,15 +93,15 @@ namespace NashRevenge
 
             //Groundhit instances explosions
             
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex7, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex3, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex10, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex3, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion2, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion3, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
 
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex10, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex3, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex7, true));
-            GroundHitInstances.Add(new MovieInstance(9, 4, ref tempTex3, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion3, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion2, true));
+            GroundHitInstances.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
         
         
         
@@ -110,20 +110,20 @@ namespace NashRevenge
         
         
             //Player 2 movie instances. HIT
-            ExplosionInstances2.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances2.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances2.Add(new MovieInstance(9, 4, ref tempTex4, true));
-            ExplosionInstances2.Add(new MovieInstance(9, 4, ref tempTex4, true));
+            ExplosionInstances2.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances2.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances2.Add(new MovieInstance(9, 4, ref waterExplosion, true));
+            ExplosionInstances2.Add(new MovieInstance(9, 4, ref waterExplosion, true));
 
 
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex5, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 2, ref tempTex8, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex5, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 2, ref tempTex8, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex, true));
-            HitMovieInstances2.Add(new MovieInstance(5, 4, ref tempTex5, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 2, ref bulletExplosion3, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 2, ref bulletExplosion3, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion, true));
+            HitMovieInstances2.Add(new MovieInstance(5, 4, ref bulletExplosion2, true));
 
 
             for (int i = 0; i < HitMovieInstances2.Count; i++)
@@ -133,52 +133,52 @@ namespace NashRevenge
 
 
             //Bullet splashs for PLAYER 2.
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex6, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex2, true));
-            BulletInstances2.Add(new MovieInstance(9, 4, ref tempTex9, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash2, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash, true));
+            BulletInstances2.Add(new MovieInstance(9, 4, ref bulletSplash3, true));
 
 
 
 
 
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex7, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex3, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex10, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex3, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex10, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex3, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex7, true));
-            GroundHitInstances2.Add(new MovieInstance(9, 4, ref tempTex3, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion2, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion3, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion3, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion2, true));
+            GroundHitInstances2.Add(new MovieInstance(9, 4, ref dirtExplosion, true));
 
 
         }
 
         private void UpdateMovieInstances(GameTime gameTime, ref Camera Cam)
         {
-            Vector3 ScreenY = Vector3.Zero;
+            Vector3 screenSpace = Vector3.Zero;
             for (int i = 0; i < BulletInstances.Count; i++)
             {
                 if (!(BulletInstances[i]).done)
@@ -186,16 +186,16 @@ namespace NashRevenge
                     // Each active effect's world Offset is projected to screen space with an
                     // identity world matrix before updating, so Offset must already be in world
                     // coordinates. Finished instances are skipped and keep their last position.
-                    ScreenY = Cam.myViewport.Project(BulletInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
-                    BulletInstances[i].Update(gameTime, ScreenY);
+                    screenSpace = Cam.myViewport.Project(BulletInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
+                    BulletInstances[i].Update(gameTime, screenSpace);
                 }
             }
             for (int i = 0; i < BigExplosions.Count; i++)
             {
                 if (!(BigExplosions[i]).done)
                 {
-                    ScreenY = Cam.myViewport.Project(BigExplosions[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
-                    BigExplosions[i].Update(gameTime, ScreenY);
+                    screenSpace = Cam.myViewport.Project(BigExplosions[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
+                    BigExplosions[i].Update(gameTime, screenSpace);
                 }
             }
 
@@ -203,24 +203,24 @@ namespace NashRevenge
             {
                 if (!(HitMovieInstances[i]).done)
                 {
-                    ScreenY = Cam.myViewport.Project(HitMovieInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
-                    HitMovieInstances[i].Update(gameTime, ScreenY);
+                    screenSpace = Cam.myViewport.Project(HitMovieInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
+                    HitMovieInstances[i].Update(gameTime, screenSpace);
                 }
             }
             for (int i = 0; i < ExplosionInstances.Count; i++)
             {
                 if (!(ExplosionInstances[i]).done)
                 {
-                    ScreenY = Cam.myViewport.Project(ExplosionInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
-                    ExplosionInstances[i].Update(gameTime, ScreenY);
+                    screenSpace = Cam.myViewport.Project(ExplosionInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
+                    ExplosionInstances[i].Update(gameTime, screenSpace);
                 }
             }
             for (int i = 0; i < GroundHitInstances.Count; i++)
             {
                 if (!(GroundHitInstances[i]).done)
                 {
-                    ScreenY = Cam.myViewport.Project(GroundHitInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
-                    GroundHitInstances[i].Update(gameTime, ScreenY);
+                    screenSpace = Cam.myViewport.Project(GroundHitInstances[i].Offset, Cam.myProjection, Cam.myView, Matrix.Identity);
+                    GroundHitInstances[i].Update(gameTime, screenSpace);
                 }
             }
         }
@@ -587,7 +587,6 @@ namespace NashRevenge
 
             MiniMapBorderRectangle.Width = MiniMapPort.Width;
             MiniMapBorderRectangle.Height = MiniMapPort.Height;
-            Vector2 LerpPos;
             if (ChangeToMini)
             {
                 // MiniCounter is reset and then incremented on every call while ChangeToMini is
@@ -604,8 +603,7 @@ namespace NashRevenge
 
                 MiniCounter += 1;
 
-                LerpPos = MiniMapBigOffset;
-                MiniMapPortOffset = Vector2.Lerp(MiniMapPortOffset, LerpPos, speed);
+                MiniMapPortOffset = Vector2.Lerp(MiniMapPortOffset, MiniMapBigOffset, speed);
                 // Viewport fields are integers, so the lerped offsets and sizes are truncated each
                 // call. The float copies keep the animation from stalling on rounding.
                 MiniMapPort.X = (int)MiniMapPortOffset.X;
@@ -620,8 +618,7 @@ namespace NashRevenge
                 MiniMapPosition = Vector2.Lerp(MiniMapPosition, (-MiniMapPlayerPos)+MiniMiniSize, speed);
                 GreyFogPos = Vector2.Lerp(GreyFogPos, new Vector2(-256, -256) + MiniMiniSize, speed);
                 MiniCounter += 1;
-                LerpPos = MiniMiniOffset;
-                MiniMapPortOffset = Vector2.Lerp(MiniMapPortOffset, LerpPos, speed);
+                MiniMapPortOffset = Vector2.Lerp(MiniMapPortOffset, MiniMiniOffset, speed);
                 MiniMapPort.X = (int)MiniMapPortOffset.X;
                 MiniMapPort.Y = (int)MiniMapPortOffset.Y;
                 DesiredMiniMapViewSize = MiniMiniSize * 2;
