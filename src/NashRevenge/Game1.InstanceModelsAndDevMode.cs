@@ -197,9 +197,7 @@ namespace NashRevenge
         #region Instance Model Loading
         InstancedModel LoadInstanceModel(string asset)
         {
-            InstancedModel tempModel = Content.Load<InstancedModel>(asset);
-
-            return tempModel;
+            return Content.Load<InstancedModel>(asset);
         }
 
         void AddLevelModel(Model model, Vector3 Position, float Rotation, float Scale)

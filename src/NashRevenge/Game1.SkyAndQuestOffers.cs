@@ -221,7 +221,6 @@ namespace NashRevenge
             NonStaticSprites.Clear();
             for (int Q = 0; Q < QuestSpheres.Count; Q++)
             {
-                Vector3 TPos = QuestSpheres[Q].Position;
                 float Distance = Vector3.Distance(Player.Position, QuestSpheres[Q].Position);
                 // At a distance of exactly 15, neither branch runs and the sphere's state stays as
                 // it was.
@@ -326,7 +325,7 @@ namespace NashRevenge
                     {
                         // Only positive offsets are drawn, so the spot is always ahead on both the
                         // x and z axes from the player.
-                        FlameFight = Player.Position + new Vector3((float)RandWake.Next(10, 40), 0, (float)RandWake.Next(10, 40)) * reach;
+                        FlameFight = Player.Position + new Vector3(RandWake.Next(10, 40), 0, RandWake.Next(10, 40)) * reach;
                         if (GetAccurateHeight(ref FlameFight) < terrainHeight)
                         {
                             VFound = true;

@@ -792,7 +792,7 @@ public partial class Game1 : Game
                 ref Color thisPixelData = ref mapColors[x + y * resolution];
                 // Only the red channel carries noise, Next(InitialInstanceCount) / 1000. Values
                 // above 1 saturate to full red when converted to Color.
-                thisPixelData = new Color(new Vector3((float)(Randomizer.Next(InitialInstanceCount)) / 1000.0f, 0, 0));
+                thisPixelData = new Color(new Vector3(Randomizer.Next(InitialInstanceCount) / 1000.0f, 0, 0));
             }
         }
 
