@@ -118,8 +118,8 @@ namespace NashRevenge
         public void addExplosion(ref Vector3 pos, ref PlayerShip Play, float Radius)
         {
             float Distance;
-            float DamageFactor = 0.5f;
-            Vector3 DistanceScaled = Vector3.Zero;
+            float KnockbackFactor = 0.5f;
+            Vector3 BlastOffset = Vector3.Zero;
 
 
             Play3DSound(ref pos, ref ExplosionFX);
@@ -135,14 +135,14 @@ namespace NashRevenge
                         // Knock-back scale falls with distance. Example: Distance 4 gives (4 -
                         // 4/3) * 0.15 = 0.4, so the ship's target moves 0.4 times its offset from
                         // the blast.
-                        DamageFactor = (4 - (Distance / 3.0f)) * 0.15f;
+                        KnockbackFactor = (4 - (Distance / 3.0f)) * 0.15f;
                         // Damage grows as the target gets closer to the centre. With Radius 10 and
                         // Distance 4, health drops by 10 * 6 = 60, and the same amount is credited
                         // to the player's DamageGiven.
                         EnemyShips[i].Health -= (Radius * (Radius - Distance));
                         Player.DamageGiven += (int)(Radius * (Radius - Distance));
-                        DistanceScaled = EnemyShips[i].Position - pos;
-                        EnemyShips[i].DesiredPosition += DistanceScaled * DamageFactor;
+                        BlastOffset = EnemyShips[i].Position - pos;
+                        EnemyShips[i].DesiredPosition += BlastOffset * KnockbackFactor;
                     }
                 }
             }
@@ -168,10 +168,10 @@ namespace NashRevenge
                     Distance = Vector3.Distance(FriendlyShips[i].Position, pos);
                     if (Distance < Radius)
                     {
-                        DamageFactor = (4 - (Distance / 3.0f)) * 0.5f;
+                        KnockbackFactor = (4 - (Distance / 3.0f)) * 0.5f;
                         FriendlyShips[i].Health -= Distance * (Radius - Distance);
-                        DistanceScaled = FriendlyShips[i].Position - pos;
-                        FriendlyShips[i].Position += DistanceScaled * DamageFactor;
+                        BlastOffset = FriendlyShips[i].Position - pos;
+                        FriendlyShips[i].Position += BlastOffset * KnockbackFactor;
                     }
                 }
             }
@@ -180,13 +180,13 @@ namespace NashRevenge
             Distance = Vector3.Distance(Player.Position, pos);
             if (Distance < Radius)
             {
-                DamageFactor = (4 - (Distance / 3.0f)) * 0.15f;
+                KnockbackFactor = (4 - (Distance / 3.0f)) * 0.15f;
                 // The player takes half of the distance-weighted damage. The overlay is turned
                 // toward the blast so the hit direction shows on screen.
                 DamagePlayerShip(ref Play, Distance * (Radius - Distance) * 0.5f);
                 UpdateOverlayRotation(ref pos);
-                DistanceScaled = Player.Position - pos;
-                Player.DesiredPosition += DistanceScaled * DamageFactor;
+                BlastOffset = Player.Position - pos;
+                Player.DesiredPosition += BlastOffset * KnockbackFactor;
             }
 
             // Only the first finished explosion effect is reused. If every instance is still
@@ -623,14 +623,14 @@ namespace NashRevenge
                 {
                     // Adding 0 to 4 extra units spreads where misses land so repeated shots don't
                     // splash at one spot.
-                    float tempHeight = compareRange + DistRand.Next(5);    //Add a random bit to splash
+                    float splashDistance = compareRange + DistRand.Next(5);    //Add a random bit to splash
 
                     //Update Fire Stuff
                     if (!BFCW)
-                        AddBulletInstance(ref Position, ref Play, ref tempHeight);
+                        AddBulletInstance(ref Position, ref Play, ref splashDistance);
                     else
                     {
-                        BFCHitPoint = Position + Direction * tempHeight;
+                        BFCHitPoint = Position + Direction * splashDistance;
                         addExplosion(ref BFCHitPoint, ref Play, BFC.Damage);
                     }
                 }
@@ -676,19 +676,19 @@ namespace NashRevenge
                         // A miss by enemy fire always lands at full cannon range. The effect is
                         // only spawned if a camera can see that point, which saves effect slots.
                         compareRange = cannonRange;
-                        Vector3 randOffsetBase = Position + Direction * compareRange;
-                        randOffsetBase.Y = 0.0f;
+                        Vector3 missPoint = Position + Direction * compareRange;
+                        missPoint.Y = 0.0f;
 
                         if (!MultiPlayer)
                         {
-                            if (SinglePlayerCamera.Frustum.Contains(randOffsetBase) == ContainmentType.Contains)
-                                AddBulletInstance(ref randOffsetBase);
+                            if (SinglePlayerCamera.Frustum.Contains(missPoint) == ContainmentType.Contains)
+                                AddBulletInstance(ref missPoint);
                         }
                         else
                         {
-                            if (MultiplayerCamera1.Frustum.Contains(randOffsetBase) == ContainmentType.Contains ||
-                                MultiplayerCamera2.Frustum.Contains(randOffsetBase) == ContainmentType.Contains)
-                                AddBulletInstance(ref randOffsetBase);
+                            if (MultiplayerCamera1.Frustum.Contains(missPoint) == ContainmentType.Contains ||
+                                MultiplayerCamera2.Frustum.Contains(missPoint) == ContainmentType.Contains)
+                                AddBulletInstance(ref missPoint);
                         }
                     }
                 }

@@ -116,7 +116,7 @@ namespace NashRevenge
         void DetermineEnemyInfoPos(Camera Cam)
         {
             float tempZ;
-            Vector3 V3;
+            Vector3 ScreenPos;
             if (lockedOn)
             {
                 GreenLockedOnColor.A = EInfoAlpha;
@@ -126,14 +126,14 @@ namespace NashRevenge
                 {
                     if (EnemyShips.Count > activeLockIndex && EnemyShips[activeLockIndex] != null)
                     {
-                        V3 = Cam.myViewport.Project(EnemyShips[activeLockIndex].Position,
+                        ScreenPos = Cam.myViewport.Project(EnemyShips[activeLockIndex].Position,
                             Cam.myProjection,
                             Cam.myView,
                             Matrix.Identity);
 
 
 
-                        tempZ = V3.Z;
+                        tempZ = ScreenPos.Z;
 
                         // Info is shown only when the projected depth lies between 0.8 and 0.985.
                         // Targets very near or near the far plane get no marker.
@@ -142,8 +142,8 @@ namespace NashRevenge
                             // The offsets center the 50-pixel box horizontally on the target and
                             // raise it 60 pixels. The health bar sits another 20 pixels above
                             // that.
-                            EnemyInfoX = V3.X - 25;
-                            EnemyInfoY = V3.Y - 60;
+                            EnemyInfoX = ScreenPos.X - 25;
+                            EnemyInfoY = ScreenPos.Y - 60;
 
                             // The bar width scales with remaining health. 30 of 120 health gives a
                             // 12-pixel bar.
@@ -163,17 +163,17 @@ namespace NashRevenge
                 }
                 else if (turretLock && Turrets.Count > activeLockIndex && Turrets[activeLockIndex] != null)
                 {
-                    V3 = Cam.myViewport.Project(Turrets[activeLockIndex].Position,
+                    ScreenPos = Cam.myViewport.Project(Turrets[activeLockIndex].Position,
                         Cam.myProjection,
                         Cam.myView,
                         Matrix.Identity);
 
 
 
-                    tempZ = V3.Z;
+                    tempZ = ScreenPos.Z;
 
-                    EnemyInfoX = V3.X - 25;
-                    EnemyInfoY = V3.Y - 60;
+                    EnemyInfoX = ScreenPos.X - 25;
+                    EnemyInfoY = ScreenPos.Y - 60;
 
                     // In the turret branch, the bar and position are computed before the depth
                     // test, but they are only used when the test passes.
@@ -204,10 +204,10 @@ namespace NashRevenge
         {
             // The grid cell comes from world X and Z separately. Both must map into 0..7 to index
             // Sections.
-            int section1 = DetermineGridPos(Position.X);
-            int section2 = DetermineGridPos(Position.Z);
+            int gridX = DetermineGridPos(Position.X);
+            int gridZ = DetermineGridPos(Position.Z);
 
-            Sections[section1, section2].LevelModels.Add(new LevelSpecificModel(model, Position, Rotation, Scale));
+            Sections[gridX, gridZ].LevelModels.Add(new LevelSpecificModel(model, Position, Rotation, Scale));
         }
 
         void ClearLevelModels()
@@ -451,7 +451,7 @@ namespace NashRevenge
             // drawn only while the count is 5 or below, so the highlight blinks at roughly half
             // duty.
             deleteModeCount--;
-            Matrix ScaleMatrix;
+            Matrix WorldMatrix;
             Matrix[] instanceTransforms;
 
             if (DeleteMode)
@@ -462,10 +462,10 @@ namespace NashRevenge
                     {
                         // The selected placement is drawn 1.5 times larger than its stored world
                         // matrix so it stands out from the normal-sized copy.
-                        ScaleMatrix = Matrix.CreateScale(1.5f) * ModelPositions[deleteModeIndex].world;
+                        WorldMatrix = Matrix.CreateScale(1.5f) * ModelPositions[deleteModeIndex].world;
                         ActiveModel = ListOfAllModels[ModelPositions[deleteModeIndex].ModelIndex].model;
                         instanceTransforms = new Matrix[1];
-                        instanceTransforms[0] = ScaleMatrix;
+                        instanceTransforms[0] = WorldMatrix;
 
                         ActiveModel.DrawInstances(instanceTransforms, Cam.myView, Cam.myProjection, Cam.myPosition, FogDistance);
                     }
@@ -480,14 +480,14 @@ namespace NashRevenge
                 // The preview is built as scale, a half-turn about Y, the user rotation, and then
                 // translation. Changing this order changes where the model appears and how it
                 // faces.
-                ScaleMatrix = Matrix.CreateScale(new Vector3(CurrentModelScale, CurrentModelScale, CurrentModelScale)) * Matrix.CreateRotationY(MathHelper.Pi)
+                WorldMatrix = Matrix.CreateScale(new Vector3(CurrentModelScale, CurrentModelScale, CurrentModelScale)) * Matrix.CreateRotationY(MathHelper.Pi)
                     * Matrix.CreateFromQuaternion(CurrentModelRotation) * Matrix.CreateTranslation(CurrentModelPos);
 
                 ActiveModel = ListOfAllModels[modelIndex].model;
 
                 instanceTransforms = new Matrix[1];
 
-                instanceTransforms[0] = ScaleMatrix;
+                instanceTransforms[0] = WorldMatrix;
 
                 ActiveModel.DrawInstances(instanceTransforms, Cam.myView, Cam.myProjection, Cam.myPosition, FogDistance);
             }
@@ -533,12 +533,12 @@ namespace NashRevenge
             CurrentForward.Normalize();
             // This is the forward vector with Y removed, so it stays level when the camera
             // pitches.
-            Vector3 CurrentLeft = CurrentForward;
-            CurrentLeft.Y = 0;
-            CurrentLeft.Normalize();
+            Vector3 LevelForward = CurrentForward;
+            LevelForward.Y = 0;
+            LevelForward.Normalize();
 
-            Vector3 CurrentRight = Vector3.Cross(Vector3.Up, CurrentLeft);
-            CurrentRight.Normalize();
+            Vector3 CurrentLeft = Vector3.Cross(Vector3.Up, LevelForward);
+            CurrentLeft.Normalize();
 
             // The mouse only yaws the camera about world Y. DeltaMouseLocation.Y is computed but
             // has no effect on the view.
@@ -765,19 +765,19 @@ namespace NashRevenge
             // Each save overwrites the file under the title location with the full current layout.
             string pathString = Path.Combine(StorageContainer.TitleLocation, FilePath);
 
-            StreamWriter sr = new StreamWriter(pathString);
+            StreamWriter writer = new StreamWriter(pathString);
 
             foreach (ModelPosition i in ModelPositions)
             {
                 // Each line has nine comma-separated fields: position X,Y,Z, then rotation W,X,Y,Z
                 // (W comes first), then scale, then the model index, in the invariant culture. A
                 // reader must use the same order.
-                sr.WriteLine((i.Position.X).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Y).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Z).ToString(CultureInfo.InvariantCulture) + "," +
+                writer.WriteLine((i.Position.X).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Y).ToString(CultureInfo.InvariantCulture) + "," + (i.Position.Z).ToString(CultureInfo.InvariantCulture) + "," +
                 (i.rotation.W).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.X).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.Y).ToString(CultureInfo.InvariantCulture) + "," + (i.rotation.Z).ToString(CultureInfo.InvariantCulture) + "," +
                     (i.scale).ToString(CultureInfo.InvariantCulture) + "," + (i.ModelIndex).ToString(CultureInfo.InvariantCulture));
 
             }
-            sr.Close();
+            writer.Close();
         }
         #endregion
     }

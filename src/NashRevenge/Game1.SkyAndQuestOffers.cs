@@ -114,10 +114,10 @@ namespace NashRevenge
         /// the climate and the song together. A new state has to set all of them, or it keeps
         /// values left by the previous weather.
         /// </summary>
-        private void ChangeWeather(WeatherState Instate)
+        private void ChangeWeather(WeatherState InState)
         {
-            CurrentWeather = Instate;
-            switch(Instate)
+            CurrentWeather = InState;
+            switch(InState)
             {
                 case WeatherState.Sunny:
                     ChangeFogDistance(120f);
@@ -306,11 +306,11 @@ namespace NashRevenge
         /// case assumes the list is the one just added to, so Quests[Quests.Count - 1] is the new
         /// quest.
         /// </summary>
-        public void ActivateQuest(QuestNames Action)
+        public void ActivateQuest(QuestNames Name)
         {
             QuestActivated.Play(SitEffectVol, GlobalPitch, 0.0f);
             ResetFlareTimer();
-            switch (Action)
+            switch (Name)
             {
                 case QuestNames.W0Chase:
                     JennaScream.Play(JennaIntroVolume, 0.0f, 0f);
@@ -481,7 +481,7 @@ namespace NashRevenge
                     break;
             }
             // The banner is shown after the spawns and looks up the quest just added by name.
-            ActivateLargeTextOverlay(Action, true);
+            ActivateLargeTextOverlay(Name, true);
         }
     }
 }

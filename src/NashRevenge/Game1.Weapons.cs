@@ -20,13 +20,13 @@ public partial class Game1 : Game
                 MGFX.Play(WeaponVolume, GlobalPitch, 0);
             }
 
-            Vector3 CompFlash = Play.TurretWorld.Translation + Play.TurretWorld.Forward * 40;
+            Vector3 SmokePos = Play.TurretWorld.Translation + Play.TurretWorld.Forward * 40;
             MachineGunCount -= 1;
 
             if (MachineGunCount < 0)
             {
                 MachineGunCount = 3;
-                GunShotSmokes.Add(CompFlash);
+                GunShotSmokes.Add(SmokePos);
                 // Heat is added to the Player field, while the other state is written to Play. The
                 // two only match when Play is Player.
                 Player.PrimaryWeaponOverHeatValue += MachineGun.Heat;
@@ -603,19 +603,19 @@ public partial class Game1 : Game
     /// </summary>
     private void AddCannonShots(ref Vector3 pos, ref Vector3 dir, bool friendly, int Tag, ref PlayerShip Play, bool Frigate)
     {
-        Vector3 posAdd;
+        Vector3 smokePos;
         if (!Frigate)
         {
-            posAdd = pos + dir * 2;
-            posAdd.Y += 0.25f;
+            smokePos = pos + dir * 2;
+            smokePos.Y += 0.25f;
         }
         else
         {
-            posAdd = pos + dir * 3;
-            posAdd.Y += 0.5f;
+            smokePos = pos + dir * 3;
+            smokePos.Y += 0.5f;
         }
-        GunShotSmokes.Add(posAdd);
-        EnemyShotSmokeToAdd.Add(posAdd);
+        GunShotSmokes.Add(smokePos);
+        EnemyShotSmokeToAdd.Add(smokePos);
         AddBullet(ref pos, ref dir, EnemyCannon.Damage, false, false, false, ref Play);
     }
 
