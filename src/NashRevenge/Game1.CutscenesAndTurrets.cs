@@ -446,11 +446,11 @@ namespace NashRevenge
         {
             // This returns |dx| + |dy|, not the straight-line length. For example, from (0,0) to
             // (3,4) it gives 7, not 5.
-            Vector2 Output = Vector2.Zero;
+            Vector2 difference = Vector2.Zero;
 
-            Vector2.Subtract(ref One, ref Two, out Output);
+            Vector2.Subtract(ref One, ref Two, out difference);
 
-            return (float)(Math.Abs(Output.X) + Math.Abs(Output.Y));
+            return Math.Abs(difference.X) + Math.Abs(difference.Y);
         }
 
         private void LoadTurrets()
@@ -482,14 +482,14 @@ namespace NashRevenge
                         // A turret fires only when its current facing, not the desired direction,
                         // points at the player's combat bounds. This means it waits until it has
                         // turned toward the ship.
-                        Ray s = new Ray(Turrets[c].Position, Turrets[c].Direction);
+                        Ray facingRay = new Ray(Turrets[c].Position, Turrets[c].Direction);
 
 
-                        if (s.Intersects(Play.CombatBounds) != null)
+                        if (facingRay.Intersects(Play.CombatBounds) != null)
                         {
                             // A hit at a negative distance would lie behind the ray origin, so
                             // only hits at zero or more count.
-                            if ((float)s.Intersects(Play.CombatBounds) >= 0)
+                            if ((float)facingRay.Intersects(Play.CombatBounds) >= 0)
                             {
 
                                 Turrets[c].FireCount = Turrets[c].FireCountValue;
@@ -533,13 +533,13 @@ namespace NashRevenge
         private List<Vector3>[,] GenerateTreePositions(int frequency)
         {
 
-            List<Vector3>[,] Answers = new List<Vector3>[8, 8];
+            List<Vector3>[,] cells = new List<Vector3>[8, 8];
 
             for (int a = 0; a < 8; a++)
             {
                 for (int b = 0; b < 8; b++)
                 {
-                    Answers[a, b] = new List<Vector3>();
+                    cells[a, b] = new List<Vector3>();
                 }
             }
 
@@ -560,11 +560,11 @@ namespace NashRevenge
                         // rejects water and high ground.
                         if (GetHeight(ref testPos)>terrainHeight+0.5f && GetHeight(ref testPos)<terrainHeight+6.0f)
                         {
-                            Vector3 test = new Vector3(x + 1, 0, z + 1);
+                            Vector3 diagonalPos = new Vector3(x + 1, 0, z + 1);
 
                             // Comparing the height against the point one unit along the diagonal
                             // rejects slopes steeper than 0.2 units of change.
-                            if (Math.Abs(GetAccurateHeight(ref testPos) - GetAccurateHeight(ref test)) < 0.2f)
+                            if (Math.Abs(GetAccurateHeight(ref testPos) - GetAccurateHeight(ref diagonalPos)) < 0.2f)
                             {
                                 for (int i = 0; i < 1; i++)
                                 {
@@ -573,17 +573,17 @@ namespace NashRevenge
 
                                     Vector3 Position = new Vector3(x + xrand, 0, z + zrand);
 
-                                    float Height = (float)(GetAccurateHeight(ref Position) - terrainHeight);
+                                    float Height = GetAccurateHeight(ref Position) - terrainHeight;
 
                                     Vector3 Position2 = new Vector3(x + xrand + 1, 0, z + zrand + 1);
-                                    float Height2 = (float)(GetAccurateHeight(ref Position2) - terrainHeight);
+                                    float Height2 = GetAccurateHeight(ref Position2) - terrainHeight;
                                     // Taking the lower of the two heights keeps the billboard's
                                     // base from floating on a slope.
                                     Position.Y = Math.Min(Height, Height2);
 
                                     // Each position is stored in one of 64 cells, chosen by
                                     // DetermineGridPos, so drawing can be limited to active cells.
-                                    Answers[DetermineGridPos(Position.X), DetermineGridPos(Position.Z)].Add(Position);
+                                    cells[DetermineGridPos(Position.X), DetermineGridPos(Position.Z)].Add(Position);
                                 }
                             }
                         }
@@ -591,7 +591,7 @@ namespace NashRevenge
                 }
             }
 
-            return Answers;
+            return cells;
         }
 
         private void LoadBillBoards()

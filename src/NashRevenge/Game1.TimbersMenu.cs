@@ -225,8 +225,8 @@ namespace NashRevenge
             EngineIndex = !EngineIndex;
             MS = Mouse.GetState();
             MouseState mouseState = Mouse.GetState();
-            Vector2 MouseMovement = new Vector2(lastMouseLocation.X - (float)mouseState.X,
-                        lastMouseLocation.Y - (float)mouseState.Y);
+            Vector2 MouseMovement = new Vector2(lastMouseLocation.X - mouseState.X,
+                        lastMouseLocation.Y - mouseState.Y);
             lastMouseLocation = new Vector2(mouseState.X, mouseState.Y);
 
             TimbersCamera.Update();
@@ -237,12 +237,12 @@ namespace NashRevenge
             // backwards.
             TShipRotation *= Quaternion.CreateFromAxisAngle(new Vector3(0, 1, 0), .001f + Player.currentState.ThumbSticks.Right.X * .05f);
 
-            float testscale = .026f;
+            float previewScale = .026f;
 
             // The order matters: scale to 0.026, turn 180 degrees about Y, apply the accumulated
             // rotation, then move to TShipPosition. Moving the translation earlier would orbit the
             // ship around the origin.
-            TShipWorld = Matrix.CreateScale(testscale) * Matrix.CreateRotationY(MathHelper.Pi) *
+            TShipWorld = Matrix.CreateScale(previewScale) * Matrix.CreateRotationY(MathHelper.Pi) *
                 Matrix.CreateFromQuaternion(TShipRotation) * Matrix.CreateTranslation(TShipPosition);
 
             if (Player.currentState.IsButtonDown(Buttons.LeftTrigger) || Player.currentState.IsButtonDown(Buttons.RightTrigger))
