@@ -32,8 +32,7 @@ namespace NashRevenge
 
                             // There are three vertices per triangle in a triangle list. For
                             // example, 10 billboards give 60 vertices and so 20 triangles.
-                            int Len = treeVertexBuffer[x, y].VertexCount;
-                            int count = Len / 3;
+                            int count = treeVertexBuffer[x, y].VertexCount / 3;
 
                             // First pass: only texels with alpha of at least 200 are drawn, with
                             // depth writes on. This lets the solid parts of the billboards hide
@@ -69,8 +68,7 @@ namespace NashRevenge
 
                             GraphicsDevice.SetVertexBuffer(grassVertexBuffer[x, y]);
 
-                            int Len = grassVertexBuffer[x, y].VertexCount;
-                            int count = Len / 3;
+                            int count = grassVertexBuffer[x, y].VertexCount / 3;
 
 
                             bbEffect.CurrentTechnique.Passes[0].Apply();
@@ -94,8 +92,7 @@ namespace NashRevenge
 
                             GraphicsDevice.SetVertexBuffer(grassVertexBuffer[x, y]);
 
-                            int Len = grassVertexBuffer[x, y].VertexCount;
-                            int count = Len / 3;
+                            int count = grassVertexBuffer[x, y].VertexCount / 3;
 
 
                             bbEffect.CurrentTechnique.Passes[0].Apply();
@@ -112,8 +109,7 @@ namespace NashRevenge
 
                             GraphicsDevice.SetVertexBuffer(rockVertexBuffer[x, y]);
 
-                            int Len = rockVertexBuffer[x, y].VertexCount;
-                            int count = Len / 3;
+                            int count = rockVertexBuffer[x, y].VertexCount / 3;
 
 
                             bbEffect.CurrentTechnique.Passes[0].Apply();
