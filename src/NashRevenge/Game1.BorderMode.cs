@@ -19,7 +19,7 @@ namespace NashRevenge
 
         void DrawMainMenu(GameTime gameTime)
         {
-            float CloudHeight = (float)gameTime.TotalGameTime.TotalMilliseconds / 100;
+            float totalTime = (float)gameTime.TotalGameTime.TotalMilliseconds / 100;
             DrawReflectionMap(gameTime, ref reflectionCam, false);
             DrawRefractionMap(gameTime, ref TitleScreenCamera, false);
 
@@ -67,7 +67,7 @@ namespace NashRevenge
 
             terrain.Draw(TitleScreenCamera, false);
             DrawBillboards(TitleScreenCamera, true);
-            DrawWater(CloudHeight, TitleScreenCamera, reflectionCam, true);
+            DrawWater(totalTime, TitleScreenCamera, reflectionCam, true);
 
             //Models
             DrawModelFBXLighted(ref BBS1, ref MainMenuShips[0].World, ref TitleScreenCamera, true);
@@ -76,7 +76,7 @@ namespace NashRevenge
             DrawModelFBXLighted(ref BBS2, ref MainMenuShips[3].World, ref TitleScreenCamera, true);
             DrawModelFBXLighted(ref BBS1, ref MainMenuShips[4].World, ref TitleScreenCamera, true);
 
-            DrawPlayerEverything(ref TitleScreenCamera, ref Player, gameTime, CloudHeight, true);
+            DrawPlayerEverything(ref TitleScreenCamera, ref Player, gameTime, totalTime, true);
             #endregion
 
             #region FinalMenuDrawing
@@ -633,7 +633,7 @@ namespace NashRevenge
             // four lives still held. For example, level 3 with 2 lives gives (3-1)*2000*(2/4) =
             // 2000; level 1 always gives 0, and a player with 8 lives gets double the full-life
             // amount.
-            BorderPirateScore += (int)((BorderPirateLevelNumber - 1) * 2000 * ((float)Player.BorderLives / 4f));
+            BorderPirateScore += (int)((BorderPirateLevelNumber - 1) * 2000 * (Player.BorderLives / 4f));
             // Crossing the target raises it to twice its value, so each extra life costs twice the
             // score of the one before. From a reset at 15000 the targets go 15000, 30000, 60000.
             if (BorderPirateScore > NextLifeTarget)

@@ -24,34 +24,34 @@ namespace NashRevenge
             Vector3.Distance(ref Player.Position, ref Pos, out dista);
             // Volume falls off linearly over 50 units: 0 units gives 1, 25 units gives 0.5, and 50
             // or more gives 0.
-            dista = MathHelper.Clamp(1f - (float) (dista/50), 0f, 1f);
+            dista = MathHelper.Clamp(1f - dista/50, 0f, 1f);
 
-            float degrees;
+            float angle;
             Vector3 vect;
             // The vector runs from the sound to the player, so the angle is that of the player as
             // seen from the source. It is then taken relative to the minimap heading.
             Vector3.Subtract(ref Player.Position, ref Pos, out vect);
             // Atan2(X, -Z) measures the angle from the -Z axis. Subtracting MiniMapRotation can
             // push the result below zero, which the next step corrects.
-            degrees = (float) Math.Atan2(vect.X, -vect.Z) - Player.MiniMapRotation;
+            angle = (float) Math.Atan2(vect.X, -vect.Z) - Player.MiniMapRotation;
             // Wraps the angle into [0, 2π) for the half-circle split below. A single add is enough
             // only while the difference stays above -2π.
-            if (degrees < 0)
+            if (angle < 0)
             {
-                degrees += MathHelper.TwoPi;
+                angle += MathHelper.TwoPi;
             }
             float pan;
             // The two half-circles give pans of opposite sign. Pan peaks where the angle is π/2
             // away from either split, e.g. 3π/2 gives 1 and π/2 gives -1. At 0 or π, straight
             // behind or ahead, it is 0, centred.
-            if (degrees > MathHelper.Pi)
+            if (angle > MathHelper.Pi)
             {
-                degrees -= MathHelper.Pi;
-                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees) / MathHelper.PiOver2;
+                angle -= MathHelper.Pi;
+                pan = 1f - Math.Abs(MathHelper.PiOver2 - angle) / MathHelper.PiOver2;
             }
             else
             {
-                pan = 1f - Math.Abs(MathHelper.PiOver2 - degrees) / MathHelper.PiOver2;
+                pan = 1f - Math.Abs(MathHelper.PiOver2 - angle) / MathHelper.PiOver2;
                 pan *= -1f;
             }
 
@@ -87,7 +87,7 @@ namespace NashRevenge
             IntroCamera.myPosition = new Vector3(100, 5f, 100);
             IntroCamera.myViewport = graphics.GraphicsDevice.Viewport;
             IntroCamera.myRotation = new Quaternion(0f, 0.92587996f, 0f, -0.3877804f);
-            IntroCamera.myProjection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2 / 1.5f, (float)defaultViewport.Width / (float)defaultViewport.Height, 0.1f, 100f);
+            IntroCamera.myProjection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2 / 1.5f, (float)defaultViewport.Width / defaultViewport.Height, 0.1f, 100f);
 
             ScanBarX = IntroContent.Load<Texture2D>("Content/Textures/Intro/ScanBarX");
             ScanBarY = IntroContent.Load<Texture2D>("Content/Textures/Intro/ScanBarY");
@@ -168,7 +168,7 @@ namespace NashRevenge
             ZoomCamera.myPosition = new Vector3(-4, 1f, -4);
             ZoomCamera.myViewport = defaultViewport;
             ZoomCamera.myRotation = new Quaternion(0f, 0.92587996f, 0f, -0.3877804f);
-            ZoomCamera.myProjection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2 / 1.5f, (float)defaultViewport.Width / (float)defaultViewport.Height, 0.1f, 100f);
+            ZoomCamera.myProjection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2 / 1.5f, (float)defaultViewport.Width / defaultViewport.Height, 0.1f, 100f);
         }
 
         /// <summary>

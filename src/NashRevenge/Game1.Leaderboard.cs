@@ -41,7 +41,7 @@ namespace NashRevenge
             DrawWeather(gameTime, SinglePlayerCamera);
             DrawBorderMenu(gameTime);
             // Restores the back buffer so later drawing goes to the screen, not MainMenuTarget.
-            GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
+            GraphicsDevice.SetRenderTarget(null);
         }
 
 		private void DrawMenuToBorderTransition(GameTime gameTime)
@@ -78,7 +78,7 @@ namespace NashRevenge
                 spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, StencilMaskWrite, null);
                 // The mask is centred on its own middle at (640, 600) and scaled by
                 // TitleTransitionZoom, so the revealed area grows or shrinks with the zoom.
-                spriteBatch.Draw(TitleScreenMask, new Vector2(640.0f, 600.0f), null, Color.White, 0f, new Vector2((float)(TitleScreenMask.Width / 2), (float)(TitleScreenMask.Height / 2)), TitleTransitionZoom, SpriteEffects.None, 0f);
+                spriteBatch.Draw(TitleScreenMask, new Vector2(640.0f, 600.0f), null, Color.White, 0f, new Vector2(TitleScreenMask.Width / 2, TitleScreenMask.Height / 2), TitleTransitionZoom, SpriteEffects.None, 0f);
                 spriteBatch.End();
                 // Second pass draws the menu target only where the stencil equals 1, i.e. inside
                 // the mask shape.
@@ -272,9 +272,8 @@ namespace NashRevenge
 			// reads of GlobalScores.
 			for (int i = 0; i < Math.Min(10, NumGlobalScores); ++i)
 			{
-				string str = GlobalScores[i].Score.ToString();
-				spriteBatch.DrawString(spriteFont, GlobalScores[i].Gamer.ToString(), new Vector2(xcord, ycord + i * gap), new Color((byte)239, (byte)170, (byte)37), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
-				spriteBatch.DrawString(spriteFont, str, new Vector2(xcord + 200, ycord + i * gap), new Color((byte)239, (byte)170, (byte)37), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
+				spriteBatch.DrawString(spriteFont, GlobalScores[i].Gamer.ToString(), new Vector2(xcord, ycord + i * gap), new Color(239, 170, 37), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
+				spriteBatch.DrawString(spriteFont, GlobalScores[i].Score.ToString(), new Vector2(xcord + 200, ycord + i * gap), new Color(239, 170, 37), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
 
 			}
 
@@ -284,8 +283,8 @@ namespace NashRevenge
 			// Only the top three local scores are shown, above the global list.
 			for (int i = 0; i < Math.Min(3, ScoreList.Count); ++i)
 			{
-				spriteBatch.DrawString(spriteFont, ScoreList[i].Name, new Vector2(xcord, ycord + gap * i), new Color((byte)249, (byte)241, (byte)169), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
-				spriteBatch.DrawString(spriteFont, ScoreList[i].Score.ToString(), new Vector2(xcord + 200, ycord + gap * i), new Color((byte)249, (byte)241, (byte)169), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
+				spriteBatch.DrawString(spriteFont, ScoreList[i].Name, new Vector2(xcord, ycord + gap * i), new Color(249, 241, 169), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
+				spriteBatch.DrawString(spriteFont, ScoreList[i].Score.ToString(), new Vector2(xcord + 200, ycord + gap * i), new Color(249, 241, 169), 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0);
 			}
 		}
 
@@ -517,10 +516,10 @@ namespace NashRevenge
             public Texture2D Texture;
             public float Scale;
 
-            public SpriteObject(Texture2D text, Vector2 pos, float scale)
+            public SpriteObject(Texture2D texture, Vector2 pos, float scale)
             {
                 Position = pos;
-                Texture = text;
+                Texture = texture;
                 Scale = scale;
             }
         }
@@ -660,11 +659,11 @@ namespace NashRevenge
             public String Text;
             public Rectangle ImageRectangle;
 
-            public EnemyShipInfo(Vector2 Position, Rectangle rect, String T, Rectangle ImageRectangle)
+            public EnemyShipInfo(Vector2 Position, Rectangle rect, String text, Rectangle ImageRectangle)
             {
                 Pos = Position;
                 Rect = rect;
-                Text = T;
+                Text = text;
                 this.ImageRectangle = ImageRectangle;
             }
         }
