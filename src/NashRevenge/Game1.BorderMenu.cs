@@ -576,8 +576,8 @@ namespace NashRevenge
                         // an X roll of 3 with the sign flipped gives -8.
                         for (int i = 0; i < enemiestobepushed.Count; i++)
                         {
-                            Vector3 pos = Vector3.Zero;
-                            Vector3 pospush = Vector3.Zero;
+                            Vector3 offset = Vector3.Zero;
+                            Vector3 spawnPosition = Vector3.Zero;
                             bool found = false;
                             float reach = 1;
                             // Positions are drawn again until the terrain there is lower than
@@ -586,30 +586,30 @@ namespace NashRevenge
                             // round the spot ahead cannot hold the wave back for ever.
                             while (found == false)
                             {
-                                int neg = 1;
+                                int sign = 1;
 
                                 if (RandWake.Next(2) == 1)
                                 {
-                                    neg = -1;
+                                    sign = -1;
                                 }
 
-                                pos.X =
-                                    (RandWake.Next(10) + 5) * neg;
+                                offset.X =
+                                    (RandWake.Next(10) + 5) * sign;
 
-                                neg = 1;
+                                sign = 1;
 
                                 if (RandWake.Next(2) == 1)
                                 {
-                                    neg = -1;
+                                    sign = -1;
                                 }
 
-                                pos.Z =
-                                    (RandWake.Next(10) + 5) * neg;
+                                offset.Z =
+                                    (RandWake.Next(10) + 5) * sign;
 
-                                pospush =
-                                    Player.Position + ((Player.CannonDirection*75) + pos) * reach;
+                                spawnPosition =
+                                    Player.Position + ((Player.CannonDirection*75) + offset) * reach;
 
-                                if (GetAccurateHeight(ref pospush) < terrainHeight)
+                                if (GetAccurateHeight(ref spawnPosition) < terrainHeight)
                                 {
                                     found = true;
                                 }
@@ -619,7 +619,7 @@ namespace NashRevenge
                             SpawnBattleModeShip
                                 (
                                     enemiestobepushed[i],
-                                    pospush
+                                    spawnPosition
                                 );
                             
                         }
@@ -949,8 +949,8 @@ namespace NashRevenge
             spriteBatch.Draw(BorderBanner, Vector2.Zero, Color.White);
 
             Vector2 offSet = new Vector2(-40, 0);
-            Color menuCol = new Color(R, G, B, MainMenuAlpha);
-            Color menuColor = new Color(0, 0, 0, (int)MainMenuAlpha);
+            Color menuColor = new Color(R, G, B, MainMenuAlpha);
+            Color shadowColor = new Color(0, 0, 0, (int)MainMenuAlpha);
             float scaler = 1.5f;
 
             for (int i = 0; i < BattleMenuOptions.Count; i++)
@@ -969,7 +969,7 @@ namespace NashRevenge
 
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
                         BattleMenuOptions[i].Offset + Vector2.One,
-                        menuColor, 0, Vector2.Zero,
+                        shadowColor, 0, Vector2.Zero,
                         BattleMenuOptions[i].Scale * scaler, SpriteEffects.None, 0);
 
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
@@ -985,13 +985,13 @@ namespace NashRevenge
                 {
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
                         BattleMenuOptions[i].Offset + Vector2.One,
-                        menuColor,
+                        shadowColor,
                         0, Vector2.Zero,
                         BattleMenuOptions[i].Scale,
                         SpriteEffects.None, 0);
 
                     spriteBatch.DrawString(spriteFont, BattleMenuOptions[i].Text,
-                        BattleMenuOptions[i].Offset, menuCol, 0,
+                        BattleMenuOptions[i].Offset, menuColor, 0,
                         Vector2.Zero,
                         BattleMenuOptions[i].Scale,
                         SpriteEffects.None, 0);
