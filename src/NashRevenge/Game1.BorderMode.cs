@@ -465,9 +465,9 @@ namespace NashRevenge
             {
                 Player.accell += .0001f;
             }
-            // Tricks are picked at random out of InitialInstanceCount. Only the values 40 and 60
+            // Tricks are picked at random out of 1000. Only the values 40 and 60
             // do anything, and only when no roll or backflip is running, so tricks do not overlap.
-            switch (RandWake.Next(InitialInstanceCount))
+            switch (RandWake.Next(1000))
             {
                 case 3:
                     break;
@@ -663,7 +663,7 @@ namespace NashRevenge
                     AddPlayerMoney(750);
                     break;
                 case 5:
-                    AddPlayerMoney(InitialInstanceCount);
+                    AddPlayerMoney(1000);
                     break;
                 case 6:
                     AddPlayerMoney(2000);
