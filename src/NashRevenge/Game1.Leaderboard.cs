@@ -97,7 +97,7 @@ namespace NashRevenge
 
 		/// <summary>
 		/// Towards battle the zoom starts at 0 and grows; back to the menu it starts at 2 and
-		/// shrinks. UpdateMenuTdfdoBorderTransition steps it by 0.015 until it leaves the range 0
+		/// shrinks. UpdateMenuToBorderTransition steps it by 0.015 until it leaves the range 0
 		/// to 2.
 		/// </summary>
 		private void ActivateMenuToBorderTransition(bool MenuToBattle)
