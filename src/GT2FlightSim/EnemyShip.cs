@@ -391,9 +391,9 @@ namespace GT2FlightSim
 
         void UpdateRun(ref PlayerShip Play)
         {
-            Vector3 tempPosition = Position - Play.Position;
-            tempPosition.Normalize();
-            DesiredDirection = tempPosition;
+            Vector3 awayFromPlayer = Position - Play.Position;
+            awayFromPlayer.Normalize();
+            DesiredDirection = awayFromPlayer;
             ShipSpeed = MaxSpeed;
             if (Vector3.Distance(Position, Play.Position) > 20)
             {
@@ -413,15 +413,15 @@ namespace GT2FlightSim
             if (Collision != CollisionType.none)
             {
                 InLandCount++;
-                Vector3 tempPosition;
+                Vector3 awayFromPlayer;
 
                 if (InLandCount > 2 && InLandCount <= 4)
                 {
-                    tempPosition = Vector3.Subtract(Position, Play.Position);
-                    tempPosition.Normalize();
-                    Position += (tempPosition * 5f);
+                    awayFromPlayer = Vector3.Subtract(Position, Play.Position);
+                    awayFromPlayer.Normalize();
+                    Position += (awayFromPlayer * 5f);
                     DesiredPosition = Position;
-                    DesiredDirection = tempPosition;
+                    DesiredDirection = awayFromPlayer;
                     Direction = DesiredDirection;
                 }
                 else if (InLandCount > 4)
@@ -431,31 +431,31 @@ namespace GT2FlightSim
                 ShipSpeed *= 0.9f;
                 // The push grows with top speed. A Hornet at MaxSpeed 0.045 gets 0.14 + 0.225 =
                 // 0.365.
-                float a = 0.14f + MaxSpeed*5f;                
+                float pushDistance = 0.14f + MaxSpeed*5f;                
                 switch (Collision)
                 {
                     case CollisionType.front:
-                        DesiredPosition += (Direction * a);
+                        DesiredPosition += (Direction * pushDistance);
                         Collision = CollisionType.none;
                         break;
                     case CollisionType.left:
-                        DesiredPosition -= (Right * a);
+                        DesiredPosition -= (Right * pushDistance);
                         Collision = CollisionType.none;
                         break;
                     case CollisionType.right:
-                        DesiredPosition += (Right * a);
+                        DesiredPosition += (Right * pushDistance);
                         Collision = CollisionType.none;
                         break;  
                     case CollisionType.frontLeft:
-                        DesiredPosition += ((Direction - Right) * a);
+                        DesiredPosition += ((Direction - Right) * pushDistance);
                         Collision = CollisionType.none;
                         break;
                     case CollisionType.frontRight:
-                        DesiredPosition += ((Direction + Right) * a);
+                        DesiredPosition += ((Direction + Right) * pushDistance);
                         Collision = CollisionType.none;
                         break;
                     case CollisionType.back:
-                       DesiredPosition -= (Direction * a);
+                       DesiredPosition -= (Direction * pushDistance);
                         Collision = CollisionType.none;
                         break;
                 }
@@ -488,9 +488,9 @@ namespace GT2FlightSim
                     {
                         currentWaypoint = 0;
                     }
-                    Vector3 tempPosition = Waypoints[currentWaypoint] - Position;
-                    tempPosition.Normalize();
-                    DesiredDirection = tempPosition;
+                    Vector3 toWaypoint = Waypoints[currentWaypoint] - Position;
+                    toWaypoint.Normalize();
+                    DesiredDirection = toWaypoint;
                     ShipSpeed = MaxSpeed;
                 }
             }
@@ -575,8 +575,8 @@ namespace GT2FlightSim
             // Adds up to 1 to X and Z in the chosen direction. After normalizing, the heading
             // turns at most about 45 degrees from the ±(1,1) bias, and the evade lasts 0 to 149
             // frames.
-            DesiredDirection.X += (float)(sign * (Rand.NextDouble() / 1));
-            DesiredDirection.Z += (float)(sign * (Rand.NextDouble() / 1));
+            DesiredDirection.X += (float)(sign * Rand.NextDouble());
+            DesiredDirection.Z += (float)(sign * Rand.NextDouble());
             DesiredDirection.Normalize();
             EnemyStateCount = Rand.Next(0, 150);
         }
@@ -623,7 +623,7 @@ namespace GT2FlightSim
         void UpdateShipPhysics()
         {
             float Radius = 1f;
-            Vector3 vector = Vector3.Zero;
+            Vector3 offset = Vector3.Zero;
 
             switch (Type)
             {
@@ -632,21 +632,21 @@ namespace GT2FlightSim
 
                     ShipBounds.Center = Position;
                     BigShipBounds.Center = Position;
-                    vector = Vector3.Multiply(Right, Radius);
-                    ShipLeft = Vector3.Subtract(Position, vector);
-                    ShipRight = Vector3.Add(Position, vector);
-                    ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), vector);
-                    ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), vector);
+                    offset = Vector3.Multiply(Right, Radius);
+                    ShipLeft = Vector3.Subtract(Position, offset);
+                    ShipRight = Vector3.Add(Position, offset);
+                    ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), offset);
+                    ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), offset);
 
-                    vector = Vector3.Multiply(Vector3.Multiply(Direction, 2), Radius);
+                    offset = Vector3.Multiply(Vector3.Multiply(Direction, 2), Radius);
                     // Grunts probe 4 units ahead, where larger hulls probe 2.
-                    ShipFront = Vector3.Add(Position, vector * 2);
-                    ShipBack = Vector3.Subtract(Position, vector);
+                    ShipFront = Vector3.Add(Position, offset * 2);
+                    ShipBack = Vector3.Subtract(Position, offset);
 
                     // Tilt towards the turn between the current and the desired heading,
                     // braking on sharp turns.
-                    float playerDirectionAngle = (float)Math.Atan2(Direction.X, -Direction.Z);
-                    float requestedTilt = MathHelper.WrapAngle((float)Math.Atan2(DesiredDirection.X, -DesiredDirection.Z) - playerDirectionAngle);
+                    float directionAngle = (float)Math.Atan2(Direction.X, -Direction.Z);
+                    float requestedTilt = MathHelper.WrapAngle((float)Math.Atan2(DesiredDirection.X, -DesiredDirection.Z) - directionAngle);
 
                     // A turn of more than 0.8 rad sheds 3% of speed per frame and sets Breaking.
                     // The tilt itself is limited to 0.6 rad.
@@ -676,15 +676,15 @@ namespace GT2FlightSim
                 case ShipType.Boss:
                     ShipBounds.Center = Position;
                     BigShipBounds.Center = Position;
-                    vector = Vector3.Multiply(Right, Radius);
-                    ShipLeft = Vector3.Subtract(Position, vector);
-                    ShipRight = Vector3.Add(Position, vector);
-                    ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), vector);
-                    ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), vector);
+                    offset = Vector3.Multiply(Right, Radius);
+                    ShipLeft = Vector3.Subtract(Position, offset);
+                    ShipRight = Vector3.Add(Position, offset);
+                    ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), offset);
+                    ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), offset);
 
-                    vector = Vector3.Multiply(Vector3.Multiply(Direction, 2), Radius);
-                    ShipFront = Vector3.Add(Position, vector);
-                    ShipBack = Vector3.Subtract(Position, vector);
+                    offset = Vector3.Multiply(Vector3.Multiply(Direction, 2), Radius);
+                    ShipFront = Vector3.Add(Position, offset);
+                    ShipBack = Vector3.Subtract(Position, offset);
 
                     // Large hulls never tilt.
                     TiltAngle = 0;

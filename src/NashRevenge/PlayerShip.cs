@@ -310,35 +310,35 @@ namespace NashRevenge {
       if (Collision != CollisionType.none) {
         thrust *= 0.9f;
 
-        float val = 0.07f;
+        float pushDistance = 0.07f;
 
 
         if (Collision == CollisionType.front) {
-          DesiredPosition -= Direction * val;
+          DesiredPosition -= Direction * pushDistance;
           Collision = CollisionType.none;
         }
 
 
         else if (Collision == CollisionType.left) {
-          DesiredPosition += Right * val;
+          DesiredPosition += Right * pushDistance;
           Collision = CollisionType.none;
         }
         else if (Collision == CollisionType.right) {
-          DesiredPosition -= Right * val;
+          DesiredPosition -= Right * pushDistance;
           Collision = CollisionType.none;
         }
         else if (Collision == CollisionType.frontLeft) {
           // Moves back and toward Right, away from a hit on the front-left corner.
-          DesiredPosition -= (Direction - Right) * val;
+          DesiredPosition -= (Direction - Right) * pushDistance;
           Collision = CollisionType.none;
         }
         else if (Collision == CollisionType.frontRight) {
           // Moves back and away from Right, away from a hit on the front-right corner.
-          DesiredPosition -= (Direction + Right) * val;
+          DesiredPosition -= (Direction + Right) * pushDistance;
           Collision = CollisionType.none;
         }
         else if (Collision == CollisionType.back) {
-          DesiredPosition += Direction * val;
+          DesiredPosition += Direction * pushDistance;
           Collision = CollisionType.none;
         }
       }
@@ -350,14 +350,14 @@ namespace NashRevenge {
       // Contact points are offsets in units of Right and Direction. The sides are one Right away,
       // the front corners one Direction ahead, and the nose and tail two Direction.
       float length = 1.0f;
-      Vector3 vect = Vector3.Multiply(Right, length);
-      ShipLeft = Vector3.Subtract(Position, vect);
-      ShipRight = Vector3.Add(Position, vect);
-      ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), vect);
-      ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), vect);
-      vect = Vector3.Multiply(Vector3.Multiply(Direction, 2), length);
-      ShipFront = Vector3.Add(Position, vect);
-      ShipBack = Vector3.Subtract(Position, vect);
+      Vector3 offset = Vector3.Multiply(Right, length);
+      ShipLeft = Vector3.Subtract(Position, offset);
+      ShipRight = Vector3.Add(Position, offset);
+      ShipFrontRight = Vector3.Add(Vector3.Add(Position, Direction), offset);
+      ShipFrontLeft = Vector3.Subtract(Vector3.Add(Position, Direction), offset);
+      offset = Vector3.Multiply(Vector3.Multiply(Direction, 2), length);
+      ShipFront = Vector3.Add(Position, offset);
+      ShipBack = Vector3.Subtract(Position, offset);
 
 
       DodgeBounds.Center = Position;
