@@ -275,8 +275,7 @@ namespace NashRevenge
                     // Only the slot at MatrixIndex is rebuilt each frame; the other entry of World
                     // keeps whatever it held before, so readers must pick the slot they want by
                     // index.
-                    ref Matrix world = ref World[MatrixIndex];
-                    world = Matrix.CreateScale(Scale) * Matrix.CreateWorld(Position, Direction, Up);
+                    World[MatrixIndex] = Matrix.CreateScale(Scale) * Matrix.CreateWorld(Position, Direction, Up);
                  
 
             }
@@ -544,11 +543,10 @@ namespace NashRevenge
                 world.Right = Vector3.Right;
                 world.Translation = Sphere.Center;
 
-                float x = 0.01f;
 
                 // Scale goes first so the bottle shrinks about its own origin before it is placed
                 // at the sphere center.
-                world = Matrix.CreateScale(x) * world ;
+                world = Matrix.CreateScale(0.01f) * world ;
             }
         }
         #endregion
