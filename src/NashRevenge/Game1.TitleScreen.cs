@@ -153,7 +153,7 @@ namespace NashRevenge
             // After 0–159 updates, a fresh turn direction is drawn with even odds.
             if (TurnCount <= 0)
             {
-                TurnCount = (int)RandWake.Next(160);
+                TurnCount = RandWake.Next(160);
 
                 switch (RandWake.Next(2))
                 {
@@ -216,7 +216,7 @@ namespace NashRevenge
                 spriteBatch.Draw(ZoomBackgroundMap, ZoomIntroMapPos, ZoomSpaceColor);
                 spriteBatch.Draw(ZoomBackground, Vector2.Zero, ZoomSpaceColor);
                 // The radar is rotated about its own centre and placed at screen point (640, 400).
-                spriteBatch.Draw(ZoomRadarOverlay, new Vector2(640, 400), null, ZoomSpaceColor, ZoomRadarRotation, new Vector2((float)(ZoomRadarOverlay.Width / 2), (float)(ZoomRadarOverlay.Height / 2)), 1f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(ZoomRadarOverlay, new Vector2(640, 400), null, ZoomSpaceColor, ZoomRadarRotation, new Vector2(ZoomRadarOverlay.Width / 2, ZoomRadarOverlay.Height / 2), 1f, SpriteEffects.None, 0f);
          
                 foreach (GameTraining360.MovieInstance instance in LoadingInstances)
                 {
@@ -347,7 +347,7 @@ namespace NashRevenge
         {
             // All four pads are polled, and X on any of them opens the buy screen for that pad. A
             // held button calls BuyScreen again on every update.
-            for (PlayerIndex i = (PlayerIndex)0; i <= (PlayerIndex)3; i++)
+            for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
                 if (GamePad.GetState(i).IsButtonDown(Buttons.X))
                 {
@@ -585,7 +585,7 @@ namespace NashRevenge
         {
             if (!Player2Found)
             {
-                for (PlayerIndex i = (PlayerIndex)0; i <= (PlayerIndex)3; i++)
+                for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
                 {
                     // Search for A button or Keyboard Enter
                     if (GamePad.GetState(i).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Enter))
@@ -658,7 +658,6 @@ namespace NashRevenge
         /// </summary>
         private Quaternion UpdateShipBob()
         {
-            Quaternion ShipQuaternion = Quaternion.Identity;
             if (BobUp)
             {
                 if (Player.Position.Y < .02f)
@@ -710,9 +709,7 @@ namespace NashRevenge
 
             // Only the roll about the -Z axis goes into the returned rotation. The height change
             // is written straight into Player.Position.
-            ShipQuaternion = Quaternion.CreateFromAxisAngle(new Vector3(0, 0, -1), RollAngle);
-
-            return ShipQuaternion;
+            return Quaternion.CreateFromAxisAngle(Vector3.Forward, RollAngle);
         }
 
         #endregion
