@@ -70,7 +70,7 @@ namespace NashRevenge.Tests
             Game.RunOneFrame();
             platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
-            sdl = (IntPtr)(nint)MonoGame.GetType("Sdl").GetField("NativeLibrary").GetValue(null);
+            sdl = (IntPtr)MonoGame.GetType("Sdl").GetField("NativeLibrary").GetValue(null);
             PlugIn(0);
         }
 
