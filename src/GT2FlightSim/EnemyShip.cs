@@ -15,7 +15,7 @@ namespace GT2FlightSim
         /// first, and the difficulty health multiplier after them. Type ship and the Pirate's
         /// non-cannon weapons leave the firing periods at 0.
         /// </summary>
-        private void Initilize(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, int Difficulty)
+        private void Initialize(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, int Difficulty)
         {
             this.Difficulty = Difficulty;
             // Each ship gets its own Random. Ships built in the same clock tick share a seed and
@@ -154,7 +154,7 @@ namespace GT2FlightSim
         public int flameCount = 0;
         public int SpawnCountValue = 300;
         public int SpawnCount = 0;
-        public bool Breaking = false;
+        public bool Braking = false;
         public enum ShipType
         {
             BattleGrunt = 0,
@@ -248,7 +248,7 @@ namespace GT2FlightSim
         public int currentWaypoint;
 
         public float Health;
-        public float HeathRegenAmount = 0;
+        public float HealthRegenAmount = 0;
 
         public int EnemyStateCount = 0;
 
@@ -288,12 +288,12 @@ namespace GT2FlightSim
         public EnemyShip(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, QuestName QName, int Difficulty)
         {
             this.QName = QName;
-            Initilize(Pos, type, weapon, WaterHeight, Difficulty);
+            Initialize(Pos, type, weapon, WaterHeight, Difficulty);
         }
         public EnemyShip(Vector3 Pos, ShipType type, WeaponType weapon, float WaterHeight, int Difficulty)
         {
             this.QName = QuestName.None;
-            Initilize(Pos, type, weapon, WaterHeight, Difficulty);
+            Initialize(Pos, type, weapon, WaterHeight, Difficulty);
         }
 
         /// <summary>
@@ -610,11 +610,11 @@ namespace GT2FlightSim
                 }
             }
 
-            // Regeneration also runs while Health is at or below zero. With HeathRegenAmount 0 it
+            // Regeneration also runs while Health is at or below zero. With HealthRegenAmount 0 it
             // has no effect.
             if (Health < MaxHealth)
             {
-                Health += HeathRegenAmount;
+                Health += HealthRegenAmount;
             }
         }
 
@@ -648,16 +648,16 @@ namespace GT2FlightSim
                     float directionAngle = (float)Math.Atan2(Direction.X, -Direction.Z);
                     float requestedTilt = MathHelper.WrapAngle((float)Math.Atan2(DesiredDirection.X, -DesiredDirection.Z) - directionAngle);
 
-                    // A turn of more than 0.8 rad sheds 3% of speed per frame and sets Breaking.
+                    // A turn of more than 0.8 rad sheds 3% of speed per frame and sets Braking.
                     // The tilt itself is limited to 0.6 rad.
                     if (Math.Abs(requestedTilt) > 0.8f)
                     {
-                        Breaking = true;
+                        Braking = true;
                         ShipSpeed *= 0.97f;
                     }
                     else
                     {
-                        Breaking = false;
+                        Braking = false;
                     }
 
 

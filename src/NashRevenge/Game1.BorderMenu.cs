@@ -638,7 +638,7 @@ namespace NashRevenge
         /// Loads battle-menu assets and builds the tables used by index elsewhere. Calling this
         /// twice would add "Change Map" and the twelve rectangles again.
         /// </summary>
-        private void LoadBoarderMenu()
+        private void LoadBorderMenu()
         {
             
             EnemySpawnBanner
@@ -652,7 +652,7 @@ namespace NashRevenge
 
             // The map sheet is cut into 128x128 cells. The menu starts on the first cell, which
             // matches level 3.
-            BoarderMenuMapRectangle = new Rectangle(0, 0, 128, 128);
+            BorderMenuMapRectangle = new Rectangle(0, 0, 128, 128);
 
             BorderTutorialImage
                 = Content.Load<Texture2D>("Content/Textures/BorderMenu/BorderTutorialImage");
@@ -687,15 +687,15 @@ namespace NashRevenge
             {
                 case 3:
                     BorderMapTitle = "Sea of Aquilla";
-                    BoarderMenuMapRectangle = new Rectangle(0, 0, 128, 128);
+                    BorderMenuMapRectangle = new Rectangle(0, 0, 128, 128);
                     break;
                case 4:
                     BorderMapTitle = "The Bay Of Nouadhibou";
-                    BoarderMenuMapRectangle = new Rectangle(128, 0, 128, 128);
+                    BorderMenuMapRectangle = new Rectangle(128, 0, 128, 128);
                     break;
                 case 5:
                     BorderMapTitle = "Galaxy Of Death";
-                    BoarderMenuMapRectangle = new Rectangle(0, 128, 128, 128);
+                    BorderMenuMapRectangle = new Rectangle(0, 128, 128, 128);
                     break;
             }
 
@@ -705,7 +705,7 @@ namespace NashRevenge
         /// Battle-mode menu update: first-run reset, trial lock screen, back with B, moving the
         /// selection, and acting on A.
         /// </summary>
-        private void UpdateBoarderMenu(GameTime gameTime)
+        private void UpdateBorderMenu(GameTime gameTime)
         {
 
             // Menu AI is paused while a level loads on the collision thread, so it does not touch
@@ -756,7 +756,7 @@ namespace NashRevenge
                 // edge.
                 if (
                     ThreadLoadingInProgress == false &&
-                    MenuToBoderTransitionActive == false &&
+                    MenuToBorderTransitionActive == false &&
                     ((CheckInput(Buttons.B, Player) ||
                      KS.IsKeyDown(Keys.B)) && LKS.IsKeyUp(Keys.B))
                 )

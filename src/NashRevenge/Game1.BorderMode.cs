@@ -151,17 +151,17 @@ namespace NashRevenge
                     {
                         case 0:
                             DifficultyColor = Color.Yellow;
-                            DifficutyText = "            Amateur Hunter";
+                            DifficultyText = "            Amateur Hunter";
                             break;
                         case 7:
                             DifficultyColor = Color.Orange;
-                            DifficutyText = "            Skilled Hunter";
+                            DifficultyText = "            Skilled Hunter";
                             break;
                         case 20:
                             DifficultyColor = Color.Red;
-                            DifficutyText = "            Master Hunter";
+                            DifficultyText = "            Master Hunter";
                             if (Guide.IsTrialMode)
-                                DifficutyText += " (LOCKED)";
+                                DifficultyText += " (LOCKED)";
                             break;
                     }
                     for (int i = 0; i < CampaignOptions.Count; i++)
@@ -183,12 +183,12 @@ namespace NashRevenge
                                 new Color(255, 255, 255, (int)MainMenuAlpha), 0, Vector2.Zero, CampaignOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
                             if (i == 2)
                             {
-                                spriteBatch.DrawString(spriteFont, DifficutyText,
+                                spriteBatch.DrawString(spriteFont, DifficultyText,
                                 CampaignOptions[i].Offset + Vector2.One - MenuSelectedIndex * StickyOffset,
                                 ShadowColor, 0, Vector2.Zero, CampaignOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
 
 
-                                spriteBatch.DrawString(spriteFont, DifficutyText,
+                                spriteBatch.DrawString(spriteFont, DifficultyText,
                                     CampaignOptions[i].Offset - MenuSelectedIndex * StickyOffset,
                                     new Color(DifficultyColor, MainMenuAlpha), 0, Vector2.Zero, CampaignOptions[i].Scale * MenuScale, SpriteEffects.None, 0);
                             }
@@ -204,11 +204,11 @@ namespace NashRevenge
                                 ProperColor, 0, Vector2.Zero, CampaignOptions[i].Scale, SpriteEffects.None, 0);
                             if (i == 2)
                             {
-                                spriteBatch.DrawString(spriteFont, DifficutyText,
+                                spriteBatch.DrawString(spriteFont, DifficultyText,
                                 CampaignOptions[i].Offset + Vector2.One - MenuSelectedIndex * StickyOffset,
                                 ShadowColor, 0, Vector2.Zero, CampaignOptions[i].Scale, SpriteEffects.None, 0);
 
-                                spriteBatch.DrawString(spriteFont, DifficutyText,
+                                spriteBatch.DrawString(spriteFont, DifficultyText,
                                 CampaignOptions[i].Offset - MenuSelectedIndex * StickyOffset,
                                 DifficultyColor, 0, Vector2.Zero, CampaignOptions[i].Scale, SpriteEffects.None, 0);
                             }
@@ -389,7 +389,7 @@ namespace NashRevenge
             // Pulling the desired roll toward zero by 2% each call makes steering input decay when
             // it is not renewed.
             Play.desiredSideWaysRotation = MathHelper.Lerp(0, Play.desiredSideWaysRotation, .98f);
-            Play.turnRoation = Play.desiredSideWaysRotation * .8f;
+            Play.turnRotation = Play.desiredSideWaysRotation * .8f;
             // sideWayRotation was zeroed just above, so this always yields 5% of the desired value
             // rather than a running smoothing.
             Play.sideWayRotation = MathHelper.Lerp(Play.sideWayRotation, Play.desiredSideWaysRotation, .05f);
@@ -461,9 +461,9 @@ namespace NashRevenge
             #endregion
 
             // Tops up a stalled acceleration so the demo ship keeps moving.
-            if (Player.accell < .001f)
+            if (Player.acceleration < .001f)
             {
-                Player.accell += .0001f;
+                Player.acceleration += .0001f;
             }
             // Tricks are picked at random out of 1000. Only the values 40 and 60
             // do anything, and only when no roll or backflip is running, so tricks do not overlap.
@@ -536,13 +536,13 @@ namespace NashRevenge
             // values 100 and 300 and below fall to the final else and are hidden.
             if (outSideBoundsCount < 200 && outSideBoundsCount > 100)
             {
-                EnemySpawnBannerPosFactor = (outSideBoundsCount - 100f) / 100f;
-                SpawnBannerAlpha = (byte)MathHelper.Lerp(0, 254, EnemySpawnBannerPosFactor);
+                EnemySpawnBannerFadeFactor = (outSideBoundsCount - 100f) / 100f;
+                SpawnBannerAlpha = (byte)MathHelper.Lerp(0, 254, EnemySpawnBannerFadeFactor);
             }
             else if (outSideBoundsCount >= 200 && outSideBoundsCount < 300)
             {
-                EnemySpawnBannerPosFactor = (outSideBoundsCount - 200f) / 100f;
-                SpawnBannerAlpha = (byte)MathHelper.Lerp(254, 0, EnemySpawnBannerPosFactor);
+                EnemySpawnBannerFadeFactor = (outSideBoundsCount - 200f) / 100f;
+                SpawnBannerAlpha = (byte)MathHelper.Lerp(254, 0, EnemySpawnBannerFadeFactor);
             }
             else
                 SpawnBannerAlpha = 0;
@@ -710,7 +710,7 @@ namespace NashRevenge
                 UpdateLivesString();
                 Player.Position = new Vector3(250, 0, 255);
                 Player.DesiredPosition = Player.Position;
-                Player.accell = .0005f;
+                Player.acceleration = .0005f;
                 CurrentGameState = GameState.SinglePlayer;
 
                 #region Pirate Level and Enemy Clear Stuff

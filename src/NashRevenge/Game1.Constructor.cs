@@ -57,7 +57,7 @@ namespace NashRevenge
         private bool outSideBounds = false;
         private int BorderPirateCount = 0;
         private int DeployerCount = 0;
-        private float breakFactor = 1f;
+        private float brakeFactor = 1f;
         /// <summary>
         /// Not unit length: its length is √(9+4+25) = √38 ≈ 6.16. Anything that needs a unit
         /// direction has to normalize it first.
@@ -358,7 +358,7 @@ namespace NashRevenge
         bool Level1TaskCompleted = false;
         int MoneyCollectedInBattle = 0;
         int FrigateValue = 300;
-        int KamakazieValue = 75;
+        int KamikazeValue = 75;
         int CannonGruntValue = 20;
         int MissileGruntValue = 75;
         int TorpedoGruntValue = 75;
@@ -373,8 +373,8 @@ namespace NashRevenge
         int KamikazeDamage = 75;
 
         bool operationPending;
-        int saveGameIntex = 2;
-        int loadGameIntex = 0;
+        int saveGameIndex = 2;
+        int loadGameIndex = 0;
         Vector2 SaveLoadTextPos = new Vector2(570f, 562f);
         bool PauseFirstRun = true;
         
@@ -476,7 +476,7 @@ namespace NashRevenge
         bool TransitionActive = false;
         bool MainStateTransition = false;
         bool TransitionFirstHalf = false;
-        bool TimbersTranstionActive = false;
+        bool TimbersTransitionActive = false;
         
 
         /// <summary>
@@ -516,7 +516,7 @@ namespace NashRevenge
         /// X equals the preferred back buffer width, so the position starts at the right edge of a
         /// 1280-wide screen.
         /// </summary>
-        Vector2 IntitialBackgroundPos = new Vector2(1280f, 0f);
+        Vector2 InitialBackgroundPos = new Vector2(1280f, 0f);
         bool AlphaUp = false;
         List<MovieInstance> LoadingInstances = new List<MovieInstance>(); 
         byte whiteAlpha = 0;
@@ -529,7 +529,7 @@ namespace NashRevenge
         float ZoomShipScale = 0.022f;
         bool ZoomShipRotate = true;
         int ZoomScaleRotateCount = 0;
-        byte CheeseAlpha = 254;
+        byte BlackCoverAlpha = 254;
         int ZoomIntroCounter = 0;
         bool ShowZoomBoat = true;
         bool Player1Found = false;
@@ -594,7 +594,7 @@ namespace NashRevenge
         /// <summary>
         /// This is all of the difficulty information used throughout the game
         /// </summary>
-        string DifficutyText = String.Empty;
+        string DifficultyText = String.Empty;
         Color DifficultyColor = Color.OrangeRed;
 
         /// <summary>
@@ -606,7 +606,7 @@ namespace NashRevenge
         byte B = 159;
         int DesiredBorderLevel = 3;
 
-        float EnemySpawnBannerPosFactor = 0f;
+        float EnemySpawnBannerFadeFactor = 0f;
         Vector2 EnemySpawnBannerPos = Vector2.Zero;
         byte SpawnBannerAlpha = 0;
 
@@ -645,7 +645,7 @@ namespace NashRevenge
 
         float LoadingObjectRotation = 0f;
 
-        bool MenuToBoderTransitionActive = false;
+        bool MenuToBorderTransitionActive = false;
         bool MenuToBattleTransition = false;
 
         List<NHighScore> ScoreList = new List<NHighScore>();

@@ -670,7 +670,7 @@ namespace NashRevenge
             {
                 if (GridPos[x].Active == true)
                 {
-                    DrawActuallBillboards(GridPos[x].x, GridPos[x].y, reflection, 0);
+                    DrawActualBillboards(GridPos[x].x, GridPos[x].y, reflection, 0);
                 }
             }
             bbEffect.Parameters["xBillboardTexture"].SetValue(rockBillboardtexture);
@@ -679,7 +679,7 @@ namespace NashRevenge
             {
                 if (GridPos[x].Active == true)
                 {
-                    DrawActuallBillboards(GridPos[x].x, GridPos[x].y, reflection, 2);
+                    DrawActualBillboards(GridPos[x].x, GridPos[x].y, reflection, 2);
                 }
             }}
         }

@@ -410,7 +410,7 @@ namespace NashRevenge
 									}
 								case EnemyShip.WeaponType.Kamikaze:
 									{
-									AddPlayerMoney(KamakazieValue);
+									AddPlayerMoney(KamikazeValue);
 									break;
 									}
 								case EnemyShip.WeaponType.Missile:

@@ -287,7 +287,7 @@ namespace NashRevenge
 			// The flag is set right after the on-ship weapons are loaded and before particles and
 			// weapons are initialised.
 			WeaponsLoaded = true;
-			InitilizeParticleStuff();
+			InitializeParticleStuff();
 			LoadWeapons();
 			LoadMovieInstances();
 			LoadTimbersMenu();
@@ -329,7 +329,7 @@ namespace NashRevenge
 			TerrainLoaded = true;
 
 			LoadOtherGameContent();
-			LoadBoarderMenu();
+			LoadBorderMenu();
 			
 			LoadFriendlyShips();
 
@@ -450,7 +450,7 @@ namespace NashRevenge
 								UpdateCamera(Cam, gameTime, ref Player);
 								if (MenuToBattleTransition)
 								{
-									UpdateBoarderMenu(gameTime);
+									UpdateBorderMenu(gameTime);
 								}
 								else
 								{
@@ -458,7 +458,7 @@ namespace NashRevenge
 								}
 								if (!ThreadLoadingInProgress)
 								{
-									UpdateMenuTdfdoBorderTransition();
+									UpdateMenuToBorderTransition();
 								}
 								
 								UpdateWeather();
@@ -739,7 +739,7 @@ namespace NashRevenge
 							}
 						case GameSubState.BorderMenu:
 							{
-								if (!MenuToBoderTransitionActive)
+								if (!MenuToBorderTransitionActive)
 								{
 								
 									DrawBorderTarget(gameTime);

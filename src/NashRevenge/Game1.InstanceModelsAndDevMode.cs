@@ -440,7 +440,7 @@ namespace NashRevenge
         #endregion
 
         #region Level Building/Design Mode
-        public void InitilizeDevMode()
+        public void InitializeDevMode()
         {
             SinglePlayerCamera = new Camera();
             SinglePlayerCamera.myPosition = new Vector3(100, 0, 100);

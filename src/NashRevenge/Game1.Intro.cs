@@ -120,8 +120,8 @@ namespace NashRevenge
             // gets its own frame interval.
             LoadingInstances[4].interval = 40f;
 
-            InitilizeWeather(true);
-            LoadSpinnningZoomThing();
+            InitializeWeather(true);
+            LoadSpinningZoomThing();
 
             SetUpMainMenuTransition();
 
@@ -158,7 +158,7 @@ namespace NashRevenge
         /// Sets the hero boat's starting pose for the intro zoom. The 1 radian roll about Z is
         /// later lerped toward the title-screen end pose.
         /// </summary>
-        void LoadSpinnningZoomThing()
+        void LoadSpinningZoomThing()
         {
             ZoomShipPosition = new Vector3(0.7f, 1, 1);
             ZoomShipRotation = Quaternion.Identity;
@@ -291,8 +291,8 @@ namespace NashRevenge
                     UpdateSpinningZoomThing();
                     // Fades the black cover out by 2 per frame, from whatever value it starts at.
                     // It stops once the value is 1 or below.
-                    if (CheeseAlpha > 1)
-                        CheeseAlpha -= 2;
+                    if (BlackCoverAlpha > 1)
+                        BlackCoverAlpha -= 2;
                     UpdateZoomIntroHelper(gameTime);
 
                     if (TitleContentLoaded)
@@ -350,7 +350,7 @@ namespace NashRevenge
                                 {
                                     MenuSelect.Play(MenuSoundVolume, 0, 0);
                                     Player.playerIndex = p;
-                                    InitilizeWeather(false);
+                                    InitializeWeather(false);
                                     UpdateMainMenu(gameTime);
                                     FromTitleScreen = true;
                                     MainMenuFirstRun = true;
@@ -562,7 +562,7 @@ namespace NashRevenge
                 spriteBatch.Draw(MI.Sprite, MI.destinationRect, MI.sourceRect, Color.White);
             }
 
-            spriteBatch.Draw(BlackTransition, Vector2.Zero, new Color((byte)255, (byte)255, (byte)255, CheeseAlpha));
+            spriteBatch.Draw(BlackTransition, Vector2.Zero, new Color((byte)255, (byte)255, (byte)255, BlackCoverAlpha));
             spriteBatch.End();
             // The 3D boat is drawn after End, on top of the sprites, into the same target.
             DrawSpinningZoomThing();

@@ -113,7 +113,7 @@ namespace NashRevenge
                         DesiredBorderLevel = 2;
                     TitleTransitionZoom = 2.0f;
                 }
-                MenuToBoderTransitionActive = true;
+                MenuToBorderTransitionActive = true;
 		}
 
 		private void ThreadLoadLevel()
@@ -131,14 +131,14 @@ namespace NashRevenge
 		/// At 0.015 per update a full transition takes about 134 updates (2.0 / 0.015). Only the
 		/// return to the menu changes game state when it ends.
 		/// </summary>
-		private void UpdateMenuTdfdoBorderTransition()
+		private void UpdateMenuToBorderTransition()
 		{
             if (MenuToBattleTransition)
             {
                 TitleTransitionZoom += 0.015f;
                 if (TitleTransitionZoom > 2.0f)
                 {
-                    MenuToBoderTransitionActive = false;
+                    MenuToBorderTransitionActive = false;
                 }
             }
             else
@@ -146,7 +146,7 @@ namespace NashRevenge
                 TitleTransitionZoom -= 0.015f;
                 if (TitleTransitionZoom < 0.0f)
                 {
-                    MenuToBoderTransitionActive = false;
+                    MenuToBorderTransitionActive = false;
                     CurrentGameState = GameState.Menu;
                     CurrentMainMenuState = MainMenuState.Main;
                 }

@@ -52,7 +52,7 @@ namespace NashRevenge
                     ThrottleSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Throttle");
                     LookSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Look");
                     RollSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Roll");
-                    BreakSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Brake");
+                    BrakeSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Brake");
                     BoostSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Boost");
                     BackflipSprite = levelContent.Load<Texture2D>("Content/Textures/Tutorial/Backflip");
                     JennaThrottle = levelContent.Load<SoundEffect>("Content/Sounds/Jenna/JennaThrottle");
@@ -213,7 +213,7 @@ namespace NashRevenge
                         ShowTutorialStep(RollSprite, JennaRoll);
                         break;
                     case 4:
-                        ShowTutorialStep(BreakSprite, JennaBrake);
+                        ShowTutorialStep(BrakeSprite, JennaBrake);
                         break;
                     case 5:
                         ShowTutorialStep(BoostSprite, JennaBoost);
@@ -270,7 +270,7 @@ namespace NashRevenge
                 case 3:
                     return Player.RollingLeft || Player.RollingRight;
                 case 4:
-                    return Player.breaking;
+                    return Player.braking;
                 case 5:
                     return Player.BoostCount > 0;
                 default:

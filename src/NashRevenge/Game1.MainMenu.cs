@@ -288,7 +288,7 @@ namespace NashRevenge
                                     {
                                         if (Guide.IsTrialMode)
                                         {
-                                            UpateTrailer();
+                                            UpdateTrailer();
                                             MediaPlayer.Stop();
                                             MediaPlayer.Play(TrailerTheme);
                                         }
@@ -302,7 +302,7 @@ namespace NashRevenge
                                 {
                                     if (Guide.IsTrialMode)
                                     {
-                                        UpateTrailer();
+                                        UpdateTrailer();
                                         MediaPlayer.Stop();
                                         MediaPlayer.Play(TrailerTheme);
                                     }
@@ -639,7 +639,7 @@ namespace NashRevenge
                     break;
                 case MainMenuState.AreYouSure:
                     // The trailer keeps advancing while the quit confirmation is open.
-                    UpateTrailer();
+                    UpdateTrailer();
                     if (CheckInput(Buttons.B, Player) || (KS.IsKeyDown(Keys.B) && LKS.IsKeyUp(Keys.B)))
                     {
                         MenuSelect.Play(MenuSoundVolume, 0, 0);

@@ -385,7 +385,7 @@ namespace NashRevenge
                 Play.DesiredCannonRotation = Play.Rotation;
             }
         }
-        private void UpdateBreaking(PlayerShip Play)
+        private void UpdateBraking(PlayerShip Play)
         {
             // A braking splash only appears while thrust is above 0.0075.
             if (Play.thrust > 0.0075f)
@@ -398,7 +398,7 @@ namespace NashRevenge
         /// <summary>
         /// after he children are created and background is chosen
         /// </summary>
-        public void InitilizeParticleStuff()
+        public void InitializeParticleStuff()
         {
             particleEffect = Content.Load<Effect>("Content/Textures/particle");
             InnerWakeParticles = new InnerWakePlumeParticleSystem(this, Content);
@@ -507,7 +507,7 @@ namespace NashRevenge
                 {
                     if (EnemyShips[i].Draw)
                     {
-                        if (EnemyShips[i].Breaking)
+                        if (EnemyShips[i].Braking)
                         { BoostParticles.AddParticle(EnemyShips[i].Position - EnemyShips[i].Direction*0.75f, Vector3.Zero); }
                         EnemyWakeParticles.AddParticle(EnemyShips[i].Position - EnemyShips[i].Direction*0.75f, Vector3.Zero);
                     }
@@ -581,7 +581,7 @@ namespace NashRevenge
             Play.DesiredBoostAngle = -0.1f;
             Play.BoostCount = Play.BoostCountValue;
             Play.boost = Play.BoostVal;
-            Play.accell = 0.001f;
+            Play.acceleration = 0.001f;
         }
 
         private void UpdateBoost(ref PlayerShip Play)
@@ -591,7 +591,7 @@ namespace NashRevenge
             Play.OverheatCount += 5;
             BoostParticles.AddParticle(Play.Position - Play.Direction * 0.7f, Vector3.Zero);
         }
-        private void Endboost(ref PlayerShip Play)
+        private void EndBoost(ref PlayerShip Play)
         {
             // Ending the boost levels the nose and removes the extra speed, but leaves the
             // counters unchanged.

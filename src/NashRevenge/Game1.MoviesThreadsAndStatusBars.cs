@@ -449,15 +449,15 @@ namespace NashRevenge
             {
                 UpdateBarrelRoll(ref Player);
             }
-            else if (Player.breaking)
+            else if (Player.braking)
             {
-                UpdateBreaking(Player);
+                UpdateBraking(Player);
             }
-            else if (Player.turnRoation > .05f)
+            else if (Player.turnRotation > .05f)
             {
                 AddLeftTurnSplash(ref Player); 
             }
-            else if (Player.turnRoation < -0.05f)
+            else if (Player.turnRotation < -0.05f)
             {
                 AddRightTurnSplash(ref Player); 
             }
@@ -470,7 +470,7 @@ namespace NashRevenge
             // commute, so reordering the roll, backflip, fixed half-turn about Y and boost pitch
             // changes how the model ends up oriented. The Pi half-turn about -Y is applied to
             // every frame regardless of tricks.
-            tricksRotation = Quaternion.CreateFromAxisAngle(new Vector3(0, 0, -1), Player.rollAngle + Player.turnRoation) *
+            tricksRotation = Quaternion.CreateFromAxisAngle(new Vector3(0, 0, -1), Player.rollAngle + Player.turnRotation) *
                         Quaternion.CreateFromAxisAngle(new Vector3(1, 0, 0), Player.BackflipAngle) *
                         Quaternion.CreateFromAxisAngle(new Vector3(0, 0, 1), Player.BackflipTurnAngle) *
                         Quaternion.CreateFromAxisAngle(new Vector3(0, -1, 0), MathHelper.Pi) *
@@ -494,7 +494,7 @@ namespace NashRevenge
             PlayerIconOffset = new Vector2(PlayerIcon.Width / 2, PlayerIcon.Height / 2);
             Vector2 BarPos = new Vector2(838, 425);
             MiniMapAPos = BarPos;
-            PrimayIconPos = BarPos + new Vector2(14, 10);
+            PrimaryIconPos = BarPos + new Vector2(14, 10);
             SecondaryIconPos = BarPos + new Vector2(64, 10);
             MoneyPosition = new Vector2(200, 210);
             MoneyCampaignPosition = new Vector2(900, 300);

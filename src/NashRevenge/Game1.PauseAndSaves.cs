@@ -45,7 +45,7 @@ namespace NashRevenge
                 AttackThemeInstance.Pause();
                 BoatEngineInstance.Pause();
                 //Select a default option on the load menu if needed
-                loadGameIntex = 0;
+                loadGameIndex = 0;
                 //Pause the enemy boat engines
                 for (int i = 0; i < EnemyBoatSoundInstances.Count; i++)
                 {
@@ -192,7 +192,7 @@ namespace NashRevenge
                                                         PauseMenuState = PauseState.Load;
                                                         // The load list starts at index 0 so that the
                                                         // autosave and the quicksave can also be chosen.
-                                                        loadGameIntex = 0;
+                                                        loadGameIndex = 0;
                                                     }
                                                     else if (Guide.IsVisible == false && operationPending == false)
                                                     {
@@ -285,10 +285,10 @@ namespace NashRevenge
                                     // The save list covers only the numbered slots from index 2
                                     // upward. The autosave and quicksave slots (0 and 1) cannot be
                                     // chosen here, so going up wraps from 2 to the last slot.
-                                    if (saveGameIntex > 2)
-                                        saveGameIntex--;
+                                    if (saveGameIndex > 2)
+                                        saveGameIndex--;
                                     else
-                                        saveGameIntex = Names.Count - 1;
+                                        saveGameIndex = Names.Count - 1;
                                     
                                 }
 
@@ -296,10 +296,10 @@ namespace NashRevenge
                                 {
                                     MenuClick.Play(MenuSoundVolume, 0, 0);
 
-                                    if (saveGameIntex < Names.Count - 1)
-                                        saveGameIntex++;
+                                    if (saveGameIndex < Names.Count - 1)
+                                        saveGameIndex++;
                                     else
-                                        saveGameIntex = 2;
+                                        saveGameIndex = 2;
 
                                 }
 
@@ -310,11 +310,11 @@ namespace NashRevenge
                                     // not save into a slot the player has not chosen. An empty
                                     // Names list (the save names could not be read) has no slot.
                                     if (((KS.IsKeyDown(Keys.A) && LKS.IsKeyUp(Keys.A)) ||
-                                        CheckInput(Buttons.A, Player)) && saveGameIntex < Names.Count)
+                                        CheckInput(Buttons.A, Player)) && saveGameIndex < Names.Count)
                                     {
                                         // SaveGame writes the file and then rewrites the save name
                                         // list, giving numbered slots a new display name.
-                                        SaveGame(storageDevice, Names[saveGameIntex]);
+                                        SaveGame(storageDevice, Names[saveGameIndex]);
                                         PauseMenuState = PauseState.Main;
                                     }
                                 }
@@ -328,10 +328,10 @@ namespace NashRevenge
                                 {
                                     MenuClick.Play(MenuSoundVolume, 0, 0);
 
-                                    if (loadGameIntex > 0)
-                                        loadGameIntex--;
+                                    if (loadGameIndex > 0)
+                                        loadGameIndex--;
                                     else
-                                        loadGameIntex = Names.Count - 1;
+                                        loadGameIndex = Names.Count - 1;
 
                                 }
 
@@ -339,10 +339,10 @@ namespace NashRevenge
                                 {
                                     MenuClick.Play(MenuSoundVolume, 0, 0);
 
-                                    if (loadGameIntex < Names.Count - 1)
-                                        loadGameIntex++;
+                                    if (loadGameIndex < Names.Count - 1)
+                                        loadGameIndex++;
                                     else
-                                        loadGameIntex = 0;
+                                        loadGameIndex = 0;
 
                                 }
 
@@ -363,8 +363,8 @@ namespace NashRevenge
                                         if (savedNamesLoaded == false)
                                             LoadSaveNames(storageDevice);
 
-                                        if (loadGameIntex < Names.Count)
-                                            LoadGame(storageDevice, Names[loadGameIntex]);
+                                        if (loadGameIndex < Names.Count)
+                                            LoadGame(storageDevice, Names[loadGameIndex]);
 
                                         // LoadGame clears ShowGameLoadedNotificationCount and sets
                                         // it to 100 only when a file was found and read, so play
@@ -589,7 +589,7 @@ namespace NashRevenge
                 case PauseState.Save:
                     {
                         float SaveLoadButtonScale = .75f;
-                        // The Save page starts at index 2 to match the range saveGameIntex can
+                        // The Save page starts at index 2 to match the range saveGameIndex can
                         // take in UpdatePause.
                         for (int i = 2; i < Names.Count; i++)
                         {
@@ -597,7 +597,7 @@ namespace NashRevenge
                                 Names[i].DisplayName,
                                                    Vector2.One + new Vector2(BorderX, BorderY + 40 * (i)),
                                                    Color.Black, 0, Vector2.Zero, SaveLoadButtonScale, SpriteEffects.None, 0);
-                            if (i == saveGameIntex)
+                            if (i == saveGameIndex)
                             {
                                 //Selected text
                                 spriteBatch.DrawString(spriteFont,
@@ -651,7 +651,7 @@ namespace NashRevenge
                                 Names[i].DisplayName,
                                                    Vector2.One + new Vector2(BorderX, BorderY + 40 * (i)),
                                                    Color.Black, 0, Vector2.Zero, SaveLoadButtonScale, SpriteEffects.None, 0);
-                            if (i == loadGameIntex)
+                            if (i == loadGameIndex)
                             {
                                 //Selected text
                                 spriteBatch.DrawString(spriteFont,
@@ -796,7 +796,7 @@ namespace NashRevenge
         {
             //Display the load page
             PauseMenuState = PauseState.Load;
-            loadGameIntex = 0;
+            loadGameIndex = 0;
 
             //Activate the pause state with the first run flag
             ActivateTransition(GameSubState.Paused);

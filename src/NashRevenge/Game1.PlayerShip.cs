@@ -71,18 +71,18 @@ namespace NashRevenge
 
                     if (Play.currentState.IsButtonDown(Buttons.A))
                     {
-                        Play.breaking = true;
-                        breakFactor = 0.99f;
+                        Play.braking = true;
+                        brakeFactor = 0.99f;
                         turnSpeed *= 2.0f;
 
                         // Braking lowers acceleration only down to about -0.001.
-                        if (Play.accell > -0.001)
-                            Play.accell -= 0.000005f;
+                        if (Play.acceleration > -0.001)
+                            Play.acceleration -= 0.000005f;
                     }
                     else
                     {
-                        Play.breaking = false;
-                        breakFactor = 1.0f;
+                        Play.braking = false;
+                        brakeFactor = 1.0f;
                     }
 
                     // A lerp from 0 with 0.98 is the same as multiplying by 0.98. Without steering
@@ -91,7 +91,7 @@ namespace NashRevenge
                     Play.desiredSideWaysRotation = MathHelper.Lerp(0.0f, Play.desiredSideWaysRotation, 0.98f);
                     // The gamepad leans the boat at 0.8 of the turn. The keyboard path uses 0.35
                     // for the same purpose.
-                    Play.turnRoation = Play.desiredSideWaysRotation * 0.8f;
+                    Play.turnRotation = Play.desiredSideWaysRotation * 0.8f;
 
                     if (Play.currentState.ThumbSticks.Left.X != 0)
                         Play.desiredSideWaysRotation += (Play.currentState.ThumbSticks.Left.X * turnSpeed);
@@ -99,8 +99,8 @@ namespace NashRevenge
                     if (Play.currentState.IsButtonDown(Buttons.LeftThumbstickUp))
                     {
                         // The throttle adds 0.0001 per frame until acceleration reaches 0.001.
-                        if (Play.accell < 0.001f)
-                            Play.accell += 0.0001f;
+                        if (Play.acceleration < 0.001f)
+                            Play.acceleration += 0.0001f;
                     }
 
 
@@ -113,7 +113,7 @@ namespace NashRevenge
                     {
                         UpdateBoost(ref Play);
                         if (Play.BoostCount == 0)
-                            Endboost(ref Play);
+                            EndBoost(ref Play);
                     }
 
                     if (!MultiPlayer)
@@ -247,14 +247,14 @@ namespace NashRevenge
                 // The lower part of the screen, below Y = 500, acts as the brake.
                 if (MouseS.Y > 500)
                 {
-                    Play.breaking = true;
+                    Play.braking = true;
                     turnSpeed *= 2.0f;
-                    breakFactor = 0.99f;
+                    brakeFactor = 0.99f;
                 }
                 else
                 {
-                    Play.breaking = false;
-                    breakFactor = 1.0f;
+                    Play.braking = false;
+                    brakeFactor = 1.0f;
                 }
 
 
@@ -274,7 +274,7 @@ namespace NashRevenge
 
                 Play.desiredSideWaysRotation =
                          MathHelper.Lerp(0.0f, Play.desiredSideWaysRotation, 0.98f);
-                Play.turnRoation = Play.desiredSideWaysRotation * 0.35f;
+                Play.turnRotation = Play.desiredSideWaysRotation * 0.35f;
 
                 if (KS.IsKeyDown(Keys.P))
                     CurrentSubState = GameSubState.Paused;
@@ -328,20 +328,20 @@ namespace NashRevenge
                     {
                         UpdateBoost(ref Play);
                         if (Play.BoostCount == 0)
-                            Endboost(ref Play);
+                            EndBoost(ref Play);
                     }
 
                 if (KS.IsKeyDown(Keys.W))
                 {
-                    if (Play.accell < 0.001f)
-                        Play.accell += 0.0001f;
+                    if (Play.acceleration < 0.001f)
+                        Play.acceleration += 0.0001f;
                 }
 
                 if (KS.IsKeyDown(Keys.S))
                 {
                     // Reversing lowers acceleration at twice the rate braking does.
-                    if (Play.accell > -0.001)
-                        Play.accell -= 0.000010f;
+                    if (Play.acceleration > -0.001)
+                        Play.acceleration -= 0.000010f;
                 }
 
                 if (Play.PrimaryWeapon == PlayerShip.Weapon.machineGunFast)
@@ -466,7 +466,7 @@ namespace NashRevenge
             Cam.myPosition = Vector3.Lerp(Cam.myPosition, DesiredCameraPosition, .001f);
             Cam.Update();
 
-            UpdateRefectionCam();
+            UpdateReflectionCam();
         }
 
         private void UpdateCamera(Camera Cam, GameTime gameTime, ref PlayerShip Play)
@@ -512,7 +512,7 @@ namespace NashRevenge
                 #endregion
             }
 
-            UpdateRefectionCam();
+            UpdateReflectionCam();
         }
         #endregion
         #region Player Ship
@@ -531,11 +531,11 @@ namespace NashRevenge
 
             // Acceleration and boost are added before the decay, so a held throttle settles where
             // the added amount equals the loss.
-            Play.thrust += Play.accell + Play.boost;
+            Play.thrust += Play.acceleration + Play.boost;
 
             // Each frame thrust decays to 99.6% of its value, and braking multiplies that by a
             // further 0.99, for a total of about 98.6%.
-            Play.thrust *= thrustAccelFactoring * breakFactor;
+            Play.thrust *= thrustAccelFactoring * brakeFactor;
             Play.thrust *= Play.TurnDragFactor;
 
             addVector = Vector3.Transform(new Vector3(0, 0, -1), Play.Rotation) * Play.thrust *
@@ -642,7 +642,7 @@ namespace NashRevenge
             CameraTurretPos.Y = Play.Position.Y+1;
 
 
-            // Input must run before MoveForward, because it sets accell, the brake factor and the
+            // Input must run before MoveForward, because it sets acceleration, the brake factor and the
             // rotation that MoveForward uses.
             ProcessInput(ref gametimeMod, gameTime, ref Play);
 

@@ -544,7 +544,7 @@ namespace NashRevenge
 
                     // QuestGuyTalking runs before ActivateSubtitles because it fills QuestLine1 to
                     // QuestLine3 and GuyTalking, which the subtitles use.
-                    HUDFinalBoarderPos = HUDCompEnd;
+                    HUDFinalBorderPos = HUDCompEnd;
                     ShowHUDComputer = true;
                     HUDTransition.Activate();
                     HUDCompSourceRect=QuestGuyTalking(Quests[i].Name, false);

@@ -237,7 +237,7 @@ namespace NashRevenge
                             QuestSpheres[Q].FirstContact = false;
                             AllowQuestOption = true;
                             HUDBorderPos = HUDCompStart;
-                            HUDFinalBoarderPos = HUDCompEnd;
+                            HUDFinalBorderPos = HUDCompEnd;
                             HUDTransition.Activate();
                             HUDBorderFlashActive = true;
                             // Saves the current rectangle so it can be put back on leaving or
@@ -271,7 +271,7 @@ namespace NashRevenge
                     if (QuestSpheres[Q].FirstContact == false && ActivateQuestPressXShowing)
                     {
                         StopShowingHUDComp = true;
-                        HUDFinalBoarderPos = HUDCompStart;
+                        HUDFinalBorderPos = HUDCompStart;
                         HUDTransition.Activate();
                         HUDCompSourceRect = new Rectangle(LastHUDCompSourceRect.X, LastHUDCompSourceRect.Y, LastHUDCompSourceRect.Width, LastHUDCompSourceRect.Height);
                         HUDBorderFlashActive = false;
@@ -287,7 +287,7 @@ namespace NashRevenge
                     if (QuestSpheres[Q].FirstContact == false)
                     {
                         StopShowingHUDComp = true;
-                        HUDFinalBoarderPos = HUDCompStart;
+                        HUDFinalBorderPos = HUDCompStart;
                         HUDTransition.Activate();
                         HUDCompSourceRect = new Rectangle(LastHUDCompSourceRect.X, LastHUDCompSourceRect.Y, LastHUDCompSourceRect.Width, LastHUDCompSourceRect.Height);
                         HUDBorderFlashActive = false;

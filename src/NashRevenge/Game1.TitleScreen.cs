@@ -81,9 +81,9 @@ namespace NashRevenge
 
             // Any acceleration below 0.001 is nudged up by 0.0001 per update, so the demo boat
             // keeps moving.
-            if (Player.accell < 0.001f)
+            if (Player.acceleration < 0.001f)
             {
-                Player.accell += 0.0001f;
+                Player.acceleration += 0.0001f;
             }
 
             // If the boat leaves the bounds, it is placed back at (256, 0, 250) with its target at
@@ -733,7 +733,7 @@ namespace NashRevenge
 
         #region UpdateTrailer
 
-        private void UpateTrailer()
+        private void UpdateTrailer()
         {
             // A new image is chosen every ScreenCountValue + 1 updates, because the swap happens
             // only once the count falls below 0.

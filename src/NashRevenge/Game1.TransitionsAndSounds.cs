@@ -16,7 +16,7 @@ namespace NashRevenge
         /// reflection pass only grass is drawn, and only its opaque part. Trees and rocks are
         /// skipped there entirely.
         /// </summary>
-        private void DrawActuallBillboards(int x, int y, bool reflection, int Type)
+        private void DrawActualBillboards(int x, int y, bool reflection, int Type)
         {
             switch (Type)
             {
@@ -131,7 +131,7 @@ namespace NashRevenge
         }
         /// <summary>
         /// Builds the billboard buffer for one cell from a list of positions. Type uses the same
-        /// numbering as in DrawActuallBillboards. An empty list creates no buffer and leaves the
+        /// numbering as in DrawActualBillboards. An empty list creates no buffer and leaves the
         /// existing slot untouched.
         /// </summary>
         private void CreateBillboardVerticesFromList(int x, int y, List<Vector3> treeList, int type)
@@ -160,7 +160,7 @@ namespace NashRevenge
                 switch (type)
                 {
                     case 0:
-                        // The buffer is sized in bytes. DrawActuallBillboards divides by the
+                        // The buffer is sized in bytes. DrawActualBillboards divides by the
                         // vertex size again to recover the count, so the two must use the same
                         // vertex type.
                         treeVertexBuffer[x, y] = new VertexBuffer(GraphicsDevice, typeof(VertexPositionTexture), tempVerts.Length, BufferUsage.WriteOnly);
@@ -400,11 +400,11 @@ namespace NashRevenge
             TransitionActive = true;
             TransitionFirstHalf = true;
             MainStateTransition = false;
-            TimbersTranstionActive = false;
+            TimbersTransitionActive = false;
             // Only a transition into Timbers uses the Timbers image instead of the white fade.
             if (InState == GameSubState.Timbers)
             {
-                TimbersTranstionActive = true;
+                TimbersTransitionActive = true;
             }
             ResetVibration();
         }
@@ -419,7 +419,7 @@ namespace NashRevenge
             TransitionActive = true;
             TransitionFirstHalf = true;
             MainStateTransition = true;
-            TimbersTranstionActive = false;
+            TimbersTransitionActive = false;
             ResetVibration();
         }
         private void UpdateTransition()
@@ -518,7 +518,7 @@ namespace NashRevenge
         }
         private void DrawTransition()
         {
-            if (TimbersTranstionActive)
+            if (TimbersTransitionActive)
                 spriteBatch.Draw(TimbersTransition, Vector2.Zero, TransitionColor);
             else
                 spriteBatch.Draw(WhiteTransition, Vector2.Zero, TransitionColor);

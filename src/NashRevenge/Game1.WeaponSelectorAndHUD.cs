@@ -449,7 +449,7 @@ namespace NashRevenge
             HUDCompStart = new Vector2(-225f, 475f);
             HUDCompEnd = new Vector2(150f, 475f);
             HUDBorderPos = HUDCompStart;
-            HUDFinalBoarderPos = HUDCompEnd;
+            HUDFinalBorderPos = HUDCompEnd;
             HUDBorderSource = new Rectangle(0, 0, 225, 175);
             HUDCompScreenPos = new Vector2(12.5f, 12.5f);
             HUDCompSourceRect = new Rectangle(225, 150, 200, 150);
@@ -473,11 +473,11 @@ namespace NashRevenge
                 UpdateHUDSubtitles();
 
             //Display Computer
-            if (HUDFinalBoarderPos != HUDBorderPos)
+            if (HUDFinalBorderPos != HUDBorderPos)
             {
                 // Each update closes 10% of the remaining gap. For example, the 375-pixel slide
                 // moves 37.5 pixels on the first update.
-                HUDBorderPos = Vector2.Lerp(HUDBorderPos, HUDFinalBoarderPos, 0.1f);
+                HUDBorderPos = Vector2.Lerp(HUDBorderPos, HUDFinalBorderPos, 0.1f);
                 HUDInteriorPos = HUDBorderPos + HUDCompScreenPos;
 
                 // The static overlay rectangle is rebuilt so it stays on the moving interior.
@@ -516,7 +516,7 @@ namespace NashRevenge
                 {
                     // Closing slides the panel back to its start, replays the static and puts back
                     // the saved screen.
-                    HUDFinalBoarderPos = HUDCompStart;
+                    HUDFinalBorderPos = HUDCompStart;
                     HUDTransition.Activate();
                     HUDCompSourceRect = new Rectangle(LastHUDCompSourceRect.X, LastHUDCompSourceRect.Y, LastHUDCompSourceRect.Width, LastHUDCompSourceRect.Height);
                     StopShowingHUDComp = true;

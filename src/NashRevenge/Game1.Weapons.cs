@@ -747,7 +747,7 @@ public partial class Game1 : Game
         cloudsRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
                 GraphicsDevice.DisplayMode.Format, DepthFormat.None);
 
-        refractionRenderTraget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
+        refractionRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,
                 GraphicsDevice.DisplayMode.Format, DepthFormat.Depth24Stencil8);
 
         reflectionRenderTarget = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false,

@@ -47,7 +47,7 @@ namespace NashRevenge
         float waterHeightOffset = 0;
 
         // Miscellaneous textures
-        Texture2D ThrottleSprite, LookSprite, RollSprite, BreakSprite, BoostSprite, BackflipSprite;
+        Texture2D ThrottleSprite, LookSprite, RollSprite, BrakeSprite, BoostSprite, BackflipSprite;
 
         /// <summary>
         /// Quaternion.Identity means no rotation. A default Quaternion is all zeros, which is not a
@@ -162,7 +162,7 @@ namespace NashRevenge
         Texture2D RadarImage, PlayerIcon, HUDBackground, MiniMapBorder;
         Vector2 RadarOffset, PlayerIconOffset;
         Rectangle MiniMapBorderRectangle, MiniMapTextSourceRect, MiniMapTextDestRect, PrimaryIconSource, SecondaryIconSource;
-        Vector2 PrimayIconPos, SecondaryIconPos;
+        Vector2 PrimaryIconPos, SecondaryIconPos;
         MiniMapObject PlayerMiniMapObject;
 
         Texture2D WeaponSelectorBackground;
@@ -197,7 +197,7 @@ namespace NashRevenge
         Rectangle HUDBorderSource, LastHUDCompSourceRect;
         GameTraining360.MovieInstance HUDTransition;
         Texture2D HUDText;
-        Vector2 HUDFinalBoarderPos, HUDInteriorPos, HUDCompStart, HUDCompEnd;
+        Vector2 HUDFinalBorderPos, HUDInteriorPos, HUDCompStart, HUDCompEnd;
         /// <summary>
         /// This float is distinct from the int OverlayAlpha used by the intro, and only the
         /// spelling's case tells them apart.
@@ -307,7 +307,7 @@ namespace NashRevenge
         PurchaseableItem SecondaryWeaponBox;
 
         // Our fancy new render targets and textures!
-        RenderTarget2D reflectionRenderTarget, reflectionRenderTarget2, refractionRenderTraget;
+        RenderTarget2D reflectionRenderTarget, reflectionRenderTarget2, refractionRenderTarget;
         Texture2D refractionMap; // world above water level
         bool reflectionsDone;
         Effect WaterEffect;
@@ -449,7 +449,7 @@ namespace NashRevenge
         RenderTarget2D MainMenuTarget;
 
         Texture2D BorderMenuMaps;
-        Rectangle BoarderMenuMapRectangle;
+        Rectangle BorderMenuMapRectangle;
         int BorderModePiratesKilled;
         Texture2D BorderMenuBackground;
         Texture2D BorderTutorialImage;

@@ -80,7 +80,7 @@ namespace NashRevenge {
 
     public int PrimaryWeaponIndex = 0;
 
-    public float turnRoation;
+    public float turnRotation;
 
     public GamePadState currentState;
 
@@ -194,13 +194,13 @@ namespace NashRevenge {
       batteringRam
     }
 
-    public bool breaking;
+    public bool braking;
 
     public float thrust;
 
     public float TurnDragFactor;
 
-    public float accell;
+    public float acceleration;
 
     public float BoostAngle;
 
@@ -258,7 +258,7 @@ namespace NashRevenge {
       thrust = 0;
       // Starts 20 below MaxHealth, e.g. 80 when MaxHealth is 100.
       health = MaxHealth - 20;
-      accell = 0.0f;
+      acceleration = 0.0f;
       OverHeat = 0f;
       OverHeated = false;
     }

@@ -116,13 +116,13 @@ namespace NashRevenge.Tests
                 // The mouse rests mid-screen, where it neither boosts nor brakes.
                 Mouse.SetPosition(640, 400);
                 game.Frames(1);
-                float accel = game.Player.accell;
+                float accel = game.Player.acceleration;
                 game.Key(Keys.S, true);
                 game.Frames(10);
                 game.Key(Keys.S, false);
                 game.Frames(1);
                 Assert.Equal("Playing", game.SubState);
-                Assert.True(game.Player.accell < accel);
+                Assert.True(game.Player.acceleration < accel);
                 game.Key(Keys.Enter, true);
                 game.Frames(2);
                 game.Key(Keys.Enter, false);

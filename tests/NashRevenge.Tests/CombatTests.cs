@@ -88,7 +88,7 @@ namespace NashRevenge.Tests
                 float thrust = player.thrust;
                 game.Hold(Buttons.A, true);
                 game.Frames(60);
-                Assert.True(player.breaking);
+                Assert.True(player.braking);
                 Assert.True(player.thrust < thrust * 0.8f);
                 game.Hold(Buttons.A, false);
 

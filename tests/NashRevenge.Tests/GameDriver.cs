@@ -229,7 +229,7 @@ namespace NashRevenge.Tests
             if (MenuState == "Intro")
                 Press(Buttons.X);
             Press(Buttons.A);
-            Until(() => SubState == "BorderMenu" && !Get<bool>("ThreadLoadingInProgress") && !Get<bool>("MenuToBoderTransitionActive"), 1200, "the battle menu");
+            Until(() => SubState == "BorderMenu" && !Get<bool>("ThreadLoadingInProgress") && !Get<bool>("MenuToBorderTransitionActive"), 1200, "the battle menu");
         }
 
         /// <summary>A on the battle menu's first row starts play behind the battle tutorial, which Start closes.</summary>
