@@ -484,7 +484,7 @@ namespace NashRevenge
             }
             else
             {
-                #region multiuplayer
+                #region multiplayer
 
                 #region MultiPlayerCamera
                 DesiredCameraRotation = Play.Rotation;

@@ -96,9 +96,8 @@ namespace NashRevenge
             }
 
 
-            // Next returns 0 to InitialInstanceCount - 1. A case fires only if its value is below
-            // that count, and with a larger count each case fires less often.
-            switch (RandWake.Next(InitialInstanceCount))
+            // Next returns 0 to 999, so each case fires about once in 1000 updates.
+            switch (RandWake.Next(1000))
             {
                 case 3:
                     break;

@@ -790,9 +790,9 @@ public partial class Game1 : Game
                 // Pixels are stored row-major, at index x + y * resolution, so x = 3, y = 2 with
                 // resolution 64 gives index 131.
                 ref Color thisPixelData = ref mapColors[x + y * resolution];
-                // Only the red channel carries noise, Next(InitialInstanceCount) / 1000. Values
+                // Only the red channel carries noise, Next(1000) / 1000. Values
                 // above 1 saturate to full red when converted to Color.
-                thisPixelData = new Color(new Vector3(Randomizer.Next(InitialInstanceCount) / 1000.0f, 0, 0));
+                thisPixelData = new Color(new Vector3(Randomizer.Next(1000) / 1000.0f, 0, 0));
             }
         }
 
